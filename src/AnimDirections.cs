@@ -1,0 +1,9 @@
+/// <summary>
+/// Which way an animation plays.
+/// </summary>
+public enum AnimDirections
+{
+	Forward,
+	Backward,
+	Both,
+}

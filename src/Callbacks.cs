@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the index of the chosen dialog response.
+/// </summary>
+public delegate void DialogCallback (int response);

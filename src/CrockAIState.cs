@@ -1,0 +1,12 @@
+/// <summary>
+/// States of the crocodile boss AI.
+/// </summary>
+public enum CrockAIState {
+	Spawn,
+	Attack,
+	Hit,
+	Dead,
+	Charge,
+	Grab,
+	PathBlocker,
+}

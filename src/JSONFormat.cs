@@ -1,0 +1,7 @@
+/// <summary>
+/// Types that can write themselves out as a JSON string.
+/// </summary>
+public interface JSONFormat 
+{
+	string ToJSON ();
+}

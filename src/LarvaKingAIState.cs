@@ -1,0 +1,10 @@
+/// <summary>
+/// States of the larva king boss AI.
+/// </summary>
+public enum LarvaKingAIState {
+	Spawn,
+	Attack,
+	Summon,
+	Hit,
+	Dead,
+}

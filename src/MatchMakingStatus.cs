@@ -1,0 +1,11 @@
+/// <summary>
+/// Progress stages of a matchmaking attempt.
+/// </summary>
+public enum MatchmakingStatus {
+    Nothing,
+    SearchingServer,
+    ConnectingServer,
+    SetupServer,
+    Failed,
+    WaitingForResponse,
+}

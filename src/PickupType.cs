@@ -1,0 +1,8 @@
+/// <summary>
+/// Ammo pickups are handled apart from all other pickups.
+/// </summary>
+public enum PickupType
+{
+	Other,
+	Ammo
+}
