@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Challenges;
+using static Challenges;
 
 /// <summary>
 /// Keeps pending and completed achievements apart and forwards game events only to the pending

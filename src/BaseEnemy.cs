@@ -267,7 +267,7 @@ public class BaseEnemy : MonoBehaviour {
     /// Performs a Play, CrossFade, or CrossFadeQueued action on the base animation component, 
     /// sending the information to all other clients if connected
     /// </summary>
-    internal AnimationState PlayAnimation(string name, AnimationType animType, float crossTime = 0.0f)
+    internal AnimationState PlayAnimation(string name, AnimationType animType = AnimationType.CrossFade, float crossTime = 0.0f)
     {
         if (ConnectionController.IsConnected && networkView.isMine)
         {

@@ -71,7 +71,7 @@ public class EventListener
         Target.SendMessage(Function, SendMessageOptions.DontRequireReceiver);
     }
 
-    public static EventListener CreateListener(GameObject target, string callbackName, float delaySeconds)
+    public static EventListener CreateListener(GameObject target, string callbackName, float delaySeconds = 0f)
     {
         return new EventListener() { Target = target, Function = callbackName, Delay = delaySeconds };
     }

@@ -1,5 +1,5 @@
 using System;
-using Challenges;
+using static Challenges;
 using UnityEngine;
 
 [Serializable]

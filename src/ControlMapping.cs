@@ -123,7 +123,7 @@ public class ControlMapping : MonoBehaviour {
 				Input.GetAxisRaw(analogs[i].id);
 			}
 		} catch (UnityException ue) {
-			Debug.LogException(ue, this);
+			UnityEngine.Debug.LogException(ue, this);
 			return false;
 		}
 

@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using TDE;
 
 public class DailyRewardScreen : GuiScreen
 {

@@ -632,7 +632,7 @@ public class EquipScreen2 : GuiScreen
     private void Draw()
     {
         // Update GUI alpha if not animate
-        if (CurrentGUIState == GUIState.Enabled && guiColor.a != 255)
+        if (CurrentGUIState == GUIState.Active && guiColor.a != 255)
         {
             UpdateGUIAlpha(1.0f);
         }

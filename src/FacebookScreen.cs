@@ -354,7 +354,7 @@ public class FacebookScreen : GuiScreen
 	void Draw()
 	{
 		// Restores full opacity in the default state in case an animation ended partway faded.
-		if(CurrentGUIState == GUIState.Default && guiColor.a < 255)
+		if(CurrentGUIState == GUIState.Active && guiColor.a < 255)
 		{
 			UpdateGUIAlpha(1.0f);	
 		}

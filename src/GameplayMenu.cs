@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Dead;
-using Dead.Lang;
 
 public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
     private const float BackgroundWidth = 400.0f;

@@ -71,6 +71,19 @@ public class GenericPopup : GuiScreen
         }
     }
 
+    /// <summary>
+    /// The default caption area of the current popup, for a drawFn that keeps it.
+    /// </summary>
+    public Rect CaptionArea { get { return captionArea; } }
+
+    /// <summary>
+    /// Button responses that callers name; Close only dismisses.
+    /// </summary>
+    public static class Response
+    {
+        public const int Close = 1;
+    }
+
     public bool IsShown()
     {
         return currentContent != null;

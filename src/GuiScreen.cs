@@ -633,7 +633,7 @@ public class GuiScreen : MonoBehaviour
 	/// <param name="anchor">Anchor.</param>
 	/// <param name="color">Color.</param>
 	/// <param name="scale">Scale.</param>
-	public void DrawTextAligned(Vector3 position, string text, int width, int height, TextAnchor anchor, Color32 color, float scale)
+	public void DrawTextAligned(Vector3 position, string text, int width, int height, TextAnchor anchor, Color32 color, float scale = 1.0f)
 	{
 		UIFont.Character[] ret = new UIFont.Character[text.Length];
         if (activeFont == null)

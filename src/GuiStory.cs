@@ -1,4 +1,3 @@
-using Veltafen.Core;
 using Dead;
 using System;
 using UnityEngine;

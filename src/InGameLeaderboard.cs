@@ -258,7 +258,7 @@ public class InGameLeaderboard : GuiScreen{
 
         // Once the in-animation ends, this forces full opacity in case the last animation frame
         // stopped short of alpha 255.
-        if(CurrentGUIState == GUIState.Default && guiColor.a != 255)
+        if(CurrentGUIState == GUIState.Active && guiColor.a != 255)
             UpdateGUIAlpha(1f);
 
         DrawBackground();

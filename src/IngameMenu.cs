@@ -161,7 +161,7 @@ public class IngameMenu : MonoBehaviour
         
         // Settings are saved on every choice, after any language change has been applied.
         UserGameSettings.SaveSettings();
-        if(choice == OptionsMenuButton.Exit || choice == OptionsMenuButton.OK)
+        if(choice == OptionsMenuButton.Exit || choice == OptionsMenuButton.Save)
         {
             ResumeGame();
         }

@@ -279,7 +279,7 @@ public class ItemSale : GuiScreen
 		ButtonRowAlternative = currentContent.type;
 		// Only the double-button offer checks affordability up front: it tries Cash first, then
 		// Gold, and if neither is possible it reports -1 and hides before any preview is loaded.
-		if (ButtonRowAlternative == ItemSaleType.DoubleButton && !storeInstance.CanBuy(currentContent.equipOption, currencyType))
+		if (ButtonRowAlternative == ItemSaleType.Purchase && !storeInstance.CanBuy(currentContent.equipOption, currencyType))
 		{
 			currencyType = Store.Currency.Gold;
 			if (!storeInstance.CanBuy(currentContent.equipOption, currencyType))
@@ -294,7 +294,7 @@ public class ItemSale : GuiScreen
 		
 		if (ButtonRowAlternative == ItemSaleType.SingleButton)
 			buttonNumber = 2;
-		if (ButtonRowAlternative == ItemSaleType.DoubleButton)
+		if (ButtonRowAlternative == ItemSaleType.Purchase)
 			buttonNumber = 3;
 		
 		SetPreviewImageInfo(currentContent.equipOption, currentContent.PreviewImage);

@@ -1,6 +1,3 @@
-using Scoreboard;
-using DailyRewards;
-using ChallengeZombies;
 using System;
 
 [System.Serializable]

@@ -287,7 +287,7 @@ public class LeaderboardScreen2 : GuiScreen
 	void Draw()
 	{
 		// Restores full opacity once idle in case the animation ended before reaching alpha 1.
-		if (CurrentGUIState == GUIState.Idle && guiColor.a != 255) UpdateGUIAlpha(1f);
+		if (CurrentGUIState == GUIState.Active && guiColor.a != 255) UpdateGUIAlpha(1f);
 		
 		DrawBackground();
 		

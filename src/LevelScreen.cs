@@ -204,7 +204,7 @@ public class LevelScreen : SlideMenu
     
     private bool IsLevelBought (EquipOptionAsset level)
     {
-        string levelHash = level.Hash;
+        int levelHash = level.Hash;
         return PlayerProgress.IsAcquired(levelHash);
     }
     

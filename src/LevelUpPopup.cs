@@ -46,19 +46,20 @@ public partial class LevelUpPopup :MonoBehaviour {
             float s = UIManager.UnitSize;
             // curLevel is captured, so the popup keeps showing the level that triggered it even
             // after later level changes.
-            p.drawFn = delegate (Rect rect){
+            p.drawFn = delegate (GenericPopup popup, Rect rect, out Rect caption){
                 Color32 col = new Color32(166, 30, 42, 255);
-                DrawTexture(popupContent, new Rect(rect.x+ s/2, rect.y + s * 2f, rect.width - s, rect.height - s*1f), col);
+                popup.DrawTexture(popupContent, new Rect(rect.x+ s/2, rect.y + s * 2f, rect.width - s, rect.height - s*1f), col);
                 
                 Color32 col2 = new Color32(252, 240, 186, 255);
-                DrawTexture(star, new Rect(rect.center.x - s, rect.center.y - s, 2*s, 2*s), col2);
+                popup.DrawTexture(star, new Rect(rect.center.x - s, rect.center.y - s, 2*s, 2*s), col2);
                 
                 UIFont curFont = levelUpFont;
                 string text = curLevel.ToString();
                 Vector2 pos = Vector2.zero;
                 DrawFont(ref curFont, ref pos, text, s * 1.75f, Color.black);
                 DrawTextAligned(ref curFont, new Vector2(rect.center.x, rect.center.y - s/4), text, 0.0f, -2f*s, TextAnchor.LowerCenter, col, s*1.75f);
-
+                caption = popup.CaptionArea;
+                return true;
             };
                     
             p.backgroundTexture = popupBackground;
@@ -74,5 +75,32 @@ public partial class LevelUpPopup :MonoBehaviour {
                 GenericPopup.EnqueuePopupStatic(p);
             }
         }
+    }
+
+    /// <summary>
+    /// Draws text from position with a line height of size UI units and moves position past it.
+    /// </summary>
+    static void DrawFont(ref UIFont font, ref Vector2 position, string text, float size, Color32 color)
+    {
+        UIFont.Character[] chars = new UIFont.Character[text.Length];
+        int count = font.Encode(text, chars);
+        float scale = size / font.LineSpacing;
+        font.Draw(position, new Vector3(scale, 0, 0), new Vector3(0, scale, 0), chars, count, color);
+        position.x += font.Measure(chars, count).xMax * scale;
+    }
+
+    /// <summary>
+    /// Places the text in the width by height box at position by the anchor, then draws it as
+    /// DrawFont does.
+    /// </summary>
+    static void DrawTextAligned(ref UIFont font, Vector2 position, string text, float width, float height, TextAnchor anchor, Color32 color, float size)
+    {
+        UIFont.Character[] chars = new UIFont.Character[text.Length];
+        Rect measure = font.Measure(chars, font.Encode(text, chars));
+        float scale = size / font.LineSpacing;
+        // TextAnchor runs Upper, Middle, Lower rows of Left, Center, Right columns.
+        position.x += (width - measure.xMax * scale) * ((int)anchor % 3) / 2;
+        position.y += (height - measure.yMax * scale) * (2 - (int)anchor / 3) / 2;
+        DrawFont(ref font, ref position, text, size, color);
     }
 }

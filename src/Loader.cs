@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Dead;
 using UnityEngine;
-using GameAnalytics;
 using System.IO;
 
 public class Loader : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.ootii.Messages;
 
 /// <summary>
 /// Mission picker offering one easy and one hard mission before the loadout screen.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Globalization;
 using UnityEngine;
-using Facebook.MiniJSON;
 using Dead;
 
 /// <summary>

@@ -456,12 +456,12 @@ public class MissionsScreen2 : GuiScreen
 
 		float animVal = AnimationValue;
 
-		if (base.CurrentGUIState == GuiScreen.GUIState.AnimateIn)
+		if (base.CurrentGUIState == GUIState.AnimateIn)
 		{
 			float newVal = Mathf.Lerp(0.0f, 1.0f, animVal * 2.0f - 1.0f);
 			UpdateGUIAlpha(newVal);
 		}
-		else if (base.CurrentGUIState == GuiScreen.GUIState.AnimateOut)
+		else if (base.CurrentGUIState == GUIState.AnimateOut)
 		{
 			float newVal = Mathf.Lerp(0.0f, 1.0f, animVal * 2.0f - 1.0f);
 			UpdateGUIAlpha(newVal);
@@ -833,7 +833,7 @@ public class MissionsScreen2 : GuiScreen
 	{
 		// This forces full opacity once animation ends, in case the last animation frame stopped
 		// short of 1.
-		if (CurrentGUIState == GuiScreen.GUIState.Normal && guiColor.a != 255)
+		if (CurrentGUIState == GUIState.Active && guiColor.a != 255)
 		{
 			UpdateGUIAlpha(1);
 		}

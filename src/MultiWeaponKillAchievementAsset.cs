@@ -1,5 +1,4 @@
-using Challenges;
-using Scoreboard;
+using static Challenges;
 using System;
 using UnityEngine;
 

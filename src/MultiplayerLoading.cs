@@ -60,7 +60,7 @@ public class MultiplayerLoading : GuiScreen {
             }
         }
         // Once idle, alpha is forced back to fully opaque in case the animation ended below 255.
-        if (CurrentGUIState == GUIState.Idle && textColor.a != 255) {
+        if (CurrentGUIState == GUIState.Active && textColor.a != 255) {
             UpdateGUIAlpha(1f);
         }
         DrawStatus();

@@ -375,7 +375,7 @@ public class PlayerWeapon
         else
 		{
 			// Firing during a magazine reload does not shoot; it sets abortReload and returns.
-			if (IsPlayingReloadAnim() && prefab.weaponStats.ReloadType == ReloadType.NormalMagazine) { abortReload = true; return; }
+			if (IsPlayingReloadAnim() && prefab.weaponStats.ReloadType == ReloadType.Magazine) { abortReload = true; return; }
 			// An empty magazine starts a reload instead of firing.
 			if (AmmoInMag.Value < 1) { Reload(); return; }
 		}
@@ -660,18 +660,18 @@ public class PlayerWeapon
 		}
 
         // If reloading entire mag, set ammo to 0 instantly
-        if (Stats.ReloadType == ReloadType.NormalMagazine)
+        if (Stats.ReloadType == ReloadType.Magazine)
         {
             // Leftover rounds return to the reserve before refilling, so a partial magazine is
             // never lost.
-            player.ModifyCategoryAmmo(Stats.Category, AmmoInMag.Value);
+            player.ModifyCategoryAmmo(Stats.Category, AmmoInMag.Value, false);
             AmmoInMag.Value = 0;
         }
 
 		GunCocked = true;
 		isReloading = true;
 		player.SetScopeMode(false);
-        if (Stats.ReloadType == ReloadType.NormalMagazine)
+        if (Stats.ReloadType == ReloadType.Magazine)
         {
             float newSpeed = 1.0f;
             float newTime = Stats.ReloadTime;
@@ -704,7 +704,7 @@ public class PlayerWeapon
 
 	bool IsPlayingReloadAnim()
 	{
-        if (Stats.ReloadType == ReloadType.NormalMagazine) return weaponAnimation.IsPlaying("Reload");
+        if (Stats.ReloadType == ReloadType.Magazine) return weaponAnimation.IsPlaying("Reload");
         else
         {
             if (weaponAnimation.IsPlaying("Reload")) return true;
@@ -723,7 +723,7 @@ public class PlayerWeapon
 
         isReloading = false;
         WeaponCategory category = Stats.Category;
-		if (Stats.ReloadType == ReloadType.NormalMagazine)
+		if (Stats.ReloadType == ReloadType.Magazine)
 		{
 			// Fills the magazine from whatever reserve is left when that is less than one full
 			// magazine.

@@ -227,7 +227,7 @@ public class RewardDialog : GuiScreen {
 		dontUpdate = !boolReturn || dontUpdate;
 		if (dontUpdate) {
 			SetActive (false, true);
-			if (parent && parent.guiState != GUIState.INACTIVE)
+			if (parent && parent.guiState != GUIState.Disabled)
 			{
 				parent.SetActive (true, true);
 			}

@@ -1,6 +1,5 @@
 using Dead;
 using UnityEngine;
-using GameAnalytics;
 
 public class Root : MonoBehaviour
 {

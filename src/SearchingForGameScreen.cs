@@ -100,7 +100,7 @@ public class SearchingForGameScreen : GuiScreen
 		}	
 	
 		// timer for full fade-in
-		if(CurrentGUIState == GUIState.ShowNow && textColor.a != 255 )
+		if(CurrentGUIState == GUIState.Active && textColor.a != 255 )
 			UpdateGUIAlpha( 1.0f );
 		
 		// draw the status images

@@ -66,7 +66,7 @@ public class SettingsScreen : GuiScreen {
     {
         // gameplay's text alpha stands in for all three menus; once idle, any leftover fade is
         // forced to full.
-        if (CurrentGUIState == GUIState.None && gameplay.TextColor.a != 255)
+        if (CurrentGUIState == GUIState.Active && gameplay.TextColor.a != 255)
         {
             UpdateGUIAlpha(1);
         }
@@ -165,7 +165,7 @@ public class SettingsScreen : GuiScreen {
                 }
                 break;
 
-            case OptionsMenuButton.Accept:
+            case OptionsMenuButton.Save:
                 // Only flags the change; the language is switched on Exit, using the snapshot
                 // taken just below.
                 if(LanguagesDiffer())

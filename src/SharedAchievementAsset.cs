@@ -1,7 +1,4 @@
 using UnityEngine;
-using Scoreboard;
-using DailyRewards;
-using ChallengeZombies;
 
 public class SharedAchievementAsset : AchievementAsset 
 {

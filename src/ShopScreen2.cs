@@ -399,7 +399,7 @@ public class ShopScreen2 : GuiScreen
 
     private void SlideClicked(int slideIndex)
     {
-        slider.ChangeSlide(slideIndex);
+        slider.ChangeSlide(slideIndex, false);
     }
 
     private void ActiveSlideChanged(int newActiveIndex)
@@ -462,7 +462,7 @@ public class ShopScreen2 : GuiScreen
     private void Draw()
     {
         // Forces full opacity once the screen is enabled, in case the animation ended below 1.
-        if (CurrentGUIState == GUIState.Enabled && guiColor.a != 255)
+        if (CurrentGUIState == GUIState.Active && guiColor.a != 255)
         {
             UpdateGUIAlpha(1f);
         }

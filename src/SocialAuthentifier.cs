@@ -105,7 +105,7 @@ public class SocialAuthentifier : MonoBehaviour {
         content.buttonsText = new string[] { "Yes", "No", "Later" };
         // Button i returns buttonsResponses[i], which HandlePreferencePopup casts back to
         // LoginPreference. The two arrays must keep the same order.
-        content.buttonsResponses = new int[] { (int)LoginPreference.Instant, (int)LoginPreference.Never, (int)LoginPreference.Later };
+        content.buttonsResponses = new int[] { (int)LoginPreference.Always, (int)LoginPreference.Never, (int)LoginPreference.Later };
         content.callback = new DialogCallback(HandlePreferencePopup);
         // Without a GenericPopup instance, no dialog appears and no preference is stored.
         if (GenericPopup.Instance != null) {
@@ -117,7 +117,7 @@ public class SocialAuthentifier : MonoBehaviour {
         // Stored before acting, so Never and Later persist across restarts and block
         // TryDefaultLogin.
         SetIgnorePreference((LoginPreference)response);
-        if ((LoginPreference)response == LoginPreference.Instant ) {
+        if ((LoginPreference)response == LoginPreference.Always ) {
             BeginAuthorization();
         }
     }

@@ -32,7 +32,7 @@ public class StatsWidget {
 			currentAsset = asset;
 		object[] paramlist = currentAsset.Stats.GetParams(string.Empty);
 			translatedString = ItemsLocalized.Instance.Format(currentAsset.Stats.LocalizedDescription, paramlist).ToUpper();
-			rows = GuiScreen.LineBreakText(translatedString, maxWidth, 0.7f, out rowHeight);
+			rows = GuiScreen.LineBreakText(translatedString, maxWidth, 0.7f, out rowHeight, font);
 		}
 
 		float bottom = top - height;

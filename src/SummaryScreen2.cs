@@ -51,6 +51,7 @@ public class SummaryScreen2 : GuiScreen
     private const float ButtonRowHeight = 86f;
     private const int columns = 3;
     private const int exitBtnHIndex = 4;
+    private const int responseOk = 1;
 
     public BackgroundArea backgroundAreaController;
     public UIFont headerFont;
@@ -571,7 +572,7 @@ public class SummaryScreen2 : GuiScreen
     private void Draw()
     {
         // Once shown, the alpha is forced to full in case the animation ended short of 1.
-        if (CurrentGUIState == GUIState.Shown)
+        if (CurrentGUIState == GUIState.Active)
         {
             if (guiColor.a != 255)
                 UpdateGUIAlpha(1.0f);

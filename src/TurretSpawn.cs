@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Dead;
-using GameAnalytics;
 
 /// <summary>
 /// Класс, реализующий функциональность турели

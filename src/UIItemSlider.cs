@@ -205,27 +205,27 @@ public class UIItemSlider : MonoBehaviour
 	public void Update(bool useClickEvents)
 	{
 		// Input and snapping pause while a popup or item sale is shown, or while one of the
-		// screens below is in GUIState.None.
+		// screens below is in GUIState.Active.
 		if(GenericPopup.Instance.IsShown() || ItemSale.Instance.IsShown())
 			return;
 		
 		if (this != DailyRewardScreen.Instance && 
 			DailyRewardScreen.Instance != null && 
-			DailyRewardScreen.Instance.CurrentGUIState == GUIState.None)
+			DailyRewardScreen.Instance.CurrentGUIState == GUIState.Active)
 		{
 			return;
 		}
 		
 		if (this != FacebookScreen.Instance && 
 			FacebookScreen.Instance != null && 
-			FacebookScreen.Instance.CurrentGUIState == GUIState.None)
+			FacebookScreen.Instance.CurrentGUIState == GUIState.Active)
 		{
 			return;
 		}
 		
 		if (this != RewardDialog.Instance && 
 			RewardDialog.Instance != null && 
-			RewardDialog.Instance.CurrentGUIState == GUIState.None)
+			RewardDialog.Instance.CurrentGUIState == GUIState.Active)
 		{
 			return;
 		}
@@ -749,7 +749,7 @@ public class UIItemSlider : MonoBehaviour
 			float alpha = Mathf.Lerp(0.0f, 1.0f, (animValue * 2.0f) - 1.0f);
 			UpdateGUIAlpha(alpha);
 		}
-		else if(currentGUIState == GUIState.None)
+		else if(currentGUIState == GUIState.Active)
 		{
 			UpdateGUIAlpha(1.0f);
 		}

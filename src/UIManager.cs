@@ -443,6 +443,13 @@ public partial class UIManager : MonoBehaviour
 		}
 	}
 
+	private static void GetTransform(Transform transform, out Vector3 position, out Vector3 right, out Vector3 up)
+	{
+		position = transform.position;
+		right = transform.right;
+		up = transform.up;
+	}
+
 	public void Draw(Transform transform, Texture2D atlas, Rect textureRectangle, Vector4 bounds, Color32 color)
 	{
 		Vector3 position, right, up;

@@ -22,6 +22,17 @@ public static partial class UString
         return FitString (orgString, width, font, out rect, scale);
     }
 
+    /// <summary>
+    /// rect is the scaled bounding box of the wrapped text.
+    /// </summary>
+    public static string FitString (string orgString, float width, UIFont font, out Rect rect, float scale)
+    {
+        uint rows = 0;
+        string result = FitString (orgString, width, font, scale, ref rows);
+        rect = MeasureString (result, font, scale);
+        return result;
+    }
+
     //Version with rows
     public static string FitString (string orgString, float width, UIFont font, float scale, ref uint rows)
     {

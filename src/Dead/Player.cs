@@ -271,7 +271,7 @@ namespace Dead
 			
 			hud.Flash();
 			
-			if (damageInfo.type == DamageType.Bang)
+			if (damageInfo.type == DamageType.Default)
 			{
 				damageTime = Time.time;
 				damageImpactForce.x = direction.z;
@@ -1052,7 +1052,7 @@ namespace Dead
 			if (!ConnectionController.IsConnected)
 			{
 				GameSessionBackup.OnWave(GameStatistics.Level(), GlobalGameSettings.difficulty.enumValue, WaveManager.Wave, CurHealth, categoryAmmunition.ToStandardArray(), GameStatistics.Session);
-				PlayerProgress.SaveSettings();
+				PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.All);
 			}
 
 			// NOTE: Don't save the statistics here, it's saved in the update method
@@ -2520,7 +2520,7 @@ namespace Dead
 			
 		}
 		
-		public bool DamageCollider(Collider collider, Vector3 direction, float damageModifier, float critModifier = 1.0f)
+		public bool DamageCollider(Collider collider, Vector3 direction, float damageModifier = 1.0f, float critModifier = 1.0f)
 		{
 			return DamageHelper(collider.gameObject, collider.gameObject.transform.position, direction, damageModifier, critModifier);
 		}

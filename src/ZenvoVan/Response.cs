@@ -2,6 +2,7 @@ namespace ZenvoVan
 {
     public class Response
     {
+        public const int successfullyCompleted = 1, misformedResponse = 2;
         public int responseCode;
         public string errorMessage;
         public string identificationString;

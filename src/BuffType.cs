@@ -1,0 +1,8 @@
+/// <summary>
+/// SubType of a buff item.
+/// </summary>
+public enum BuffType
+{
+	DmgBuff,
+	SpeedBuff,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// SubType of a heal item.
+/// </summary>
+public enum HealType
+{
+	Bandage,
+	MedKit,
+	Kit,
+}

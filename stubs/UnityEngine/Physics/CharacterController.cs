@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine (UnityEngine): CharacterController. No world to collide with: Move moves the transform
+// by the whole motion and touches nothing.
+namespace UnityEngine
+{
+	public class CharacterController : Collider
+	{
+		private Vector3 m_Velocity;
+
+		public float height { get; set; } = 2f;
+
+		// The last Move's motion per second.
+		public Vector3 velocity
+		{
+			get { return m_Velocity; }
+		}
+
+		public CollisionFlags Move(Vector3 motion)
+		{
+			transform.position = transform.position + motion;
+			m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+			return CollisionFlags.None;
+		}
+	}
+}
