@@ -9,7 +9,7 @@ public class EquipOptionAsset : License
 	public EquipOption Option;
 
 	/// <summary>
-	/// Licenses the player must own before this one is offered; only the first is checked.
+	/// Licenses the player must own before the shop offers this one.
 	/// </summary>
 	public License[] Prerequisites = new License[0];
 

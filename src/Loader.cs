@@ -58,6 +58,7 @@ public class Loader : MonoBehaviour
 		helpTexture.Atlas = null;	
 		
 		UserGameSettings.LoadSettings();
+		PlayerProgress.LoadSettings();
 		if (Zenlatec.Instance != null)
 			Zenlatec.Instance.CanSynchData = false;
 		

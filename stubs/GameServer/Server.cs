@@ -81,6 +81,9 @@ namespace GameServer
 
 		public int Port { get; private set; }
 
+		// The paths answered so far, in order (for tests).
+		public List<string> Calls { get; } = new List<string>();
+
 		// The server's clock (UTC); daily logins are counted by its dates.
 		public Func<DateTime> Clock { get; set; }
 
@@ -144,6 +147,7 @@ namespace GameServer
 			{
 				Dictionary<string, byte[]> form = ReadForm(context.Request);
 				string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Trim('/');
+				Calls.Add(path);
 				reply = Answer(path, form, context.Request);
 				if (reply == null)
 				{

@@ -1,0 +1,199 @@
+// A level's scene: what its scene file would hold. "Root" (active, its children not yet: the Loader
+// or Root itself activates them) with CMain, the story, the cameras, the player, the waves and the
+// level's spawn points and path nodes; beside it "Enemys" with the pooled enemies (inactive until a
+// wave spawns them), "ForMultiplayer" and the services the level code finds. Art is plain placeholders.
+using System;
+using System.Collections.Generic;
+using Dead;
+using UnityEngine;
+
+public static class LevelScene
+{
+	public const int SpawnPointCount = 4, ZombiesPerGroup = 8;
+
+	public static GameObject Build(string level)
+	{
+		Scenery.Localization();
+		GameObject gui = Scenery.Make("GUICamera", null, typeof(Camera), typeof(UIManager));
+		gui.GetComponent<UIManager>().Sheets = new UISheet[] { Resources.Load("UI/Sheet") as UISheet };
+		Scenery.Fill(gui.GetComponent<UIManager>());
+		gui.SetActive(true);
+		Services();
+		Loadout();
+
+		GameObject root = new GameObject("Root");
+		root.SetActive(false);
+		root.AddComponent<Root>();
+		CMain main = root.AddComponent<CMain>();
+		main.level = LevelOf(level);
+
+		GameObject enemies = Scenery.Make("Enemys", null);
+		Scenery.Make("ForMultiplayer", null).SetActive(true);
+
+		GameObject world = Scenery.Make("Level", root);
+		GameObject spawns = Scenery.Make("SpawnPoints", world);
+		for (int i = 0; i < SpawnPointCount; i++)
+			Scenery.Make("SpawnPoint" + i, spawns, typeof(SpawnPoint)).transform.position = new Vector3(10 * Mathf.Cos(i * Mathf.PI / 2), 0, 10 + 10 * Mathf.Sin(i * Mathf.PI / 2));
+		for (int i = 0; i < SpawnPointCount; i++)
+			Scenery.Make("PathNode" + i, world).tag = "PathNode";
+
+		Player player = Player(root);
+		Cameras(root, player);
+		root.GetComponent<Root>().Story = Story(root, player);
+		Waves(root, enemies);
+		Screens(root, player);
+
+		foreach (GameObject go in new GameObject[] { root, enemies })
+			Scenery.FillTree(go);
+		enemies.SetActive(true);
+		root.SetActive(true);
+		return root;
+	}
+
+	// The level asset of a scene name, as ResourceIndex maps levels to scenes.
+	public static LevelOptionAsset LevelOf(string scene)
+	{
+		foreach (EquipOptionAsset level in PlayerProfile.Levels)
+			if (System.IO.Path.GetFileNameWithoutExtension(ResourceLoader.Instance.GetPath(level.Hash)) == scene)
+				return (LevelOptionAsset)level;
+		return (LevelOptionAsset)PlayerProfile.Levels[0];
+	}
+
+	// What the player had equipped in the menu; a player who never equipped anything gets the starter
+	// pistol and machete.
+	private static void Loadout()
+	{
+		PlayerProgress.LoadSettings();
+		PlayerLoadout loadout = PlayerProgress.Loadout;
+		if (loadout.Weapons != null && loadout.Weapons.Length > 0)
+			return;
+		loadout.Character.Value = 10;
+		loadout.Weapons = SafeVariable.ToSafeArray(new int[] { 40, 41 });
+		loadout.Items = SafeVariable.ToSafeArray(new int[] { 100, 105 });
+		loadout.Rewards = SafeVariable.ToSafeArray(new int[0]);
+		loadout.Upgrades = SafeVariable.ToSafeArray(new int[0]);
+	}
+
+	private static void Services()
+	{
+		if (!GameObject.Find("AudioManager"))
+			Scenery.Make("AudioManager", null, typeof(CAudioManager)).SetActive(true);
+	}
+
+	private static Player Player(GameObject root)
+	{
+		GameObject go = Scenery.Make("Player", root, typeof(CharacterController), typeof(NetworkView), typeof(PlayerHUD),
+			typeof(IngameMenu), typeof(OptionsMenu2), typeof(GameplayMenu), typeof(CHitMarking), typeof(Player));
+		go.tag = "Player";
+		Player player = go.GetComponent<Player>();
+		player.Collisions = go.GetComponent<CharacterController>();
+		IngameMenu menu = go.GetComponent<IngameMenu>();
+		menu.options = go.GetComponent<OptionsMenu2>();
+		menu.gameplay = go.GetComponent<GameplayMenu>();
+		player.enemyDeathRewards = Rewards();
+		player.bossDeathRewards = Rewards();
+		player.SlowmotionCurve = new AnimationCurve(new Keyframe(0, 1));
+		return player;
+	}
+
+	// Licence drops for each skull count.
+	private static Dead.NestedLicenseList[] Rewards()
+	{
+		Dead.NestedLicenseList[] lists = new Dead.NestedLicenseList[6];
+		for (int i = 0; i < lists.Length; i++)
+			lists[i] = new Dead.NestedLicenseList { items = new License[] { Resources.Load("Items/Bandage") as License } };
+		return lists;
+	}
+
+	// The camera rig the CameraHandler moves onto the player.
+	private static void Cameras(GameObject root, Player player)
+	{
+		GameObject rig = Scenery.Make("Cameras", root, typeof(CameraHandler));
+		rig.GetComponent<CameraHandler>().player = player.transform;
+		GameObject main = Scenery.Make("MainCamera", rig, typeof(Camera), typeof(AudioListener));
+		player.MainCamera = main;
+		player.WeaponCamera = Scenery.Make("WeaponCamera", main, typeof(Camera));
+		player.ScopeCamera = Scenery.Make("ScopeCamera", rig, typeof(Camera));
+	}
+
+	private static GameObject Story(GameObject root, Player player)
+	{
+		GameObject go = Scenery.Make("Story", root, typeof(GuiStory));
+		GuiStory story = go.GetComponent<GuiStory>();
+		story.playerObject = player;
+		story.slides = new StorySlide[] { new StorySlide { texture = "Story/Intro" } };
+		return go;
+	}
+
+	// One wave per difficulty step: zombies, then more zombies; the pool holds the zombies.
+	private static void Waves(GameObject root, GameObject enemies)
+	{
+		GameObject go = Scenery.Make("WaveManager", root, typeof(NetworkView), typeof(WaveManager));
+		WaveManager manager = go.GetComponent<WaveManager>();
+		GameObject zombies = Scenery.Make("Zombies", enemies);
+		zombies.SetActive(true);
+		GameObject prefab = Zombie();
+		prefab.SetActive(false);
+		for (int i = 0; i < ZombiesPerGroup; i++)
+		{
+			GameObject zombie = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			zombie.SetActive(false);
+			zombie.transform.parent = zombies.transform;
+		}
+		manager.enemyPrefabs = new EnemyPrefabs[] { new EnemyPrefabs { type = zombies, prefab = prefab } };
+		manager.waves = new CWave[] { Wave(zombies, 6), Wave(zombies, 10) };
+	}
+
+	private static CWave Wave(GameObject type, int count)
+	{
+		return new CWave { Count = count, spawns = new Spawn[] { new Spawn { type = type, percentage = 100 } } };
+	}
+
+	// A zombie: its body, the components its code reads, and plain values.
+	public static GameObject Zombie()
+	{
+		GameObject prefab = EngineLoop.CreatePrefab("Zombie", typeof(Animation), typeof(CharacterController), typeof(NavMeshAgent),
+			typeof(AudioSource), typeof(NetworkView), typeof(CEnemy));
+		prefab.tag = "Enemy";
+		GameObject body = new GameObject("Enemy_Body", typeof(SkinnedMeshRenderer), typeof(SphereCollider));
+		body.transform.parent = prefab.transform;
+		GameObject head = new GameObject("Enemy_Head", typeof(SphereCollider));
+		head.transform.parent = prefab.transform;
+		GameObject blood = new GameObject("Blood", typeof(ParticleSystem));
+		blood.transform.parent = prefab.transform;
+		CEnemy enemy = prefab.GetComponent<CEnemy>();
+		enemy.MaxHealth = 100;
+		enemy.WalkSpeed = 1;
+		enemy.RunSpeed = 2;
+		enemy.TurnSpeed = 2;
+		enemy.Damage = 10;
+		enemy.Score = 10;
+		enemy.Experience = 10;
+		enemy.FieldOfView = 60;
+		enemy.EyeHeight = 1.6f;
+		enemy.AttackDelay = 1;
+		enemy.AttackDelay2 = 1;
+		enemy.AnimList = prefab.GetComponent<Animation>();
+		enemy.HeadTransform = head.transform;
+		enemy.Collisions = prefab.GetComponent<CharacterController>();
+		enemy.NavAgent = prefab.GetComponent<NavMeshAgent>();
+		enemy.Blood = blood.GetComponent<ParticleSystem>();
+		enemy.DieEffect = new GameObject("DieEffect");
+		enemy.DieEffect.transform.parent = prefab.transform;
+		enemy.DieEffect.SetActive(false);
+		Scenery.Fill(enemy);
+		return prefab;
+	}
+
+	private static void Screens(GameObject root, Player player)
+	{
+		GenericPopup popup = Scenery.Make("GenericPopup", root, typeof(GenericPopup)).GetComponent<GenericPopup>();
+		Scenery.Make("ItemSale", root, typeof(ItemSale));
+		SummaryScreen2 summary = Scenery.Make("SummaryScreen", root, typeof(BackgroundArea), typeof(SummaryScreen2)).GetComponent<SummaryScreen2>();
+		summary.backgroundAreaController = summary.GetComponent<BackgroundArea>();
+		player.summaryScreen = summary;
+		TimedEventController timed = Scenery.Make("TimedEvent", root, typeof(TimedEventController)).GetComponent<TimedEventController>();
+		timed.player = player;
+		player.timedEvent = timed;
+	}
+}
