@@ -204,7 +204,7 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		rightButton.onClick += delegate {
 			PlaySound(exitScreen);
 			destination = null;
-			ControlLoader.Clear();
+			UserGameSettings.DefaultMappingSettings();
 			UserGameSettings.SaveSettings();
 		};
 		mappingButton.onClick += Remap;

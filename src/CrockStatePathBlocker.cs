@@ -32,11 +32,10 @@ public class CrockStatePathBlocker : GenericState<Crock>
 
     private void UpdateAI(Crock unit)
     {
-        // The door being gone or inactive returns the boss to Attack, but the rest of this update
-        // still runs.
         if (unit.pathBlocker == null || !unit.pathBlocker.activeSelf)
         {
             unit.SetAIState(CrockAIState.Attack);
+            return;
         }
 
 

@@ -2511,11 +2511,10 @@ public class EquipScreen2 : GuiScreen
             this.state = state;
             currentTexture = stateImage;
 
-            // The texture height is capped to the slot height. The width is scaled by slot height
-            // over capped height, so it stays unchanged unless the texture is shorter than the
-            // slot. For example, a 40-high texture in a 50-high slot is widened by 50/40.
+            // The texture height is capped to the slot height and the width follows, keeping the
+            // texture's aspect.
             float texHeight = Mathf.Min((float)currentTexture.Height, fullArea.height);
-            float texWidth = currentTexture.Width * (fullArea.height / texHeight);
+            float texWidth = currentTexture.Width * (texHeight / currentTexture.Height);
             float xOffset = (float)((AverageWidth - texWidth) / 2.0f) + myLeftOffset;
             drawArea = new Rect(xOffset, myTopOffset - texHeight, texWidth, texHeight);
         }

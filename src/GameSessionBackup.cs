@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class GameSessionBackup : NetworkBlobb
 {
-    private const int CurrentGameVersion = 2;
+    private const int CurrentGameVersion = 3;
     private const string FileName = "GameState";
 
     private int difficulty;
@@ -36,6 +36,7 @@ public class GameSessionBackup : NetworkBlobb
         if (hasValidData)
         {
             level = reader.ReadInt32();
+            difficulty = reader.ReadInt32();
             wave = reader.ReadInt32();
             health = reader.ReadInt32();
             ammunition = ReadArray(reader);
@@ -52,6 +53,7 @@ public class GameSessionBackup : NetworkBlobb
         if (hasValidData)
         {
             writer.Write(level);
+            writer.Write(difficulty);
             writer.Write(wave);
             writer.Write(health);
             WriteArray(writer, ammunition);

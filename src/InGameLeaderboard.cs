@@ -151,16 +151,13 @@ public class InGameLeaderboard : GuiScreen{
         float marginX = ((float)MarginSize / (float)896) * backgroundArea.width;
         float titleHeight = ((float)TitleAreaHeight / (float)591) * backgroundArea.height;
         float buttonRowHeight = ((float)ButtonRowHeight / (float)591) * backgroundArea.height * 0.90f;
-        // This reads titleArea before it is assigned a few lines below. On the first call, xMin
-        // and width come from the default empty Rect; on later calls they come from the previous
-        // layout. Keep that order in mind if the two are reordered.
-        buttonRowArea = new Rect(titleArea.xMin, backgroundArea.yMin + marginX, titleArea.width,
-        buttonRowHeight);
-
         titleArea = new Rect(
             backgroundArea.xMin + marginX,
             backgroundArea.yMax - titleHeight - marginX,
             backgroundArea.width - marginX * 2, titleHeight);
+
+        buttonRowArea = new Rect(titleArea.xMin, backgroundArea.yMin + marginX, titleArea.width,
+        buttonRowHeight);
 
         exitAreaBounds = new Rect(titleArea.xMax - ExitBtn.Width * 1.5f,
             titleArea.yMin - unitSize - ExitBtn.Width * 0.5f,
@@ -203,10 +200,6 @@ public class InGameLeaderboard : GuiScreen{
         showMarker = false;
         activeHorzElement = 0;
         SwipeThreshold = UIManager.UnitSize * 16;
-        // This multiplies the field in place, so every call to SetupGUI compounds it. With
-        // UnitSize 2, a second call turns 0.16 into 0.64 instead of 0.32.
-        ScrollSpeed *= UIManager.UnitSize;
-        JoystickScrollSpeed *= UIManager.UnitSize;
     }
 
     public void LoadLeaderboard()
@@ -712,7 +705,7 @@ public class InGameLeaderboard : GuiScreen{
     void HandleKeyInput()
     {
         float vertical = GUINavigator.GetVerticalRaw() / 2;
-        float verticalDelta = vertical * Time.deltaTime * JoystickScrollSpeed;
+        float verticalDelta = vertical * Time.deltaTime * JoystickScrollSpeed * UIManager.UnitSize;
 
         float comm_horizontal = GUINavigator.GetHorizontal();
         if(comm_horizontal != 0)
@@ -912,7 +905,7 @@ public class InGameLeaderboard : GuiScreen{
         // window. The velocity is proportional to that distance.
         if(absSample > SwipeThreshold)
         {
-            eventScrollVelocity = sample * ScrollSpeed;
+            eventScrollVelocity = sample * ScrollSpeed * UIManager.UnitSize;
         }
     }
 

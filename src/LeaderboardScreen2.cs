@@ -196,8 +196,6 @@ public class LeaderboardScreen2 : GuiScreen
 		activeHorzElement = 0;
 		// The swipe threshold and the scroll speeds are in UI units, so they scale with UnitSize.
 		SwipeThreshold = UIManager.UnitSize * 16;
-		ScrollSpeed *= UIManager.UnitSize;
-		JoystickScrollSpeed *= UIManager.UnitSize;
 	}
 
 	/// <summary>
@@ -739,7 +737,7 @@ public class LeaderboardScreen2 : GuiScreen
 	void HandleKeyInput()
 	{
         float vertRaw = GUINavigator.GetVerticalRaw();
-		float scroll = vertRaw * Time.deltaTime * JoystickScrollSpeed;
+		float scroll = vertRaw * Time.deltaTime * JoystickScrollSpeed * UIManager.UnitSize;
 		
         float horz = GUINavigator.GetHorizontal();
 		// Any nonzero horizontal axis value switches level on each frame it is read.
@@ -916,9 +914,8 @@ public class LeaderboardScreen2 : GuiScreen
         // where the finger left off.
         if (swipeSpeedNegative > SwipeThreshold)
         {
-            // Fling velocity is that distance times ScrollSpeed, which SetupGUI scales by
-            // UnitSize.
-            eventScrollVelocity = swipeSpeed * ScrollSpeed;
+            // Fling velocity is that distance times ScrollSpeed, scaled by UnitSize.
+            eventScrollVelocity = swipeSpeed * ScrollSpeed * UIManager.UnitSize;
         }
 	}
 	

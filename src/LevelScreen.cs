@@ -108,9 +108,7 @@ public class LevelScreen : SlideMenu
         float spacingFactor = 0.08f;
         RectOffset inset = new RectOffset();
         {
-        // drawRect is still unset at this point, so this inset comes from its previous value,
-        // which is zero the first time.
-        int h = Mathf.RoundToInt(spacingFactor * 0.5f * difficultySlides.drawRect.height);
+        int h = Mathf.RoundToInt(spacingFactor * 0.5f * mainRect.height);
             inset.bottom           = h;
             inset.top              = h;
             inset.right = h; inset.left               = h;}

@@ -733,12 +733,11 @@ public class MissionsContainer : MonoBehaviour
             weekOrMonthCompleted = true;
         }
 
-        // completedWeeks is never reset here. Once it reaches 4, every later completion also
-        // counts as a month and increments completedMonths again.
         if (completedWeeks >= MonthWeeks)
         {
 			GiveMonthlyReward();
 			completedMonths++;
+			completedWeeks = 0;
             SendMissionCompleteAnalytics(completedMonths + " months completed");
 
             missionCompleteType = MissionCompletedType.Monthly;

@@ -480,7 +480,7 @@ public class MissionsScreen2 : GuiScreen
 
 	/// <summary>
 	/// Reward i goes to slot i+2. The slot for the active day is active+1. The "today" slot shows
-	/// reward active, or reward active-1 once today's daily is done and active-1 is at least 1. If
+	/// reward active, or reward active-1 once today's daily is done and active is at least 1. If
 	/// active is outside every range, no slot is highlighted and the "today" slot keeps its
 	/// previous item.
 	/// </summary>
@@ -497,7 +497,7 @@ public class MissionsScreen2 : GuiScreen
 		{
 			dailyRewards[active + 1].SetTitle(dailyRewards[active + 1].title, true);
 
-			if (isDailyCompleted && (active - 1) > 0)
+			if (isDailyCompleted && (active - 1) >= 0)
 			{
 				dailyRewards[0].SetItem(rewardImages[active - 1], rewards[active - 1].Count);
 			}

@@ -15,6 +15,10 @@ public class PlayerLoadout
 	
 	public PlayerLoadout ()
 	{
+		Weapons = new SafeInt[0];
+		Items = new SafeInt[0];
+		Rewards = new SafeInt[0];
+		Upgrades = new SafeInt[0];
 	}
 	
 	/// <summary>
@@ -298,8 +302,7 @@ public abstract class PlayerProgress
 			// If the player loans changed, save but do not synch
 			if ( PlayerEquipmentLoan.hasChanged )
 			{
-				// This bumps the Equipment version, not the loan version, whenever loans changed.
-				Equipment.BumpVersion();
+				EquipmentLoan.BumpVersion();
 				EquipmentLoan.Save();
 			}
 		}
@@ -653,8 +656,7 @@ public abstract class PlayerProgress
 
 	
 	/// <summary>
-	/// Same flow as SynchUserStats, applied to achievements. Only the sync version is read locally,
-	/// so the local version submitted is always 0.
+	/// Same flow as SynchUserStats, applied to achievements.
 	/// </summary>
 	private static void SynchUserAchievements(bool useLocal)
 	{
@@ -673,6 +675,7 @@ public abstract class PlayerProgress
 					
 					localAchievements.Decode(reader);
 					
+					numberInLocalOuter = localAchievements.FileVersion;
 					synchVersion = localAchievements.SynchVersion;
 				}
 			}

@@ -126,9 +126,7 @@ public class ProjectileSpawn : ItemSpawn
 
     if (weaponType == GameStatistics.With.Grenade)
     {
-      // This boosts the reused myDamage before it is overwritten for players below, so the boost
-      // does not reach the damage sent.
-      myDamage.amount += PlayerUpgrades.GetBoostedDamage(WeaponCategory.Grenade, myDamage.amount);
+      amount += PlayerUpgrades.GetBoostedDamage(WeaponCategory.Grenade, amount);
     }
 		if (target.tag == "Player")
 		{

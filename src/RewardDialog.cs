@@ -378,8 +378,8 @@ public class RewardDialog : GuiScreen {
         okPosition = new Vector2(UIManager.Width / 2 - okButton.Width / 2, UIManager.Height / 2 - (Background.Height / 2.65f) - scaledUnit / 1.75f);
 		Vector2 pos = new Vector2(okPosition.x + okButton.Width * 0.5f, okPosition.y + okButton.Height * 0.5f);
 		DrawTexture (okButton, pos, okButton.Width, okButton.Height, 0, UIColor.White);
-		// The label reads "NEXTT" while more popups are waiting.
-		DrawRotatedText( pos, Vector2.zero, 0, 1, popupQueue.Count > 0 ? "NEXTT" : "OK", UIColor.White );
+		// The label reads "NEXT" while more popups are waiting.
+		DrawRotatedText( pos, Vector2.zero, 0, 1, popupQueue.Count > 0 ? "NEXT" : "OK", UIColor.White );
 
 		float unitSize = UIManager.UnitSize;
         exitPosition = new Vector2( TitleArea.xMax - exitBtn.Width - unitSize * 2, TitleArea.yMin + unitSize );

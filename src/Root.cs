@@ -64,9 +64,7 @@ public class Root : MonoBehaviour
             p.StartGame(true);
 
             GameObject recording = new GameObject("Recording");
-            // The as-cast on a Player component always yields null, so the recorder is parented to
-            // this object.
-            GameObject source = FindObjectOfType (typeof (Player)) as GameObject ?? this.gameObject;
+            GameObject source = p.gameObject;
 
             PlayerRecorder recorder = recording.AddComponent<PlayerRecorder>();
 

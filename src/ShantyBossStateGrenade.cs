@@ -73,7 +73,7 @@ public class ShantyBossStateGrenade : GenericState<ShantyBoss>
 		}		
 		// Only one projectile can be in flight at a time; a new throw waits until it is inactive
 		// again.
-		if(UnityHelper.IsActive(unit.SmokeProjectile.gameObject)) 
+		if(UnityHelper.IsActive(unit.GrenadeProjectile.gameObject)) 
 		{
 			return;
 		}
@@ -101,7 +101,7 @@ public class ShantyBossStateGrenade : GenericState<ShantyBoss>
 		// 15 m or more.
 		float mod = Mathf.Lerp(0.1f, 2f, distance / MaxPlayerDistance);
 		// this adds a slight arc to our throw
-		unit.SmokeProjectile.modForce = new Vector3(0, mod, 0);
+		unit.GrenadeProjectile.modForce = new Vector3(0, mod, 0);
 		
 		float damage = unit.GrenadDamage;
 		damage *= BaseEnemy.GetNetworkMultiplier();

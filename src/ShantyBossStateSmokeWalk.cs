@@ -193,8 +193,7 @@ public class ShantyBossStateSmokeWalk : GenericState<ShantyBoss>
 		
 		// intersection of our path to player's position
 		Vector3 circlePoint = playerPos + ortho * radius;
-		// This is ortho * radius reflected through the origin, not through the player.
-		Vector3 circlePointInverse = playerPos - circlePoint;
+		Vector3 circlePointInverse = playerPos - ortho * radius;
 		
 		// check if position exists, else turn it 180 and try again....
 		NavMeshHit hit; //unused

@@ -568,6 +568,11 @@ public partial class UIManager : MonoBehaviour
 
 	private void Update()
 	{
+		// Once a frame (by the current manager while a loader's one lingers): the screens' key and
+		// gamepad navigation compares with the previous frame's state.
+		if (instance == this)
+			GUINavigator.UpdateActionState();
+
 		for (int i = streamers.Count - 1; i >= 0; --i)
 		{
 			streamers[i].texture.Update();

@@ -269,8 +269,7 @@ public abstract class UserGameSettings {
     }
 
     public static void DefaultMappingSettings() {
-        // Clears the stored mappings only; the in-memory list keeps its entries until it is loaded
-        // again.
+        controlMappings_internal.Clear();
         ControlLoader.Clear();
     }
 

@@ -30,6 +30,7 @@ public class WaveManager : MonoBehaviour
 	// Public class member variables
 	public float spawnMinWait = 3.5f;
 	public float spawnMaxWait = 4.5f;
+	private float spawnWaitScale = 1.0f;
     public float waveStartDelay = 5.0f;
 
 	public EventSender OnWaveCompletedNotifier;
@@ -221,10 +222,7 @@ public class WaveManager : MonoBehaviour
 	{
 		// Abs keeps a negative setting from blocking all spawning.
 		AllowedEnemys = Mathf.Abs(difficulty.maxZombiesAtOnce);
-		// This multiplies the inspector values on each Start; Restart calls Start again, so the
-		// delay keeps scaling.
-		spawnMinWait *= difficulty.foeSpawnDelayMultiplier;
-		spawnMaxWait *= difficulty.foeSpawnDelayMultiplier;
+		spawnWaitScale = difficulty.foeSpawnDelayMultiplier;
 	}
 
     private int GetPrefabIndex(GameObject type)
@@ -346,7 +344,7 @@ public class WaveManager : MonoBehaviour
         //while in "additive mode"
         while (this.spawnTimer <= 0.0f)
         {
-            this.spawnTimer += spawnMinWait + Random.value * (spawnMaxWait - spawnMinWait);
+            this.spawnTimer += (spawnMinWait + Random.value * (spawnMaxWait - spawnMinWait)) * spawnWaitScale;
         }
 
         GameObject obj = currentWave.GetNextEnemy();

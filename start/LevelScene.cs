@@ -2,14 +2,13 @@
 // or Root itself activates them) with CMain, the story, the cameras, the player, the waves and the
 // level's spawn points and path nodes; beside it "Enemys" with the pooled enemies (inactive until a
 // wave spawns them), "ForMultiplayer" and the services the level code finds. Art is plain placeholders.
-using System;
 using System.Collections.Generic;
 using Dead;
 using UnityEngine;
 
 public static class LevelScene
 {
-	public const int SpawnPointCount = 4, ZombiesPerGroup = 8;
+	private const int SpawnPointCount = 4, ZombiesPerGroup = 8, ShotLayer = 10;
 
 	public static GameObject Build(string level)
 	{
@@ -20,6 +19,7 @@ public static class LevelScene
 		gui.SetActive(true);
 		Services();
 		Loadout();
+		WeaponArt();
 
 		GameObject root = new GameObject("Root");
 		root.SetActive(false);
@@ -33,13 +33,17 @@ public static class LevelScene
 		GameObject world = Scenery.Make("Level", root);
 		GameObject spawns = Scenery.Make("SpawnPoints", world);
 		for (int i = 0; i < SpawnPointCount; i++)
-			Scenery.Make("SpawnPoint" + i, spawns, typeof(SpawnPoint)).transform.position = new Vector3(10 * Mathf.Cos(i * Mathf.PI / 2), 0, 10 + 10 * Mathf.Sin(i * Mathf.PI / 2));
+			Scenery.Make("SpawnPoint" + i, spawns, typeof(SpawnPoint)).transform.position = new Vector3(10 * Mathf.Cos(i * Mathf.PI / 2), 0, 10 * Mathf.Sin(i * Mathf.PI / 2));
 		for (int i = 0; i < SpawnPointCount; i++)
-			Scenery.Make("PathNode" + i, world).tag = "PathNode";
+		{
+			GameObject node = Scenery.Make("PathNode" + i, world);
+			node.tag = "PathNode";
+			node.transform.position = new Vector3(5 * Mathf.Cos(i * Mathf.PI / 2), 0, 5 * Mathf.Sin(i * Mathf.PI / 2));
+		}
 
-		Player player = Player(root);
+		Player player = MakePlayer(root);
 		Cameras(root, player);
-		root.GetComponent<Root>().Story = Story(root, player);
+		root.GetComponent<Root>().Story = Story(root, player, level);
 		Waves(root, enemies);
 		Screens(root, player);
 
@@ -59,8 +63,8 @@ public static class LevelScene
 		return (LevelOptionAsset)PlayerProfile.Levels[0];
 	}
 
-	// What the player had equipped in the menu; a player who never equipped anything gets the starter
-	// pistol and machete.
+	// The player's equipment as the equip screen leaves it; one who never equipped anything (a level
+	// started directly) gets the starter pack's pistol, machete, bandages and grenades.
 	private static void Loadout()
 	{
 		PlayerProgress.LoadSettings();
@@ -74,13 +78,33 @@ public static class LevelScene
 		loadout.Upgrades = SafeVariable.ToSafeArray(new int[0]);
 	}
 
+	// A weapon prefab holds its animated model as a child, which the weapon code moves and parents;
+	// the data gives the model as an object of its own.
+	private static void WeaponArt()
+	{
+		foreach (EquipOptionAsset option in PlayerProfile.Weapons)
+		{
+			WeaponPrefab weapon = ResourceLoader.Instance.Load(option.Hash) as WeaponPrefab;
+			if (weapon != null && weapon.weaponAnimations != null && weapon.weaponAnimations.transform.parent == null)
+				weapon.weaponAnimations.transform.parent = weapon.transform;
+		}
+	}
+
 	private static void Services()
 	{
 		if (!GameObject.Find("AudioManager"))
-			Scenery.Make("AudioManager", null, typeof(CAudioManager)).SetActive(true);
+		{
+			GameObject go = Scenery.Make("AudioManager", null, typeof(CAudioManager));
+			List<AudioPackage> packages = new List<AudioPackage>();
+			foreach (string name in new string[] { "PlayerDeath", "PlayerPain", "CriticalHitBodyYell", "CriticalHitHeadYell", "ZombieEngage", "ZombieMouns", "ZombieAttack", "ZombieDeath" })
+				packages.Add(new AudioPackage { Name = name, Clips = new AudioClip[] { new AudioClip { name = name } } });
+			go.GetComponent<CAudioManager>().Packages = packages.ToArray();
+			Scenery.Fill(go.GetComponent<CAudioManager>());
+			go.SetActive(true);
+		}
 	}
 
-	private static Player Player(GameObject root)
+	private static Player MakePlayer(GameObject root)
 	{
 		GameObject go = Scenery.Make("Player", root, typeof(CharacterController), typeof(NetworkView), typeof(PlayerHUD),
 			typeof(IngameMenu), typeof(OptionsMenu2), typeof(GameplayMenu), typeof(CHitMarking), typeof(Player));
@@ -116,16 +140,17 @@ public static class LevelScene
 		player.ScopeCamera = Scenery.Make("ScopeCamera", rig, typeof(Camera));
 	}
 
-	private static GameObject Story(GameObject root, Player player)
+	private static GameObject Story(GameObject root, Player player, string level)
 	{
 		GameObject go = Scenery.Make("Story", root, typeof(GuiStory));
 		GuiStory story = go.GetComponent<GuiStory>();
 		story.playerObject = player;
+		story.storyId = level;
 		story.slides = new StorySlide[] { new StorySlide { texture = "Story/Intro" } };
 		return go;
 	}
 
-	// One wave per difficulty step: zombies, then more zombies; the pool holds the zombies.
+	// Two waves of zombies from one pool.
 	private static void Waves(GameObject root, GameObject enemies)
 	{
 		GameObject go = Scenery.Make("WaveManager", root, typeof(NetworkView), typeof(WaveManager));
@@ -134,14 +159,13 @@ public static class LevelScene
 		zombies.SetActive(true);
 		GameObject prefab = Zombie();
 		prefab.SetActive(false);
+		// The pool: inactive copies, which the wave manager activates one by one.
 		for (int i = 0; i < ZombiesPerGroup; i++)
 		{
-			GameObject zombie = (GameObject)UnityEngine.Object.Instantiate(prefab);
-			zombie.SetActive(false);
-			zombie.transform.parent = zombies.transform;
+			((GameObject)Object.Instantiate(prefab)).transform.parent = zombies.transform;
 		}
 		manager.enemyPrefabs = new EnemyPrefabs[] { new EnemyPrefabs { type = zombies, prefab = prefab } };
-		manager.waves = new CWave[] { Wave(zombies, 6), Wave(zombies, 10) };
+		manager.waves = new CWave[] { Wave(zombies, 6), Wave(zombies, 8) };
 	}
 
 	private static CWave Wave(GameObject type, int count)
@@ -150,15 +174,17 @@ public static class LevelScene
 	}
 
 	// A zombie: its body, the components its code reads, and plain values.
-	public static GameObject Zombie()
+	private static GameObject Zombie()
 	{
 		GameObject prefab = EngineLoop.CreatePrefab("Zombie", typeof(Animation), typeof(CharacterController), typeof(NavMeshAgent),
 			typeof(AudioSource), typeof(NetworkView), typeof(CEnemy));
 		prefab.tag = "Enemy";
 		GameObject body = new GameObject("Enemy_Body", typeof(SkinnedMeshRenderer), typeof(SphereCollider));
 		body.transform.parent = prefab.transform;
+		body.layer = ShotLayer;
 		GameObject head = new GameObject("Enemy_Head", typeof(SphereCollider));
 		head.transform.parent = prefab.transform;
+		head.layer = ShotLayer;
 		GameObject blood = new GameObject("Blood", typeof(ParticleSystem));
 		blood.transform.parent = prefab.transform;
 		CEnemy enemy = prefab.GetComponent<CEnemy>();
@@ -187,7 +213,7 @@ public static class LevelScene
 
 	private static void Screens(GameObject root, Player player)
 	{
-		GenericPopup popup = Scenery.Make("GenericPopup", root, typeof(GenericPopup)).GetComponent<GenericPopup>();
+		Scenery.Make("GenericPopup", root, typeof(GenericPopup));
 		Scenery.Make("ItemSale", root, typeof(ItemSale));
 		SummaryScreen2 summary = Scenery.Make("SummaryScreen", root, typeof(BackgroundArea), typeof(SummaryScreen2)).GetComponent<SummaryScreen2>();
 		summary.backgroundAreaController = summary.GetComponent<BackgroundArea>();

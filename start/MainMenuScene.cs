@@ -1,6 +1,6 @@
 // The scene "MainMenu": what its scene file would hold. Services the menu code finds by name, type or
-// Instance; a camera with the UIManager; and "Root" (active, its children not yet: the Loader
-// activates them) with the hub and the screens it opens. Art is plain placeholders.
+// Instance; a camera with the UIManager; and "Root" (the object the Loader looks for) with the hub
+// and the screens it opens. Art is plain placeholders.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,6 +28,11 @@ public static class MainMenuScene
 		camera.SetActive(true);
 		foreach (GameObject service in services)
 			service.SetActive(true);
+
+		// The screens are active in the scene (the game also loads this scene without the Loader, on
+		// a language change); they wake from the last one back, the order the Loader walks them in.
+		for (int i = root.transform.childCount - 1; i >= 0; i--)
+			root.transform.GetChild(i).gameObject.SetActive(true);
 		return root;
 	}
 
@@ -59,16 +64,16 @@ public static class MainMenuScene
 		rewards.recurringReward = daily.ToArray();
 		rewards.lastDayRewards = new LevelReward[] { new LevelReward { reward = new Reward { license = rewards.gold, amount = 10 }, levelRequired = 1 } };
 		rewards.facebookSignupReward = Load<EquipOptionAsset>("Weapons/HuntingRifle");
-		rewards.facebookLikesRewards = rewards.gold;
-		rewards.facebookLikesRewardsNames = new string[] { "GOLD" };
+		rewards.facebookLikesRewards = Load<License>("Rewards/PistolDamageBoost");
+		rewards.facebookLikesRewardsNames = new string[] { "PISTOL DAMAGE BOOST" };
 
 		foreach (GameObject service in services)
 			Scenery.FillTree(service);
 		return services;
 	}
 
-	// The Loader activates Root's children from the last one back, so the hub comes last and the
-	// popup just before it; the other screens go back to the hub.
+	// Root's children wake from the last one back, so the hub comes last and the popups just before
+	// it; the other screens go back to the hub.
 	private static void Screens(GameObject root)
 	{
 		List<GuiScreen> toHub = new List<GuiScreen>();
@@ -80,9 +85,6 @@ public static class MainMenuScene
 		shop.backgroundArea = Scenery.Add<ItemsBackgroundArea>(shop.gameObject);
 		shop.statusBar = StatusBar(shop.gameObject, shop);
 
-		ItemSale sale = Screen<ItemSale>(root, "ItemSale", null);
-		sale.statusBar = StatusBar(sale.gameObject, shop);
-		Screen<RewardDialog>(root, "RewardDialog", null);
 
 		EquipScreen2 equip = Screen<EquipScreen2>(root, "EquipScreen", toHub);
 		equip.WeaponSlotLicense = Load<License>("Licenses/WeaponSlot");
@@ -136,13 +138,28 @@ public static class MainMenuScene
 		}
 		leaderboards.levels = tables.ToArray();
 
+		// Shown at every start: on the first one it offers the Facebook login over the hub, later it
+		// goes straight back to the hub (and lets the progress sync run).
 		FacebookScreen facebook = Screen<FacebookScreen>(root, "FacebookScreen", toHub);
+		facebook.StartState = GUIState.Active;
 
 		SettingsScreen settings = Screen<SettingsScreen>(root, "SettingsScreen", toHub);
 		settings.options = Scenery.Add<OptionsMenu2>(settings.gameObject);
-		settings.options.languages = new OptionsMenu2.LanguageOption[] { new OptionsMenu2.LanguageOption { ID = "English", description = MenuLocalizedID.Ok } };
+		List<OptionsMenu2.LanguageOption> languages = new List<OptionsMenu2.LanguageOption>();
+		foreach (string language in new string[] { "English", "Russian", "Turkish", "Italian", "German", "Spanish", "French", "Portuguese" })
+			languages.Add(new OptionsMenu2.LanguageOption { ID = language, description = (MenuLocalizedID)Enum.Parse(typeof(MenuLocalizedID), "Language_" + language) });
+		settings.options.languages = languages.ToArray();
 		settings.gameplay = Scenery.Add<GameplayMenu>(settings.gameObject);
+		settings.gameplay.QualityOptions = new GameplayMenu.GraphicsOption[]
+		{
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Reduced, Quality = 0 },
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Normal, Quality = 1 }
+		};
 		settings.controls = Scenery.Add<ControllerMenu>(settings.gameObject);
+		// Where the remap steps (15, in ControllerMenu.Remap's order) point on the pad picture.
+		settings.controls.iconPositions = new Vector2[15];
+		for (int i = 0; i < 15; i++)
+			settings.controls.iconPositions[i] = new Vector2((i + 0.5f) / 15f, 0.5f);
 		settings.music = root.GetComponent<AudioSource>();
 
 		CreditsScreen credits = Screen<CreditsScreen>(root, "CreditsScreen", toHub);
@@ -153,6 +170,9 @@ public static class MainMenuScene
 		FounderpackScreen founder = Screen<FounderpackScreen>(root, "FounderpackScreen", toHub);
 		founder.founderPack = Load<RealMoneyGoods>("Currencies/FounderPack");
 
+		ItemSale sale = Screen<ItemSale>(root, "ItemSale", null);
+		sale.statusBar = StatusBar(sale.gameObject, shop);
+		Screen<RewardDialog>(root, "RewardDialog", null);
 		Screen<GenericPopup>(root, "GenericPopup", null);
 
 		SlideMenu hub = Screen<SlideMenu>(root, "MainMenu", null);
@@ -188,7 +208,7 @@ public static class MainMenuScene
 		hub.menuSlides = slides;
 	}
 
-	// A screen on its own child of Root, inactive until the Loader activates it; added to toHub when
+	// A screen on its own child of Root, inactive until Build has set it up; added to toHub when
 	// its parent is the hub.
 	private static T Screen<T>(GameObject root, string name, List<GuiScreen> toHub) where T : GuiScreen
 	{

@@ -31,6 +31,11 @@ public static class Program
 		string address = "127.0.0.1:" + server.Port;
 		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
 		Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+		// The game's own internet check opens a public site: the proxy setting sends it to this machine.
+		GameServer.Internet internet = new GameServer.Internet();
+		internet.Start();
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + internet.Port);
+		Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1,localhost");
 		Console.WriteLine("[Start] data " + Application.persistentDataPath + ", server " + address);
 
 		EngineLoop.Scenes.AddRange(new string[] { "Loader", "MainMenu", "ExternalScene" });
@@ -51,6 +56,7 @@ public static class Program
 
 		Console.WriteLine("[Start] " + Time.frameCount + " frames, scene " + Application.loadedLevelName + (EngineLoop.QuitRequested ? ", quit" : string.Empty));
 		server.Dispose();
+		internet.Dispose();
 		return 0;
 	}
 

@@ -310,7 +310,7 @@ namespace Dead
 
 			if (licenseList.Length > 0 && chancePercentage > Random.value * 100.0f - float.Epsilon)
 			{
-				License license = licenseList[Random.Range(0, licenseList.Length-1)];
+				License license = licenseList[Random.Range(0, licenseList.Length)];
 
 				AddLicenseToInventory(license);
 

@@ -15,6 +15,16 @@ namespace Game.Tests
 	{
 		protected readonly string DataDir;
 
+		// The game's own internet check opens a public site: the proxy setting sends it to this machine.
+		static readonly GameServer.Internet internet = new GameServer.Internet();
+
+		static GameTest()
+		{
+			internet.Start();
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + internet.Port);
+			Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1,localhost");
+		}
+
 		protected GameTest()
 		{
 			DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));

@@ -74,12 +74,26 @@ namespace UnityEngine
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
 			Record(methodName, args);
-			return default(T);
+			return Answer<T>(methodName);
+		}
+
+		public T Call<T>(string methodName, params object[] args)
+		{
+			Record(methodName, args);
+			return Answer<T>(methodName);
 		}
 
 		public T GetStatic<T>(string fieldName)
 		{
 			Record(fieldName, null);
+			return Answer<T>(fieldName);
+		}
+
+		// Nothing runs: a Java object asked for is a new stand-in that keeps its calls, any other value is the default.
+		private T Answer<T>(string member)
+		{
+			if (typeof(T) == typeof(AndroidJavaObject))
+				return (T)(object)new AndroidJavaObject(className + "." + member);
 			return default(T);
 		}
 

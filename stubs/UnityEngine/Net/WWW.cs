@@ -100,6 +100,12 @@ namespace UnityEngine
 
 		void Begin(string url, WWWForm form)
 		{
+			// The game's packaged files (file:, jar:file:) are art that is not here: it comes back blank, no error.
+			if (url.StartsWith("file:") || url.StartsWith("jar:file:"))
+			{
+				done = true;
+				return;
+			}
 			string target = Resolve(url);
 			if (target == null)
 			{

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The main menu's settings, gamepad remapping, notifications, rate prompt, credits and quit, in
+	// the menu scene as the program loads it.
+	public class MenuJobsTests : GameTest
+	{
+		public MenuJobsTests()
+		{
+			Restart();
+		}
+
+		// A fresh process: the game's statics start over; the data folder stays.
+		static void Restart()
+		{
+			typeof(UserGameSettings).TypeInitializer.Invoke(null, null);
+			ProgressTests.Restart();
+		}
+
+		// The program's start (start/Program.cs) up to the main menu with Root's screens awake.
+		static void StartMenu()
+		{
+			EngineLoop.Scenes.AddRange(new string[] { "Loader", "MainMenu", "ExternalScene" });
+			EngineLoop.SceneLoading += Program.OnSceneLoading;
+			Application.LoadLevel("Loader");
+			EngineLoop.Run(60);
+		}
+
+		// Opens a screen as its hub slide does.
+		static T Open<T>(string name) where T : GuiScreen
+		{
+			T screen = GameObject.Find(name).GetComponent<T>();
+			screen.SetActive(true, true);
+			EngineLoop.Run(40);
+			return screen;
+		}
+
+		// A key (or gamepad button) pressed for a frame, then let go.
+		static void Press(KeyCode key)
+		{
+			Input.SetKey(key, true);
+			EngineLoop.Step();
+			Input.SetKey(key, false);
+			EngineLoop.Step();
+		}
+
+		// J13: options changed in both settings menus and saved are back after the program restarts.
+		[Fact]
+		public void SavedSettingsAreReadBackAfterRestart()
+		{
+			StartMenu();
+			SettingsScreen settings = Open<SettingsScreen>("SettingsScreen");
+			settings.options.SendInput(5); // invert Y
+			settings.options.SendInput(13); // save
+			settings.options.SendInput(14); // on to the gameplay menu
+			settings.gameplay.SendInput(3, -1); // music one step down
+			settings.gameplay.SendInput(7); // save
+
+			Restart();
+			UserGameSettings.LoadSettings();
+			Assert.True(UserGameSettings.invertY);
+			Assert.Equal(0.99f, UserGameSettings.activeMusicVolume);
+		}
+
+		// J14: a gamepad remapped control by control in the controller menu and saved is the pad's
+		// mapping after a restart.
+		[Fact]
+		public void RemappedGamepadIsSavedAndLoadedBack()
+		{
+			StartMenu();
+			Input.SetJoystickNames("Pad One");
+			SettingsScreen settings = Open<SettingsScreen>("SettingsScreen");
+			settings.options.SendInput(14); // on to the gameplay menu
+			settings.gameplay.SendInput(8); // on to the controller menu
+			settings.controls.SendInput(1); // remap: four sticks, then eleven buttons
+			foreach (string axis in new string[] { "X Axis", "Y Axis", "3rd Axis", "4th Axis" })
+			{
+				Input.SetAxis(axis, 1);
+				EngineLoop.Step();
+				Input.SetAxis(axis, 0);
+			}
+			// The pad's buttons, after Return and Escape (the menu's own keys).
+			MapButton[] buttons = (MapButton[])Enum.GetValues(typeof(MapButton));
+			for (int i = 2; i < 13; i++)
+				Press((KeyCode)buttons[i]);
+			settings.controls.SendInput(2); // save
+
+			Restart();
+			UserGameSettings.LoadSettings();
+			Input.SetJoystickNames("Pad One");
+			ControlMapping mapping = new GameObject("Controls").AddComponent<ControlMapping>();
+			EngineLoop.Step();
+			Assert.Equal(new KeyCode[] { (KeyCode)MapButton.Joy1_A }, mapping.keys.fire);
+			Assert.Equal("X Axis", Array.Find(mapping.activeController.data.analogInputs, analog => analog.target == AnalogInputs.Axis.MoveX).id);
+		}
+
+		// J26: the menu schedules its notices with the device; a notice whose time has passed pays its
+		// reward (here the menu's cash) at the next start, and only once.
+		[Fact]
+		public void NoticesAreScheduledAndAPastOnePaysOnce()
+		{
+			AndroidJavaObject.Calls.Clear();
+			Dictionary<string, object> reward = new Dictionary<string, object> { { "reward", 31 } };
+			ScheduledNotifications.save(new CCNotificationInfo[] { new CCNotificationInfo("", "Comeback", "", 3, DateTime.Now.AddDays(-1), reward) });
+			for (int run = 0; run < 2; run++)
+			{
+				Restart();
+				StartMenu();
+				PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.Items);
+			}
+			Assert.Equal(1, PlayerProgress.GetAcquired(31));
+			Assert.Contains(AndroidJavaObject.Calls, call => call.Contains("DelayedNotification.schedule(") && call.Contains("Comeback"));
+		}
+
+		// J27: the rate prompt shows after returns to the game on three separate days, not before (two
+		// returns on one day count once), and Rate opens the store page. A new day: the stored day of
+		// the last count is yesterday.
+		[Fact]
+		public void RatePromptShowsAfterReturnsOnThreeDays()
+		{
+			for (int day = 1; day <= 3; day++)
+			{
+				Restart();
+				PlayerPrefs.SetString("RATING_LAST_MODIFICATION", Unix.DateTimeToString(DateTime.UtcNow.AddDays(-1)));
+				StartMenu();
+				for (int i = 0; i < 2; i++)
+				{
+					EngineLoop.ApplicationPause(true);
+					EngineLoop.ApplicationPause(false);
+					EngineLoop.Step();
+				}
+				Assert.Equal(day == 3, GenericPopup.Instance.IsShown());
+			}
+			Press(KeyCode.Return); // Rate: the store page, and no more prompts
+			EngineLoop.Run(5);
+			Assert.StartsWith("market://details?id=", EngineLoop.LastOpenedUrl);
+			Assert.Equal(4, PlayerPrefs.GetInt("FOCUS_COUNT"));
+		}
+
+		// J28: the credits scroll until a tap goes back; Yes on the quit screen quits the program.
+		[Fact]
+		public void CreditsScrollAndQuitQuits()
+		{
+			StartMenu();
+			CreditsScreen credits = Open<CreditsScreen>("CreditsScreen");
+			float y = credits.creditsObject.transform.position.y;
+			EngineLoop.Run(30);
+			Assert.True(credits.creditsObject.transform.position.y > y);
+			foreach (TouchPhase phase in new TouchPhase[] { TouchPhase.Began, TouchPhase.Ended })
+			{
+				Input.SetTouches(new Touch { phase = phase });
+				EngineLoop.Step();
+			}
+			Input.SetTouches();
+			EngineLoop.Run(40);
+			Assert.Equal(GUIState.Disabled, credits.CurrentGUIState);
+
+			Open<QuitScreen>("QuitScreen");
+			Assert.False(EngineLoop.QuitRequested);
+			Press(KeyCode.RightArrow); // from No to Yes
+			Press(KeyCode.Return);
+			Assert.True(EngineLoop.QuitRequested);
+		}
+	}
+}

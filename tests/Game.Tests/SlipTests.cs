@@ -1,0 +1,121 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Rules the jobs rest on that plain slips had broken.
+	public class SlipTests : GameTest
+	{
+		// Sets these types' static state back to a fresh process's (arrays and readonly fields kept).
+		static void Fresh(params Type[] types)
+		{
+			foreach (Type type in types)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					object value = field.GetValue(null);
+					if (field.IsLiteral || field.IsInitOnly || value is Array)
+						continue;
+					if (value is IDictionary)
+						((IDictionary)value).Clear();
+					else
+						field.SetValue(null, field.FieldType == typeof(string) ? string.Empty : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+		}
+
+		static void Until(Func<bool> done)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 10000)
+			{
+				EngineLoop.Step();
+				Thread.Sleep(1);
+			}
+		}
+
+		// J29: a game saved at a wave end is continued after a restart on the difficulty it was played on.
+		[Fact]
+		public void ContinuedGameKeepsItsDifficultyAfterRestart()
+		{
+			GameSessionBackup.OnWave(LevelID.Cabin, DifficultyValue.Insane, 3, 70, new int[] { 12 }, new GameStatistics.Counters());
+			LocalFile.Save();
+
+			Fresh(typeof(GameSessionBackup), typeof(LocalFile));
+			Assert.True(GameSessionBackup.HasPreviousSession());
+			Assert.Equal(DifficultyValue.Insane, GameSessionBackup.GetDifficulty());
+		}
+
+		// J39: a kill's licence drop can give any licence of the list, the last one too.
+		[Fact]
+		public void LicenceDropCanGiveTheLastLicence()
+		{
+			ProgressTests.Restart();
+			LevelScene.Build("Cabin");
+			EngineLoop.Run(2);
+			License last = Resources.Load("Items/MedKit") as License;
+			Dead.Player.Instance.enemyDeathRewards[GlobalGameSettings.SkullCount - 1].items = new License[] { Resources.Load("Items/Bandage") as License, last };
+			for (int i = 0; i < 20; i++)
+				Dead.Player.Instance.CheckForLicenseDrop(100);
+			Assert.True(PlayerProgress.GetAcquired(last.Hash) > 0);
+		}
+
+		// J22: four weeks of dailies pay the month's reward once; the next daily starts a new week.
+		[Fact]
+		public void MonthlyRewardIsPaidOnce()
+		{
+			ProgressTests.Restart();
+			PlayerProgress.LoadSettings();
+			Scenery.Localization();
+			Fresh(typeof(MissionsContainer));
+			MissionsContainer missions = new GameObject("Missions").AddComponent<MissionsContainer>();
+			missions.dailyRewards = new License.SubLicense[0];
+			missions.monthlyRewards = new License[] { Resources.Load("Items/Bandage") as License, Resources.Load("Items/MedKit") as License };
+			for (int i = 0; i < 29; i++)
+				missions.CompleteMission();
+			Assert.Equal(1, PlayerProgress.GetAcquired(100));
+			Assert.Equal(0, PlayerProgress.GetAcquired(101));
+			Assert.Equal(0, missions.CompletedWeeks);
+		}
+
+		// J5: the player keeps the local achievements over another device's: the server then holds them
+		// under their own version, so an older copy no longer replaces them.
+		[Fact]
+		public void KeptLocalAchievementsStayAboveAnOlderCopy()
+		{
+			using (GameServer.Server server = new GameServer.Server())
+			{
+				server.Start(0);
+				string address = "127.0.0.1:" + server.Port;
+				Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+				Fresh(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress));
+				new GameObject("Zenlatec").AddComponent<Zenlatec>();
+				Until(() => Zenlatec.ZenlatecUser != null);
+				PlayerProgress.LoadSettings();
+				PlayerProgress.GrantAchievement(8);
+				PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.Achievements);
+				AchievementStatistics other = new AchievementStatistics();
+				other.BumpVersion();
+				MemoryStream blob = new MemoryStream();
+				other.Encode(new BinaryWriter(blob));
+				object reply = null;
+				Zenlatec.SubmitUserInfo("ACHIEVEMENTS", other.FileVersion, other.FileVersion, blob.ToArray(), r => reply = r, true);
+				Until(() => reply != null);
+
+				bool synched = false;
+				PlayerProgress.SynchUserData(true, () => synched = true);
+				Until(() => synched);
+				reply = null;
+				Zenlatec.SubmitUserInfo("ACHIEVEMENTS", PlayerProgress.Achievements.FileVersion - 60, 0, new byte[8], r => reply = r);
+				Until(() => reply != null);
+				Environment.SetEnvironmentVariable("GAME_HOST_MAP", null);
+				Fresh(typeof(Zenlatec), typeof(ZenvoVan.Config));
+				Assert.Equal(false, reply);
+			}
+		}
+	}
+}
