@@ -19,7 +19,7 @@ public class CSpawnManager{ //Spawn point manager
 	public void Initialize(){
 		
 		//Get all the spawn points
-		SpawnPoint[] spawns = System.Array.ConvertAll(Object.FindObjectsOfType(typeof(SpawnPoint)), spawn => (SpawnPoint)spawn);
+		SpawnPoint[] spawns = (SpawnPoint[])Object.FindObjectsOfType(typeof(SpawnPoint));
 		// With no spawn points both containers stay null, and getSpawnPoint then returns null.
 		if (spawns.Length == 0) return;
 		

@@ -13,10 +13,6 @@ public static class LevelScene
 	public static GameObject Build(string level)
 	{
 		Scenery.Localization();
-		GameObject gui = Scenery.Make("GUICamera", null, typeof(Camera), typeof(UIManager));
-		gui.GetComponent<UIManager>().Sheets = new UISheet[] { Resources.Load("UI/Sheet") as UISheet };
-		Scenery.Fill(gui.GetComponent<UIManager>());
-		gui.SetActive(true);
 		Services();
 		Loadout();
 		WeaponArt();
@@ -41,7 +37,12 @@ public static class LevelScene
 			node.transform.position = new Vector3(5 * Mathf.Cos(i * Mathf.PI / 2), 0, 5 * Mathf.Sin(i * Mathf.PI / 2));
 		}
 
+		// Scenery that low graphics quality leaves out.
+		GameObject detail = Scenery.Make("Detail", world, typeof(ParticleEmitter));
+		Scenery.Add<GraphicsQualityController>(world).controlledObjs = new GraphicsControlledObj[] { new GraphicsControlledObj { obj = detail, cullQuality = 2 } };
+
 		Player player = MakePlayer(root);
+		player.musicContainers = new AudioSource[] { Scenery.Make("Music", root, typeof(AudioSource)).GetComponent<AudioSource>() };
 		Cameras(root, player);
 		root.GetComponent<Root>().Story = Story(root, player, level);
 		Waves(root, enemies);
@@ -49,6 +50,12 @@ public static class LevelScene
 
 		foreach (GameObject go in new GameObject[] { root, enemies })
 			Scenery.FillTree(go);
+
+		// The HUD's camera; its UIManager loads the sheet with all placeholders before anything draws.
+		GameObject gui = Scenery.Make("GUICamera", null, typeof(Camera), typeof(UIManager));
+		gui.GetComponent<UIManager>().Sheets = new UISheet[] { Scenery.Sheet(true) };
+		Scenery.Fill(gui.GetComponent<UIManager>());
+		gui.SetActive(true);
 		enemies.SetActive(true);
 		root.SetActive(true);
 		return root;
@@ -117,6 +124,8 @@ public static class LevelScene
 		player.enemyDeathRewards = Rewards();
 		player.bossDeathRewards = Rewards();
 		player.SlowmotionCurve = new AnimationCurve(new Keyframe(0, 1));
+		// Damage markers: top, right, left, bottom.
+		go.GetComponent<CHitMarking>().HitMarkers = new UITexture[] { Scenery.Texture(), Scenery.Texture(), Scenery.Texture(), Scenery.Texture() };
 		return player;
 	}
 
@@ -196,6 +205,7 @@ public static class LevelScene
 		enemy.Score = 10;
 		enemy.Experience = 10;
 		enemy.FieldOfView = 60;
+		enemy.Order = eOrder.ROAM;
 		enemy.EyeHeight = 1.6f;
 		enemy.AttackDelay = 1;
 		enemy.AttackDelay2 = 1;
@@ -217,6 +227,9 @@ public static class LevelScene
 		Scenery.Make("ItemSale", root, typeof(ItemSale));
 		SummaryScreen2 summary = Scenery.Make("SummaryScreen", root, typeof(BackgroundArea), typeof(SummaryScreen2)).GetComponent<SummaryScreen2>();
 		summary.backgroundAreaController = summary.GetComponent<BackgroundArea>();
+		summary.leaderboard = Scenery.Make("InGameLeaderboard", root, typeof(BackgroundArea), typeof(InGameLeaderboard)).GetComponent<InGameLeaderboard>();
+		summary.leaderboard.backgroundAreaController = summary.leaderboard.GetComponent<BackgroundArea>();
+		summary.Gold = Resources.Load("Currencies/Gold") as License;
 		player.summaryScreen = summary;
 		TimedEventController timed = Scenery.Make("TimedEvent", root, typeof(TimedEventController)).GetComponent<TimedEventController>();
 		timed.player = player;

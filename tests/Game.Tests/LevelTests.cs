@@ -8,8 +8,8 @@ namespace Game.Tests
 	public class LevelTests : GameTest
 	{
 		// A level as the Loader starts it (its statics cleared, the scene built, Root starting the
-		// game) at this difficulty, with the default touch controls, the story played or already
-		// seen, and these weapons equipped (the pistol and the machete if none).
+		// game) as a new game at this difficulty, with the default touch controls, the story played
+		// or already seen, and these weapons equipped (the pistol and the machete if none).
 		private static Player Play(string level, DifficultyValue difficulty, bool story, params int[] weapons)
 		{
 			GlobalGameSettings.difficulty = DifficultyAsset.get(difficulty);
@@ -20,6 +20,8 @@ namespace Game.Tests
 			UserGameSettings.activeController = ControlType.TouchPad;
 			UserGameSettings.alwaysPlayStory = story;
 			PlayerPrefs.SetInt("PLAYCOUNT_" + level.ToUpper(), 1);
+			GameSessionBackup.Load();
+			GameSessionBackup.Clear();
 			CEnemy.ClearStaticReferences();
 			EngineLoop.Scenes.Add(level);
 			EngineLoop.SceneLoading += scene => LevelScene.Build(scene);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,20 +15,27 @@ namespace Game.Tests
 			Restart();
 		}
 
-		// A fresh process: the game's statics start over; the data folder stays.
+		public override void Dispose()
+		{
+			Restart();
+			base.Dispose();
+		}
+
+		// A fresh process: settings and progress unloaded, no scene to go to; the data folder stays.
 		static void Restart()
 		{
-			typeof(UserGameSettings).TypeInitializer.Invoke(null, null);
+			UserGameSettings.isLoaded = false;
+			typeof(Loader).GetField("levelToLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
 			ProgressTests.Restart();
 		}
 
-		// The program's start (start/Program.cs) up to the main menu with Root's screens awake.
+		// The program's start (start/Program.cs) until the Loader has handed over to the main menu.
 		static void StartMenu()
 		{
 			EngineLoop.Scenes.AddRange(new string[] { "Loader", "MainMenu", "ExternalScene" });
 			EngineLoop.SceneLoading += Program.OnSceneLoading;
 			Application.LoadLevel("Loader");
-			EngineLoop.Run(60);
+			EngineLoop.Run(90);
 		}
 
 		// Opens a screen as its hub slide does.

@@ -75,17 +75,19 @@ namespace Game.Tests
 		[Fact]
 		public void FacebookLoginTakesSignedInName()
 		{
-			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
 			FB.Logout();
 			ProgressTests.Restart();
 			PlayerProgress.LoadSettings();
 			StoreTests.Menu();
+			// The menu has signed in with Google Play, whose name the leaderboards take.
+			Assert.Equal("Player", Zenlatec.UserName);
 
+			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
 			StoreTests.Press(KeyCode.Return);
 			EngineLoop.Run(4);
 			Assert.True(FB.IsLoggedIn);
 			Assert.Equal("Tester", ZenlatecFB.userName);
-			// The game offers the Facebook name for the leaderboards.
+			// The game offers the other, Facebook name for the leaderboards.
 			Assert.True(GenericPopup.Instance.IsShown());
 		}
 	}

@@ -28,6 +28,14 @@ namespace Game.Tests
 				}
 		}
 
+		// What these tests leave behind would reach the next tests: a saved session, a login.
+		public override void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_HOST_MAP", null);
+			Fresh(typeof(GameSessionBackup), typeof(LocalFile), typeof(MissionsContainer), typeof(Zenlatec), typeof(ZenvoVan.Config));
+			base.Dispose();
+		}
+
 		static void Until(Func<bool> done)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
@@ -112,8 +120,6 @@ namespace Game.Tests
 				reply = null;
 				Zenlatec.SubmitUserInfo("ACHIEVEMENTS", PlayerProgress.Achievements.FileVersion - 60, 0, new byte[8], r => reply = r);
 				Until(() => reply != null);
-				Environment.SetEnvironmentVariable("GAME_HOST_MAP", null);
-				Fresh(typeof(Zenlatec), typeof(ZenvoVan.Config));
 				Assert.Equal(false, reply);
 			}
 		}

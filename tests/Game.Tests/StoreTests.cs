@@ -51,7 +51,7 @@ namespace Game.Tests
 		}
 
 		// A tap on an area given in the UI's units.
-		static void Tap(Rect area)
+		internal static void Tap(Rect area)
 		{
 			Vector2 position = area.center * (UnityEngine.Screen.width / (float)UIManager.Width);
 			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Began });

@@ -83,7 +83,11 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// An array of the type asked for, as the engine gives, so callers may cast it.
+			Array typed = Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++)
+				typed.SetValue(found[i], i);
+			return (Object[])typed;
 		}
 	}
 
