@@ -51,7 +51,7 @@ public static class MainMenuScene
 		Service(services, "RatePopup", typeof(RatePopup));
 		Service(services, "MissionsContainer", typeof(MissionsContainer));
 		Service(services, "Notifications", typeof(CCNotificationServices)).GetComponent<CCNotificationServices>().rewards =
-			new License[] { Load<License>("Currencies/Cash") };
+			new License[] { Load<License>("Licenses/CashGiveaway") };
 
 		RewardsHandling rewards = Service(services, "RewardsHandler", typeof(RewardsHandling), typeof(DailyRewardScreen)).GetComponent<RewardsHandling>();
 		rewards.cash = Load<License>("Currencies/Cash");

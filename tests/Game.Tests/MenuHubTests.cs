@@ -44,6 +44,7 @@ namespace Game.Tests
 				equip.backgroundArea.column1.Width = 300; equip.backgroundArea.column1.Height = 400;
 				equip.nameBackground.Width = 256; equip.nameBackground.Height = 32;
 				typeof(EquipScreen2).GetMethod("SetupGUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(equip, null);
+				typeof(EquipScreen2).GetMethod("SetTab", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(equip, new object[] { EquipSlotType.Weapon });
 			}
 			equip.SetActive(true, true);
 			EngineLoop.Run(40);

@@ -107,12 +107,12 @@ namespace Game.Tests
 		}
 
 		// J26: the menu schedules its notices with the device; a notice whose time has passed pays its
-		// reward (here the menu's cash) at the next start, and only once.
+		// reward (the comeback cash giveaway) at the next start, and only once.
 		[Fact]
 		public void NoticesAreScheduledAndAPastOnePaysOnce()
 		{
 			AndroidJavaObject.Calls.Clear();
-			Dictionary<string, object> reward = new Dictionary<string, object> { { "reward", 31 } };
+			Dictionary<string, object> reward = new Dictionary<string, object> { { "reward", 51 } };
 			ScheduledNotifications.save(new CCNotificationInfo[] { new CCNotificationInfo("", "Comeback", "", 3, DateTime.Now.AddDays(-1), reward) });
 			for (int run = 0; run < 2; run++)
 			{
@@ -120,7 +120,7 @@ namespace Game.Tests
 				StartMenu();
 				PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.Items);
 			}
-			Assert.Equal(1, PlayerProgress.GetAcquired(31));
+			Assert.Equal(1000, PlayerProgress.GetAcquired(31));
 			Assert.Contains(AndroidJavaObject.Calls, call => call.Contains("DelayedNotification.schedule(") && call.Contains("Comeback"));
 		}
 
