@@ -10,7 +10,7 @@ namespace Game.Tests
 		// A level as the Loader starts it (its statics cleared, the scene built, Root starting the
 		// game) as a new game at this difficulty, with the default touch controls, the story played
 		// or already seen, and these weapons equipped (the pistol and the machete if none).
-		private static Player Play(string level, DifficultyValue difficulty, bool story, params int[] weapons)
+		internal static Player Play(string level, DifficultyValue difficulty, bool story, params int[] weapons)
 		{
 			GlobalGameSettings.difficulty = DifficultyAsset.get(difficulty);
 			PlayerProgress.LoadSettings();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): CharacterController. No world to collide with: Move moves the transform
-// by the whole motion and touches nothing.
+// by the whole motion and touches nothing. To the Physics queries it is a sphere of half its height.
 namespace UnityEngine
 {
 	public class CharacterController : Collider
@@ -19,6 +19,12 @@ namespace UnityEngine
 			transform.position = transform.position + motion;
 			m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			return CollisionFlags.None;
+		}
+
+		internal override void Sphere(out Vector3 center, out float radius)
+		{
+			center = transform.position;
+			radius = height * 0.5f;
 		}
 	}
 }

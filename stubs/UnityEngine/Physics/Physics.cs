@@ -1,8 +1,15 @@
-// Stand-in for the Unity engine (UnityEngine): Physics queries. No physics world exists: nothing is ever hit.
+// Stand-in for the Unity engine (UnityEngine): Physics queries. Plain: they answer against the enabled colliders
+// on active scene objects, each taken as a sphere (Collider.Sphere), in the layers of the mask. Triggers count, as
+// with the engine's default settings; a ray that starts inside a collider does not hit it. Nothing moves or collides.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class Physics
 	{
+		// Unity's default mask: every layer but "Ignore Raycast" (2).
+		private const int DefaultRaycastLayers = ~(1 << 2);
+
 		public static Vector3 gravity
 		{
 			get { return new Vector3(0f, -9.81f, 0f); }
@@ -10,50 +17,85 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
-			return false;
+			return RaycastAll(new Ray(origin, direction), distance, layerMask).Length > 0;
 		}
 
 		public static bool Raycast(Ray ray, float distance, int layerMask)
 		{
-			return false;
+			return RaycastAll(ray, distance, layerMask).Length > 0;
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
+			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+			return hits.Length > 0;
 		}
 
+		// Nearest first.
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
-			return new RaycastHit[0];
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider collider in Colliders(layerMask))
+			{
+				Vector3 center;
+				float radius;
+				collider.Sphere(out center, out radius);
+				Vector3 offset = ray.origin - center;
+				float along = Vector3.Dot(offset, ray.direction);
+				float outside = offset.sqrMagnitude - radius * radius;
+				float square = along * along - outside;
+				if (outside <= 0f || square < 0f)
+					continue;
+				float t = -along - Mathf.Sqrt(square);
+				if (t < 0f || t > distance)
+					continue;
+				hits.Add(new RaycastHit { collider = collider, distance = t, point = ray.origin + ray.direction * t });
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits.ToArray();
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
 		{
-			return false;
+			RaycastHit hitInfo;
+			return Linecast(start, end, out hitInfo, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			return Raycast(new Ray(start, end - start), out hitInfo, Vector3.Distance(start, end), layerMask);
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
-			return new Collider[0];
+			List<Collider> found = new List<Collider>();
+			foreach (Collider collider in Colliders(layerMask))
+			{
+				Vector3 center;
+				float size;
+				collider.Sphere(out center, out size);
+				if (Vector3.Distance(center, position) <= radius + size)
+					found.Add(collider);
+			}
+			return found.ToArray();
 		}
 
-		// Nothing collides anyway, so there is nothing to keep.
+		// Nothing collides, so there is nothing to keep.
 		public static void IgnoreLayerCollision(int layer1, int layer2)
 		{
+		}
+
+		private static IEnumerable<Collider> Colliders(int layerMask)
+		{
+			foreach (Collider collider in (Collider[])Object.FindObjectsOfType(typeof(Collider)))
+				if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0)
+					yield return collider;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): RaycastHit, what a ray hit. Physics never hits, so these stay empty.
+// Stand-in for the Unity engine (UnityEngine): RaycastHit, what a ray hit.
 namespace UnityEngine
 {
 	public struct RaycastHit
