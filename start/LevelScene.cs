@@ -9,6 +9,8 @@ using UnityEngine;
 public static class LevelScene
 {
 	private const int SpawnPointCount = 4, ZombiesPerGroup = 8, ShotLayer = 10;
+	// The layers the game's masks name: the player (8) and the enemies (9) are left out of sight lines.
+	private const int PlayerLayer = 8, EnemyLayer = 9;
 
 	public static GameObject Build(string level)
 	{
@@ -46,7 +48,9 @@ public static class LevelScene
 		Cameras(root, player);
 		root.GetComponent<Root>().Story = Story(root, player, level);
 		Waves(root, enemies);
+		Boss(level, root, enemies);
 		Screens(root, player);
+		Scenery.Make("LevelUpPopup", root, typeof(LevelUpPopup));
 
 		foreach (GameObject go in new GameObject[] { root, enemies })
 			Scenery.FillTree(go);
@@ -116,6 +120,7 @@ public static class LevelScene
 		GameObject go = Scenery.Make("Player", root, typeof(CharacterController), typeof(NetworkView), typeof(PlayerHUD),
 			typeof(IngameMenu), typeof(OptionsMenu2), typeof(GameplayMenu), typeof(CHitMarking), typeof(Player));
 		go.tag = "Player";
+		go.layer = PlayerLayer;
 		Player player = go.GetComponent<Player>();
 		player.Collisions = go.GetComponent<CharacterController>();
 		IngameMenu menu = go.GetComponent<IngameMenu>();
@@ -188,6 +193,7 @@ public static class LevelScene
 		GameObject prefab = EngineLoop.CreatePrefab("Zombie", typeof(Animation), typeof(CharacterController), typeof(NavMeshAgent),
 			typeof(AudioSource), typeof(NetworkView), typeof(CEnemy));
 		prefab.tag = "Enemy";
+		prefab.layer = EnemyLayer;
 		GameObject body = new GameObject("Enemy_Body", typeof(SkinnedMeshRenderer), typeof(SphereCollider));
 		body.transform.parent = prefab.transform;
 		body.layer = ShotLayer;
@@ -234,5 +240,208 @@ public static class LevelScene
 		TimedEventController timed = Scenery.Make("TimedEvent", root, typeof(TimedEventController)).GetComponent<TimedEventController>();
 		timed.player = player;
 		player.timedEvent = timed;
+	}
+
+	// The level's boss, where the game's achievements place them: the larva king in the Cabin, the
+	// Russian and her dancers in the Club, the crocodile and its bats in the Sewers, the shanty boss,
+	// the rat in the Subway. One copy in its group under "Enemys", the pools of its helpers, and a
+	// last wave that brings it.
+	private static void Boss(string level, GameObject root, GameObject enemies)
+	{
+		WaveManager manager = root.transform.Find("WaveManager").GetComponent<WaveManager>();
+		GameObject prefab;
+		string group = "Boss";
+		switch (level)
+		{
+			case "Cabin":
+				prefab = LarvaKing(root, Pool("Larvas", enemies, Zombie(), 4, manager));
+				break;
+			case "Club":
+				Pool("BossAdds", enemies, Zombie(), 2, manager);
+				prefab = Russian();
+				break;
+			case "Sewers":
+				Pool("BatZombies", enemies, Zombie(), 2, manager);
+				prefab = Crock();
+				group = "Croco_Bosses";
+				break;
+			case "Shanty":
+				prefab = Shanty();
+				group = "Shanty_boss";
+				break;
+			case "Subway":
+				prefab = Rat();
+				break;
+			default:
+				return;
+		}
+		GameObject bosses = Pool(group, enemies, prefab, 1, manager);
+		List<CWave> waves = new List<CWave>(manager.waves);
+		waves.Add(new CWave { Count = 1, waveType = eWaveType.Boss, spawns = new Spawn[] { new Spawn { type = bosses, percentage = 100 } } });
+		manager.waves = waves.ToArray();
+	}
+
+	// A group under "Enemys" of count inactive copies of prefab, known to the wave manager.
+	private static GameObject Pool(string name, GameObject enemies, GameObject prefab, int count, WaveManager manager)
+	{
+		GameObject group = Scenery.Make(name, enemies);
+		group.SetActive(true);
+		prefab.SetActive(false);
+		for (int i = 0; i < count; i++)
+			((GameObject)Object.Instantiate(prefab)).transform.parent = group.transform;
+		List<EnemyPrefabs> prefabs = new List<EnemyPrefabs>(manager.enemyPrefabs);
+		prefabs.Add(new EnemyPrefabs { type = group, prefab = prefab });
+		manager.enemyPrefabs = prefabs.ToArray();
+		return group;
+	}
+
+	// A boss's body and head (hit by shots), its skin, blood and sound, its clips (a second each;
+	// Walk and Idle loop) and the components its code reads.
+	private static GameObject BossBody(string name, System.Type type, params string[] clips)
+	{
+		GameObject prefab = EngineLoop.CreatePrefab(name, typeof(Animation), typeof(CharacterController), typeof(NavMeshAgent),
+			typeof(AudioSource), typeof(NetworkView), type);
+		prefab.tag = "Enemy";
+		prefab.layer = EnemyLayer;
+		GameObject body = new GameObject("Body", typeof(SkinnedMeshRenderer), typeof(SphereCollider));
+		GameObject head = new GameObject("Head", typeof(SphereCollider));
+		body.transform.parent = head.transform.parent = prefab.transform;
+		body.layer = head.layer = ShotLayer;
+		new GameObject("Blood", typeof(ParticleSystem)).transform.parent = prefab.transform;
+		new GameObject("TimedEvent", typeof(Animation), typeof(AudioSource)).transform.parent = prefab.transform;
+		foreach (string clip in clips)
+			prefab.animation.AddClip(new AnimationClip { name = clip, length = 1 }, clip);
+		return prefab;
+	}
+
+	private static T Part<T>(GameObject prefab, string name) where T : Component
+	{
+		return prefab.transform.Find(name).GetComponent<T>();
+	}
+
+	private static GameObject Rat()
+	{
+		GameObject prefab = BossBody("BossRat", typeof(BossRat), "Attack", "Death", "Hit", "Roar");
+		BossRat rat = prefab.GetComponent<BossRat>();
+		rat.m_blood = Part<ParticleSystem>(prefab, "Blood");
+		rat.m_weapon = new WeaponStats { Range = 2, Damage = 10 };
+		rat.m_stats = new BossRat.Stats { maxHealth = 300, score = 100, xp = 100, reward = 50, walkSpeed = 2, minRoarDelay = 10, maxRoarDelay = 20 };
+		Scenery.Fill(rat);
+		return prefab;
+	}
+
+	private static GameObject Crock()
+	{
+		GameObject prefab = BossBody("Crock", typeof(Crock), "Attack", "Death", "Hit", "Charge");
+		Crock crock = prefab.GetComponent<Crock>();
+		crock.MaxHealth = 300;
+		crock.Score = 100;
+		crock.Experience = 100;
+		crock.CashReward = 50;
+		crock.SpeedWalk = 2;
+		crock.Weapon = new WeaponStats { Range = 2, Damage = 10 };
+		crock.ChargeAnim = prefab.animation.GetClip("Charge");
+		crock.Blood = Part<ParticleSystem>(prefab, "Blood");
+		crock.Skin = prefab.transform.Find("Body").gameObject;
+		crock.TimedEventAnimation = Part<Animation>(prefab, "TimedEvent");
+		crock.QuickTimeBGMusic = Part<AudioSource>(prefab, "TimedEvent");
+		Scenery.Fill(crock);
+		return prefab;
+	}
+
+	private static GameObject Shanty()
+	{
+		GameObject prefab = BossBody("ShantyBoss", typeof(ShantyBoss), "Fire_prepare", "Fire", "Melee", "Throw", "Reload", "Death", "Hit");
+		ShantyBoss boss = prefab.GetComponent<ShantyBoss>();
+		boss.MaxHealth = 300;
+		boss.Score = 100;
+		boss.Experience = 100;
+		boss.CashReward = 50;
+		boss.MeleeDamage = 10;
+		boss.Weapon = new WeaponStats { Range = 8, Damage = 5, FirerateDelay = 200 };
+		boss.FireMask = 1 << PlayerLayer;
+		boss.MeleeAnimation = prefab.animation.GetClip("Melee");
+		boss.ThrowAnimation = prefab.animation.GetClip("Throw");
+		boss.ReloadAnimation = prefab.animation.GetClip("Reload");
+		boss.Blood = Part<ParticleSystem>(prefab, "Blood");
+		boss.Skin = prefab.transform.Find("Body").gameObject;
+		boss.FirePath = Projectile(prefab, "FirePath").AddComponent<LineRenderer>();
+		boss.GrenadeProjectile = Projectile(prefab, "Grenade").AddComponent<WeaponProjectile>();
+		boss.SmokeProjectile = Projectile(prefab, "Smoke").AddComponent<WeaponProjectile>();
+		Scenery.Fill(boss);
+		return prefab;
+	}
+
+	// A thrown or spat object the boss carries until it lets it go.
+	private static GameObject Projectile(GameObject prefab, string name)
+	{
+		GameObject go = new GameObject(name, typeof(Rigidbody), typeof(SphereCollider), typeof(NetworkView));
+		go.transform.parent = prefab.transform;
+		return go;
+	}
+
+	// The larva king hides under the ground (a sphere below the cabin, its top the floor) until the
+	// player cannot see it; it comes up in front of the player. Its larvas come from their own spawn
+	// point.
+	private static GameObject LarvaKing(GameObject root, GameObject larvas)
+	{
+		GameObject ground = Scenery.Make("Ground", root.transform.Find("Level").gameObject, typeof(SphereCollider));
+		ground.GetComponent<SphereCollider>().radius = 1000;
+		ground.transform.position = new Vector3(0, -1000, 0);
+		GameObject spawn = Scenery.Make("Larvas", root.transform.Find("Level/SpawnPoints").gameObject, typeof(SpawnPoint));
+		spawn.GetComponent<SpawnPoint>().categorySpecific = larvas;
+		GameObject prefab = BossBody("LarvaKing", typeof(LarvaKing), "Attack", "Attack2", "Death", "Hit");
+		prefab.transform.position = new Vector3(0, 0, 8);
+		prefab.transform.rotation = Quaternion.Euler(0, 180, 0);
+		LarvaKing king = prefab.GetComponent<LarvaKing>();
+		king.MaxHealth = 300;
+		king.Score = 100;
+		king.Experience = 100;
+		king.CashReward = 50;
+		king.Weapon = new WeaponStats { Damage = 10 };
+		king.Blood = Part<ParticleSystem>(prefab, "Blood");
+		king.SpitProjectile = Projectile(prefab, "Spit").AddComponent<WeaponProjectile>();
+		king.larvaSpawn = spawn.GetComponent<SpawnPoint>();
+		Scenery.Fill(king);
+		return prefab;
+	}
+
+	// The Russian comes out of her smoke near the player, winds up and charges; hidden, she sends
+	// her dancers.
+	private static GameObject Russian()
+	{
+		GameObject prefab = BossBody("Russian", typeof(Russian), "Appear", "Hide", "Death", "Hit", "Attack", "Prepare", "Charge", "ChargeAttack", "Recover");
+		Russian boss = prefab.GetComponent<Russian>();
+		boss.MaxHealth = 300;
+		boss.Score = 100;
+		boss.Experience = 100;
+		boss.CashReward = 50;
+		boss.ChargeSpeed = 6;
+		boss.ChargeLoadTime = 1;
+		boss.DamageToInterupt = 100;
+		boss.Weapon = new WeaponStats { Range = 2, Damage = 10 };
+		Animation clips = prefab.animation;
+		boss.IdleAnim = clips["Idle"].clip;
+		boss.WalkAnim = clips["Walk"].clip;
+		boss.AppearAnim = clips.GetClip("Appear");
+		boss.HideAnim = clips.GetClip("Hide");
+		boss.DeathAnim = clips.GetClip("Death");
+		boss.HitAnim = clips.GetClip("Hit");
+		boss.AttackAnim = clips.GetClip("Attack");
+		boss.PrepareChargeAnim = clips.GetClip("Prepare");
+		boss.ChargeAnim = clips.GetClip("Charge");
+		boss.ChargeAttackAnim = clips.GetClip("ChargeAttack");
+		boss.RecoverAnim = clips.GetClip("Recover");
+		boss.AnimList = clips;
+		boss.Collisions = prefab.GetComponent<CharacterController>();
+		boss.NavAgent = prefab.GetComponent<NavMeshAgent>();
+		boss.Blood = Part<ParticleSystem>(prefab, "Blood");
+		boss.Skin = prefab.transform.Find("Body").gameObject;
+		boss.TimedEventAnimation = Part<Animation>(prefab, "TimedEvent");
+		boss.SlowMotion = Part<AudioSource>(prefab, "TimedEvent");
+		boss.SmokeScreen = new GameObject("SmokeScreen");
+		boss.SmokeScreen.transform.parent = prefab.transform;
+		Scenery.Fill(boss);
+		return prefab;
 	}
 }

@@ -178,7 +178,8 @@ public static class MainMenuScene
 		SlideMenu hub = Screen<SlideMenu>(root, "MainMenu", null);
 		hub.StartState = GUIState.AnimateIn;
 		hub.SlideIn = 1;
-		Scenery.Add<UIItemSlider>(hub.gameObject);
+		// The hub opens on Solo: the Continue slide is hidden while no game is saved.
+		Scenery.Add<UIItemSlider>(hub.gameObject).StartSlide = SoloSlide;
 		foreach (GuiScreen screen in toHub)
 			screen.parent = hub;
 

@@ -24,14 +24,14 @@ namespace Game.Tests
 			GameSessionBackup.Clear();
 			CEnemy.ClearStaticReferences();
 			EngineLoop.Scenes.Add(level);
-			EngineLoop.SceneLoading += scene => LevelScene.Build(scene);
+			EngineLoop.SceneLoading += Program.OnSceneLoading;
 			Application.LoadLevel(level);
 			EngineLoop.Run(10);
 			return Player.Instance;
 		}
 
 		// On loaded progress; the level-up this may raise is told in the localized texts.
-		private static void SetPlayerLevel(int level)
+		internal static void SetPlayerLevel(int level)
 		{
 			PlayerProgress.LoadSettings();
 			Scenery.Localization();

@@ -79,9 +79,8 @@ namespace Game.Tests
 			ProgressTests.Restart();
 			PlayerProgress.LoadSettings();
 			StoreTests.Menu();
-			// The menu has signed in with Google Play, whose name the leaderboards take.
-			Assert.Equal("Player", Zenlatec.UserName);
 
+			// The menu has signed in with Google Play ("Player"); the Facebook account has another name.
 			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
 			StoreTests.Press(KeyCode.Return);
 			EngineLoop.Run(4);

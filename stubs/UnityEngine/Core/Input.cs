@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): input. Plain: nothing is read from devices; the start or a
 // test sets keys, mouse, axes and touches through the Set* methods. "Down" and "Up" are the change since
-// the last frame.
+// the last frame. As on a device, the first touch also moves the mouse and holds its button 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -48,6 +48,7 @@ namespace UnityEngine
 		private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		private static Touch[] touchList = new Touch[0];
 		private static string[] joystickNames = new string[0];
+		private static bool touchHoldsMouse;
 
 		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount { get { return touchList.Length; } }
@@ -100,7 +101,21 @@ namespace UnityEngine
 
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
-		public static void SetTouches(params Touch[] touches) { touchList = (Touch[])touches.Clone(); }
+		public static void SetTouches(params Touch[] touches)
+		{
+			touchList = (Touch[])touches.Clone();
+			if (touches.Length > 0)
+			{
+				mousePosition = touches[0].position;
+				mouse[0] = touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
+				touchHoldsMouse = true;
+			}
+			else if (touchHoldsMouse)
+			{
+				mouse[0] = false;
+				touchHoldsMouse = false;
+			}
+		}
 
 		public static void SetJoystickNames(params string[] names) { joystickNames = (string[])names.Clone(); }
 
@@ -122,6 +137,7 @@ namespace UnityEngine
 			touchList = new Touch[0];
 			joystickNames = new string[0];
 			mousePosition = Vector3.zero;
+			touchHoldsMouse = false;
 		}
 	}
 }
