@@ -311,8 +311,9 @@ public class GuiScreen : MonoBehaviour
 	protected virtual void UpdateAnimation()
 	{
 		// The fade lasts 1/AnimationSpeed seconds, which is 1 s at speed 1.0.
+		// Real time, so a dialog shown over the paused game (time scale 0) still comes up.
 		float factor = guiState == GUIState.AnimateIn ? 1.0f : -1.0f;
-		animationValue += Time.deltaTime * AnimationSpeed * factor;
+		animationValue += Time.unscaledDeltaTime * AnimationSpeed * factor;
 		
 		// Crossing either end snaps to the final state, and SetActive resets animationValue to the
 		// exact bound.

@@ -126,6 +126,9 @@ public static class LevelScene
 		IngameMenu menu = go.GetComponent<IngameMenu>();
 		menu.options = go.GetComponent<OptionsMenu2>();
 		menu.gameplay = go.GetComponent<GameplayMenu>();
+		// The pause menu's options offer the game's languages, as the settings screen does.
+		menu.options.languages = System.Array.ConvertAll(new string[] { "English", "Russian", "Turkish", "Italian", "German", "Spanish", "French", "Portuguese" },
+			language => new OptionsMenu2.LanguageOption { ID = language, description = (MenuLocalizedID)System.Enum.Parse(typeof(MenuLocalizedID), "Language_" + language) });
 		player.enemyDeathRewards = Rewards();
 		player.bossDeathRewards = Rewards();
 		player.SlowmotionCurve = new AnimationCurve(new Keyframe(0, 1));
@@ -200,6 +203,8 @@ public static class LevelScene
 		GameObject head = new GameObject("Enemy_Head", typeof(SphereCollider));
 		head.transform.parent = prefab.transform;
 		head.layer = ShotLayer;
+		// The parts that are hit are enemies too (revives and items look for the tag on what they touch).
+		body.tag = head.tag = "Enemy";
 		GameObject blood = new GameObject("Blood", typeof(ParticleSystem));
 		blood.transform.parent = prefab.transform;
 		CEnemy enemy = prefab.GetComponent<CEnemy>();
@@ -230,12 +235,15 @@ public static class LevelScene
 	private static void Screens(GameObject root, Player player)
 	{
 		Scenery.Make("GenericPopup", root, typeof(GenericPopup));
-		Scenery.Make("ItemSale", root, typeof(ItemSale));
+		// The revive offer, with the status bar it draws (no shop to link to in a level).
+		ItemSale sale = Scenery.Make("ItemSale", root, typeof(ItemSale), typeof(StatusBar)).GetComponent<ItemSale>();
+		sale.statusBar = sale.GetComponent<StatusBar>();
 		SummaryScreen2 summary = Scenery.Make("SummaryScreen", root, typeof(BackgroundArea), typeof(SummaryScreen2)).GetComponent<SummaryScreen2>();
 		summary.backgroundAreaController = summary.GetComponent<BackgroundArea>();
 		summary.leaderboard = Scenery.Make("InGameLeaderboard", root, typeof(BackgroundArea), typeof(InGameLeaderboard)).GetComponent<InGameLeaderboard>();
 		summary.leaderboard.backgroundAreaController = summary.leaderboard.GetComponent<BackgroundArea>();
-		summary.Gold = Resources.Load("Currencies/Gold") as License;
+		// The session's earnings are the coins (the licence named Cash), as the Store's Gold.
+		summary.Gold = Resources.Load("Currencies/Cash") as License;
 		player.summaryScreen = summary;
 		TimedEventController timed = Scenery.Make("TimedEvent", root, typeof(TimedEventController)).GetComponent<TimedEventController>();
 		timed.player = player;
@@ -295,8 +303,8 @@ public static class LevelScene
 		return group;
 	}
 
-	// A boss's body and head (hit by shots), its skin, blood and sound, its clips (a second each;
-	// Walk and Idle loop) and the components its code reads.
+	// A boss's body and head (hit by shots), its skin, blood, the model and sound of its grab, its
+	// clips (a second each; Walk and Idle loop) and the components its code reads.
 	private static GameObject BossBody(string name, System.Type type, params string[] clips)
 	{
 		GameObject prefab = EngineLoop.CreatePrefab(name, typeof(Animation), typeof(CharacterController), typeof(NavMeshAgent),
