@@ -10,7 +10,7 @@ namespace Game.Tests
 	{
 		public AchievementTests()
 		{
-			ProgressTests.Restart();
+			Restart();
 			PlayerProgress.LoadSettings();
 		}
 
@@ -39,7 +39,7 @@ namespace Game.Tests
 			// A player owns something after a level (an empty licence list fails to save).
 			PlayerProgress.AddConsumable(40, 1);
 			PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.All);
-			ProgressTests.Restart();
+			Restart();
 			Assert.True(PlayerProgress.LoadSettings());
 			Assert.True(PlayerProgress.IsAchieved(10));
 			Assert.NotEqual(PlayerProgress.Achievements.SynchVersion, PlayerProgress.Achievements.FileVersion);

@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -34,9 +38,56 @@ namespace Game.Tests
 
 		public virtual void Dispose()
 		{
+			GUINavigator.ResetHighlightDetection();
+			Environment.SetEnvironmentVariable("GAME_HOST_MAP", null);
+			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", null);
 			EngineLoop.Reset();
 			if (Directory.Exists(DataDir))
 				Directory.Delete(DataDir, true);
+		}
+
+		// A new start of the program on the same data folder: the engine, the settings and progress the
+		// game loaded, and the scene it was to go to start over.
+		internal static void Restart()
+		{
+			typeof(PlayerProgress).GetField("isLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+			GameStatistics.Total = new GameStatistics.Counters();
+			UserGameSettings.isLoaded = false;
+			typeof(Loader).GetField("levelToLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
+			typeof(ExternalScene).GetMethod("Reset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			GUINavigator.ResetHighlightDetection();
+			EngineLoop.Reset();
+		}
+
+		// These classes' static state as a new process has it: numbers and flags zero, texts empty, lists
+		// emptied, objects and listeners dropped (arrays and readonly fields kept).
+		internal static void Clear(params Type[] types)
+		{
+			foreach (Type type in types)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					object value = field.GetValue(null);
+					if (field.IsLiteral || field.IsInitOnly || value is Array)
+						continue;
+					if (value is IList)
+						((IList)value).Clear();
+					else if (value is IDictionary)
+						((IDictionary)value).Clear();
+					else
+						field.SetValue(null, field.FieldType == typeof(string) ? string.Empty : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+		}
+
+		// Steps frames until done holds (a server answers on other threads).
+		internal static void Until(Func<bool> done)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
+				EngineLoop.Step();
+				Thread.Sleep(1);
+			}
 		}
 	}
 }

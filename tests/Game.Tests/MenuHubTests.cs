@@ -1,63 +1,209 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+	// The main menu's hub and the screens it opens, in the menu scene as the program loads it.
 	public class MenuHubTests : GameTest
 	{
-		readonly ITestOutputHelper output;
-		public MenuHubTests(ITestOutputHelper output) { this.output = output; }
+		readonly List<string> seen = new List<string>();
 
-		static object F(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o); }
-
-		void Show(EquipScreen2 equip, string tag)
+		public MenuHubTests()
 		{
-			output.WriteLine(tag + " lvl " + PlayerProgress.GetWeaponUpgradeLevel(40) + " cash " + PlayerProgress.GetAcquired(Store.Instance.Gold.Hash) + " parts " + PlayerProgress.GetAcquired(90) + " mode " + equip.UpgradeMode + " popup " + GenericPopup.Instance.IsShown() + " avail " + F(equip, "availableUpgradeRect") + " c2 " + equip.backgroundArea.GetColumn2Area() + " btn " + F(equip, "UpgradeButtonArea"));
+			Restart();
 		}
 
-		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void Explore(bool fix)
+		// The menu as a returning player sees it (no Facebook offer), the hub in.
+		static SlideMenu Hub()
 		{
-			ProgressTests.Restart();
 			PlayerProgress.LoadSettings();
 			PlayerPrefsUtility.SetBoolValue("FB_LOGIN_SKIPPING", true);
+			StoreTests.Menu();
+			EngineLoop.Run(40);
+			return GameObject.Find("MainMenu").GetComponent<SlideMenu>();
+		}
+
+		// A player with the starter pack (pistol equipped), saved.
+		static void Starter()
+		{
+			PlayerProgress.LoadSettings();
 			PlayerProgress.AddConsumableRecursive(Resources.Load("Licenses/StarterPack") as License, 1);
-			License parts = Resources.Load("Materials/WeaponParts") as License;
-			output.WriteLine("parts hash " + parts.Hash);
-			PlayerProgress.AddConsumable(parts.Hash, 2);
 			PlayerProgress.Loadout.Weapons = new int[] { 40 }.ToSafeArray();
 			PlayerProgress.Loadout.Character.Value = 10;
 			PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.All);
-			GameObject root = StoreTests.Menu();
-			GameObject.Find("MainMenu").GetComponent<SlideMenu>().SetActive(false, false);
-			EquipScreen2 equip = root.GetComponentsInChildren<EquipScreen2>(true)[0];
-			if (fix)
+		}
+
+		static void Keys(params KeyCode[] keys)
+		{
+			foreach (KeyCode key in keys)
 			{
-				equip.backgroundArea.background.Width = 896; equip.backgroundArea.background.Height = 591;
-				equip.backgroundArea.column1.Width = 300; equip.backgroundArea.column1.Height = 400;
-				equip.nameBackground.Width = 256; equip.nameBackground.Height = 32;
-				typeof(EquipScreen2).GetMethod("SetupGUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(equip, null);
-				typeof(EquipScreen2).GetMethod("SetTab", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(equip, new object[] { EquipSlotType.Weapon });
+				StoreTests.Press(key);
+				EngineLoop.Run(10);
 			}
-			equip.SetActive(true, true);
+		}
+
+		// A tap on a screen that reads the mouse position where it was tapped.
+		static void TapScreen(Rect area)
+		{
+			Input.SetMousePosition(area.center * (Screen.width / (float)UIManager.Width));
+			StoreTests.Tap(area);
+		}
+
+		static void TapPopup(int button)
+		{
+			GenericPopup popup = GenericPopup.Instance;
+			Vector3 position = ((Vector3[])typeof(GenericPopup).GetField("buttonPositions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popup))[button];
+			StoreTests.Tap(new Rect(position.x, position.y, popup.button.Width, popup.button.Height));
+		}
+
+		// The scenes as the program builds them, each load noted (and whether the loading screen was up).
+		void LoadScenes(params string[] names)
+		{
+			EngineLoop.Scenes.AddRange(names);
+			EngineLoop.SceneLoading += scene => seen.Add(scene + (GameObject.Find("Loader") ? " under loading" : ""));
+			EngineLoop.SceneLoading += Program.OnSceneLoading;
+		}
+
+		// J1: the Loader loads the settings (a saved low quality halves the resolution), loads the menu
+		// under its loading screen, brings the hub up and goes.
+		[Fact]
+		public void StartLoadsMenuThroughLoader()
+		{
+			PlayerPrefs.SetInt("SETTINGS_QUALITY", 0);
+			PlayerPrefsUtility.SetBoolValue("FB_LOGIN_SKIPPING", true);
+			LoadScenes("Loader", "MainMenu");
+			Application.LoadLevel("Loader");
+			EngineLoop.Run(150);
+			Assert.Equal(new[] { "Loader", "MainMenu under loading" }, seen);
+			Assert.Equal(640, Screen.width);
+			Assert.Equal(GUIState.Active, GameObject.Find("MainMenu").GetComponent<SlideMenu>().CurrentGUIState);
+			Assert.Null(GameObject.Find("Loader"));
+		}
+
+		// J2: Return opens Solo's level list, LeftShift goes back to the hub, two slides on Return opens Equip.
+		[Fact]
+		public void HubSlidesOpenScreensAndBackReturns()
+		{
+			SlideMenu hub = Hub();
+			LevelScreen levels = UnityEngine.Object.FindObjectOfType<LevelScreen>();
+			Keys(KeyCode.Return);
+			EngineLoop.Run(30);
+			Assert.Equal(GUIState.Active, levels.CurrentGUIState);
+			Assert.Equal(GUIState.Disabled, hub.CurrentGUIState);
+			Keys(KeyCode.LeftShift);
+			EngineLoop.Run(30);
+			Assert.Equal(GUIState.Disabled, levels.CurrentGUIState);
+			Assert.Equal(GUIState.Active, hub.CurrentGUIState);
+			Keys(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+			EngineLoop.Run(30);
+			Assert.Equal(GUIState.Active, UnityEngine.Object.FindObjectOfType<EquipScreen2>().CurrentGUIState);
+		}
+
+		// J6: a bought level (Club) and a difficulty are chosen and Start tapped: the Loader loads the level
+		// on that difficulty and goes.
+		[Fact]
+		public void ChosenLevelStartsOnChosenDifficulty()
+		{
+			PlayerProgress.LoadSettings();
+			PlayerProgress.SetAcquired(2);
+			Hub().SetActive(false, false);
+			LoadScenes("Loader", "MainMenu", "Club");
+			UnityEngine.Object.FindObjectOfType<SoloScreen>().SetActive(true, true, null);
 			EngineLoop.Run(40);
-			Show(equip, "open");
-			StoreTests.Tap((Rect)F(equip, "UpgradeButtonArea"));
+			LevelScreen levels = UnityEngine.Object.FindObjectOfType<LevelScreen>();
+			Keys(KeyCode.RightArrow);
+			TapScreen(levels.difficultySlides.slides[0].rect);
+			TapScreen(levels.difficultySlides.startButtonRect);
+			EngineLoop.Run(120);
+			Assert.Equal(new[] { "Loader", "Club under loading" }, seen);
+			Assert.Same(PlayerProfile.Difficulties[0], GlobalGameSettings.difficulty);
+			Assert.Null(GameObject.Find("Loader"));
+		}
+
+		// J11: by keys, the machete into the second weapon slot, a bandage into the first item slot and the
+		// other character; Escape saves the loadout.
+		[Fact]
+		public void EquippedLoadoutIsSavedOnBack()
+		{
+			Starter();
+			PlayerProgress.SetAcquired(11);
+			Hub().SetActive(false, false);
+			EquipScreen2 equip = UnityEngine.Object.FindObjectOfType<EquipScreen2>();
+			equip.SetActive(true, true, null);
+			EngineLoop.Run(40);
+			Keys(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
+			Keys(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+			Keys(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.RightArrow);
+			Keys(KeyCode.Escape);
+			Restart();
+			PlayerProgress.LoadSettings();
+			Assert.Equal(new[] { 40, 41 }, PlayerProgress.Loadout.Weapons.ToStandardArray());
+			Assert.Equal(new[] { 100 }, PlayerProgress.Loadout.Items.ToStandardArray());
+			Assert.Equal(11, PlayerProgress.Loadout.Character.Value);
+		}
+
+		// J12: the upgrade button opens the pistol's upgrades; its next upgrade, confirmed, takes the
+		// price (500 cash, one weapon part) and raises the level, saved.
+		[Fact]
+		public void WeaponUpgradeTakesPriceAndRaisesLevel()
+		{
+			Starter();
+			PlayerProgress.AddConsumable(90, 2);
+			Hub().SetActive(false, false);
+			EquipScreen2 equip = UnityEngine.Object.FindObjectOfType<EquipScreen2>();
+			equip.SetActive(true, true, null);
+			EngineLoop.Run(40);
+			StoreTests.Tap((Rect)typeof(EquipScreen2).GetField("UpgradeButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(equip));
+			Assert.True(equip.UpgradeMode);
+			// The upgrade's own area has no width with the placeholder art: its click handler instead.
+			typeof(EquipScreen2).GetMethod("OnUpgradeClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(equip, null);
 			EngineLoop.Run(5);
-			Show(equip, "upgrade tap");
-			StoreTests.Tap((Rect)F(equip, "availableUpgradeRect"));
+			Keys(KeyCode.Return);
+			Restart();
+			PlayerProgress.LoadSettings();
+			Assert.Equal(1, PlayerProgress.GetWeaponUpgradeLevel(40));
+			Assert.Equal(500, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));
+			Assert.Equal(1, PlayerProgress.GetAcquired(90));
+		}
+
+		// J23: the hub's Facebook slide offers the login; Return logs in and pays the likes reward, and Yes
+		// (tapped: a Return on the last popup also reaches the hub) takes the Facebook name for the
+		// leaderboards. The slide again logs out and the reward goes.
+		[Fact]
+		public void FacebookSlideLogsInWithRewardAndNameThenOut()
+		{
+			FB.Logout();
+			SlideMenu hub = Hub();
+			MenuSlide facebook = hub.menuSlides[MainMenuScene.FacebookSlide];
+			int reward = RewardsHandling.Instance.facebookLikesRewards.Hash;
+			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
+			facebook.PerformOnClick(hub);
+			EngineLoop.Run(40);
+			Keys(KeyCode.Return);
+			Assert.True(PlayerProgress.IsAcquired(reward));
+			TapPopup(0);
+			Assert.Equal("Tester", Zenlatec.UserName);
+			facebook.PerformOnClick(hub);
 			EngineLoop.Run(5);
-			Show(equip, "avail tap");
-			StoreTests.Press(KeyCode.Return);
-			EngineLoop.Run(5);
-			Show(equip, "yes");
+			Assert.False(FB.IsLoggedIn);
+			Assert.False(PlayerProgress.IsAcquired(reward));
+		}
+
+		// J24: the menu signs in with Google Play and keeps it as the last login; the next start signs in
+		// silently.
+		[Fact]
+		public void GooglePlaySignsInThenSilentlyAtNextStart()
+		{
+			Hub();
+			Assert.Equal("GooglePlay", PlayerPrefs.GetString("LastLoginID"));
+			Restart();
+			List<string> log = new List<string>();
+			EngineLoop.Logged += (kind, text) => log.Add(text);
+			Hub();
+			Assert.Contains("User status:SilentLoginSuccess from:LoginInitiated", log);
 		}
 	}
 }

@@ -21,14 +21,6 @@ namespace Game.Tests
 			base.Dispose();
 		}
 
-		// A fresh process: settings and progress unloaded, no scene to go to; the data folder stays.
-		static void Restart()
-		{
-			UserGameSettings.isLoaded = false;
-			typeof(Loader).GetField("levelToLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
-			ProgressTests.Restart();
-		}
-
 		// The program's start (start/Program.cs) until the Loader has handed over to the main menu.
 		static void StartMenu()
 		{

@@ -7,14 +7,6 @@ namespace Game.Tests
 {
 	public class ProgressTests : GameTest
 	{
-		// A restart: the game's static progress is unloaded as in a fresh process; the data folder stays.
-		internal static void Restart()
-		{
-			typeof(PlayerProgress).GetField("isLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-			GameStatistics.Total = new GameStatistics.Counters();
-			EngineLoop.Reset();
-		}
-
 		// J4: licences, loadout, stats and achievements saved by the game's own save call are back after a restart.
 		[Fact]
 		public void SavedProgressSurvivesRestart()

@@ -8,13 +8,6 @@ namespace Game.Tests
 	// The outside SDKs' parts (JSON, notifications, Facebook) as the game's own code uses them.
 	public class SdkPathTests : GameTest
 	{
-		public override void Dispose()
-		{
-			GUINavigator.ResetHighlightDetection();
-			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", null);
-			base.Dispose();
-		}
-
 		// Server replies read by the game's response classes: a sign-in's typed fields, a refusal, a saved blob, a table.
 		[Fact]
 		public void ServerRepliesReadIntoGameData()
@@ -63,7 +56,7 @@ namespace Game.Tests
 		// A start of the game with the notification service (its rewards given).
 		static void Notices(License reward)
 		{
-			ProgressTests.Restart();
+			Restart();
 			PlayerProgress.LoadSettings();
 			Scenery.Localization();
 			GameObject go = Scenery.Make("Notifications", null, typeof(CCNotificationServices));
@@ -76,7 +69,7 @@ namespace Game.Tests
 		public void FacebookLoginTakesSignedInName()
 		{
 			FB.Logout();
-			ProgressTests.Restart();
+			Restart();
 			PlayerProgress.LoadSettings();
 			StoreTests.Menu();
 

@@ -31,48 +31,18 @@ namespace Game.Tests
 
 		public override void Dispose()
 		{
-			GUINavigator.ResetHighlightDetection();
 			base.Dispose();
 			server.Dispose();
-			Environment.SetEnvironmentVariable("GAME_HOST_MAP", null);
 		}
 
 		// A new process on the same data folder: the engine and the game's static state start over.
-		static void Restart()
+		static new void Restart()
 		{
-			EngineLoop.Reset();
-			foreach (Type type in new Type[] { typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress), typeof(PlayerEquipment),
-				typeof(HighscoreHandler), typeof(MissionsContainer), typeof(IngameChallenges), typeof(MultiplayerCheck), typeof(RewardsHandling), typeof(ExternalScene) })
-			{
-				// Numbers and flags zero, texts empty, lists emptied, objects and listeners dropped.
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				{
-					object value = field.GetValue(null);
-					if (field.IsLiteral || field.IsInitOnly || value is Array)
-						continue;
-					if (value is IList)
-						((IList)value).Clear();
-					else if (value is IDictionary)
-						((IDictionary)value).Clear();
-					else
-						field.SetValue(null, field.FieldType == typeof(string) ? string.Empty : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-				}
-			}
+			GameTest.Restart();
+			Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress), typeof(PlayerEquipment),
+				typeof(HighscoreHandler), typeof(MissionsContainer), typeof(IngameChallenges), typeof(MultiplayerCheck), typeof(RewardsHandling), typeof(ExternalScene));
 			FlurryApi.EndSession();
 			NerdFlurry.Events.Clear();
-			GameStatistics.Total = new GameStatistics.Counters();
-		}
-
-		// Steps frames until done holds (the server answers on other threads).
-		static void Until(Func<bool> done)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!done())
-			{
-				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
-				EngineLoop.Step();
-				Thread.Sleep(1);
-			}
 		}
 
 		// The game's start as the menu scene has it: Zenlatec on its own object, logged in to the server.

@@ -12,38 +12,11 @@ namespace Game.Tests
 	// Rules the jobs rest on that plain slips had broken.
 	public class SlipTests : GameTest
 	{
-		// Sets these types' static state back to a fresh process's (arrays and readonly fields kept).
-		static void Fresh(params Type[] types)
-		{
-			foreach (Type type in types)
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				{
-					object value = field.GetValue(null);
-					if (field.IsLiteral || field.IsInitOnly || value is Array)
-						continue;
-					if (value is IDictionary)
-						((IDictionary)value).Clear();
-					else
-						field.SetValue(null, field.FieldType == typeof(string) ? string.Empty : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-				}
-		}
-
 		// What these tests leave behind would reach the next tests: a saved session, a login.
 		public override void Dispose()
 		{
-			Environment.SetEnvironmentVariable("GAME_HOST_MAP", null);
-			Fresh(typeof(GameSessionBackup), typeof(LocalFile), typeof(MissionsContainer), typeof(Zenlatec), typeof(ZenvoVan.Config));
+			Clear(typeof(GameSessionBackup), typeof(LocalFile), typeof(MissionsContainer), typeof(Zenlatec), typeof(ZenvoVan.Config));
 			base.Dispose();
-		}
-
-		static void Until(Func<bool> done)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!done() && watch.ElapsedMilliseconds < 10000)
-			{
-				EngineLoop.Step();
-				Thread.Sleep(1);
-			}
 		}
 
 		// J29: a game saved at a wave end is continued after a restart on the difficulty it was played on.
@@ -53,7 +26,7 @@ namespace Game.Tests
 			GameSessionBackup.OnWave(LevelID.Cabin, DifficultyValue.Insane, 3, 70, new int[] { 12 }, new GameStatistics.Counters());
 			LocalFile.Save();
 
-			Fresh(typeof(GameSessionBackup), typeof(LocalFile));
+			Clear(typeof(GameSessionBackup), typeof(LocalFile));
 			Assert.True(GameSessionBackup.HasPreviousSession());
 			Assert.Equal(DifficultyValue.Insane, GameSessionBackup.GetDifficulty());
 		}
@@ -62,7 +35,7 @@ namespace Game.Tests
 		[Fact]
 		public void LicenceDropCanGiveTheLastLicence()
 		{
-			ProgressTests.Restart();
+			Restart();
 			LevelScene.Build("Cabin");
 			EngineLoop.Run(2);
 			License last = Resources.Load("Items/MedKit") as License;
@@ -76,10 +49,10 @@ namespace Game.Tests
 		[Fact]
 		public void MonthlyRewardIsPaidOnce()
 		{
-			ProgressTests.Restart();
+			Restart();
 			PlayerProgress.LoadSettings();
 			Scenery.Localization();
-			Fresh(typeof(MissionsContainer));
+			Clear(typeof(MissionsContainer));
 			MissionsContainer missions = new GameObject("Missions").AddComponent<MissionsContainer>();
 			missions.dailyRewards = new License.SubLicense[0];
 			missions.monthlyRewards = new License[] { Resources.Load("Items/Bandage") as License, Resources.Load("Items/MedKit") as License };
@@ -100,7 +73,7 @@ namespace Game.Tests
 				server.Start(0);
 				string address = "127.0.0.1:" + server.Port;
 				Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
-				Fresh(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress));
+				Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress));
 				new GameObject("Zenlatec").AddComponent<Zenlatec>();
 				Until(() => Zenlatec.ZenlatecUser != null);
 				PlayerProgress.LoadSettings();

@@ -12,19 +12,13 @@ namespace Game.Tests
 
 		public StoreTests()
 		{
-			ProgressTests.Restart();
+			Restart();
 			PlayerProgress.LoadSettings();
 			// A returning player: the Facebook offer is not shown again.
 			PlayerPrefsUtility.SetBoolValue("FB_LOGIN_SKIPPING", true);
 			root = Menu();
 			// The hub steps aside, as when it opens a screen.
 			GameObject.Find("MainMenu").GetComponent<SlideMenu>().SetActive(false, false);
-		}
-
-		public override void Dispose()
-		{
-			GUINavigator.ResetHighlightDetection();
-			base.Dispose();
 		}
 
 		// The main menu scene with Root's screens activated as the Loader does.
