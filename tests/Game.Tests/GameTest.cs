@@ -78,6 +78,27 @@ namespace Game.Tests
 				}
 		}
 
+		// A key (or gamepad button) held for two frames, then let go.
+		internal static void Press(KeyCode key)
+		{
+			Input.SetKey(key, true);
+			EngineLoop.Run(2);
+			Input.SetKey(key, false);
+			EngineLoop.Run(2);
+		}
+
+		// A tap on an area given in the UI's units.
+		internal static void Tap(Rect area)
+		{
+			Vector2 position = area.center * (Screen.width / (float)UIManager.Width);
+			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
+			EngineLoop.Step();
+			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
+			EngineLoop.Step();
+			Input.SetTouches();
+			EngineLoop.Step();
+		}
+
 		// Steps frames until done holds (a server answers on other threads).
 		internal static void Until(Func<bool> done)
 		{

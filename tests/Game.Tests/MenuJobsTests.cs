@@ -39,15 +39,6 @@ namespace Game.Tests
 			return screen;
 		}
 
-		// A key (or gamepad button) pressed for a frame, then let go.
-		static void Press(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			EngineLoop.Step();
-			Input.SetKey(key, false);
-			EngineLoop.Step();
-		}
-
 		// J13: options changed in both settings menus and saved are back after the program restarts.
 		[Fact]
 		public void SavedSettingsAreReadBackAfterRestart()

@@ -95,26 +95,6 @@ namespace Game.Tests
 			return PlayerProgress.GetAcquired(Load<License>(license).Hash);
 		}
 
-		static void Press(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			EngineLoop.Run(2);
-			Input.SetKey(key, false);
-			EngineLoop.Run(2);
-		}
-
-		// A tap on an area given in the UI's units.
-		static void Tap(Rect area)
-		{
-			Vector2 position = area.center * (UnityEngine.Screen.width / (float)UIManager.Width);
-			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
-			EngineLoop.Step();
-			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
-			EngineLoop.Step();
-			Input.SetTouches();
-			EngineLoop.Step();
-		}
-
 		// A call to the server as another device or player makes it (fields: name, text or bytes); the reply's data.
 		JSONObject Post(string path, params object[] fields)
 		{

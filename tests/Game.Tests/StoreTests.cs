@@ -36,26 +36,6 @@ namespace Game.Tests
 			return root.GetComponentsInChildren<T>(true)[0];
 		}
 
-		internal static void Press(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			EngineLoop.Run(2);
-			Input.SetKey(key, false);
-			EngineLoop.Run(2);
-		}
-
-		// A tap on an area given in the UI's units.
-		internal static void Tap(Rect area)
-		{
-			Vector2 position = area.center * (UnityEngine.Screen.width / (float)UIManager.Width);
-			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
-			EngineLoop.Step();
-			Input.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
-			EngineLoop.Step();
-			Input.SetTouches();
-			EngineLoop.Step();
-		}
-
 		// J8: the shop's cash button on the first item (Bandage, 100 cash) is refused while cash is short, then pays.
 		[Fact]
 		public void ShopCashButtonBuysItemOnlyWhenAffordable()
