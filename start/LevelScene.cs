@@ -123,6 +123,8 @@ public static class LevelScene
 		go.layer = PlayerLayer;
 		Player player = go.GetComponent<Player>();
 		player.Collisions = go.GetComponent<CharacterController>();
+		// The player's transform stays on the floor (y 0): its capsule stands on it.
+		player.Collisions.center = new Vector3(0, 1, 0);
 		IngameMenu menu = go.GetComponent<IngameMenu>();
 		menu.options = go.GetComponent<OptionsMenu2>();
 		menu.gameplay = go.GetComponent<GameplayMenu>();

@@ -97,6 +97,34 @@ namespace Game.Tests
 			Assert.Equal(bandages + 2, PlayerProgress.GetAcquired(player.enemyDeathRewards[0].items[0].Hash));
 		}
 
+		// J39: of three kills one leaves a box of the ammunition of the player's gun where the zombie
+		// fell; the player walking into it gets its rounds and the box goes.
+		[Fact]
+		public void KillsDropAmmoThePlayerPicksUpByWalkingIntoIt()
+		{
+			Player player = LevelTests.Play("Cabin", DifficultyValue.Easy, false);
+			player.ModifyCategoryAmmo(WeaponCategory.Pistol, -30, false);
+			int reserve = player.GetCategoryAmmo(WeaponCategory.Pistol);
+			GameObject zombies = GameObject.Find("Enemys/Zombies");
+			for (int i = 0; i < 3; i++)
+				WaveManager.instance.ActivateEnemy(zombies);
+			EngineLoop.Step();
+			foreach (CEnemy enemy in zombies.GetComponentsInChildren<CEnemy>())
+			{
+				enemy.transform.position = new Vector3(0, 0, 2);
+				while (enemy.currentHealth > 0)
+					player.DamageCollider(enemy.HeadTransform.GetComponent<Collider>(), Vector3.forward);
+			}
+			GameObject[] boxes = Array.FindAll(GameObject.FindGameObjectsWithTag("ItemDrop"), box => box.renderer.enabled);
+			Assert.NotEmpty(boxes);
+			Assert.Equal(new Vector3(0, 0, 2), boxes[0].transform.position);
+			EngineLoop.Run(5);
+			Assert.Equal(reserve, player.GetCategoryAmmo(WeaponCategory.Pistol));
+			LevelTests.Drag(new Vector2(Screen.width * 0.25f, Screen.height * 0.5f), new Vector2(0, 40), 15);
+			Assert.Equal(reserve + 10 * boxes.Length, player.GetCategoryAmmo(WeaponCategory.Pistol));
+			Assert.False(boxes[0].renderer.enabled);
+		}
+
 		// J39: the kill that takes the player to the next level brings up the level-up popup.
 		[Fact]
 		public void KillThatLevelsUpShowsTheLevelUpPopup()
@@ -127,6 +155,53 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => king.SpitProjectile.gameObject.activeSelf, 60));
 			Transform larvas = GameObject.Find("Enemys/Larvas").transform;
 			Assert.True(RunUntil(() => larvas.GetChild(0).gameObject.activeSelf, 300));
+		}
+
+		// J36: a zombie that sees the player walks up to it and hits it once in range and facing it.
+		[Fact]
+		public void ZombieThatSeesThePlayerWalksUpAndHitsIt()
+		{
+			Player player = LevelTests.Play("Cabin", DifficultyValue.Easy, false);
+			GameObject zombies = GameObject.Find("Enemys/Zombies");
+			WaveManager.instance.ActivateEnemy(zombies);
+			EngineLoop.Step();
+			Transform zombie = zombies.transform.GetChild(0);
+			zombie.position = new Vector3(0, 0, 6);
+			zombie.rotation = Quaternion.Euler(0, 180, 0);
+			int health = player.CurHealth;
+			EngineLoop.Run(30);
+			Assert.InRange(zombie.position.z, 3f, 5.5f);
+			Assert.Equal(health, player.CurHealth);
+			Assert.True(RunUntil(() => player.CurHealth < health, 150));
+			Assert.InRange(Vector3.Distance(zombie.position, player.transform.position), 0f, 2f);
+		}
+
+		// The rat and the crocodile walk up to the player, face it and bite.
+		[Theory]
+		[InlineData("Sewers")]
+		[InlineData("Subway")]
+		public void BossWalksUpToThePlayerAndBites(string level)
+		{
+			Player player = LevelTests.Play(level, DifficultyValue.Easy, false);
+			Transform boss = BossWave();
+			Assert.True(RunUntil(() => boss.gameObject.activeSelf, 200));
+			EngineLoop.Step();
+			float distance = Vector3.Distance(boss.position, player.transform.position);
+			Assert.True(RunUntil(() => boss.animation.IsPlaying("Attack"), 200));
+			Assert.InRange(Vector3.Distance(boss.position, player.transform.position), 0f, Math.Min(2f, distance));
+			Assert.Equal(100, player.CurHealth);
+			Assert.True(RunUntil(() => player.CurHealth < 100, 30));
+		}
+
+		// The shanty boss stops at gun range and fires at the player.
+		[Fact]
+		public void ShantyBossShootsThePlayerFromGunRange()
+		{
+			Player player = LevelTests.Play("Shanty", DifficultyValue.Easy, false);
+			Transform boss = BossWave();
+			Assert.True(RunUntil(() => boss.animation.IsPlaying("Fire"), 300));
+			Assert.InRange(Vector3.Distance(boss.position, player.transform.position), 5f, 8f);
+			Assert.True(RunUntil(() => player.CurHealth < 100, 60));
 		}
 	}
 }

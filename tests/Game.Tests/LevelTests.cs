@@ -84,6 +84,8 @@ namespace Game.Tests
 			int most = 0, killed = 0;
 			for (int frame = 0; frame < 6000 && WaveManager.Wave == 0; frame++)
 			{
+				// The zombies that reach the player do not end the game.
+				player.CurHealth = player.MaxHealth;
 				EngineLoop.Step();
 				CEnemy[] up = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(CEnemy)), e => (CEnemy)e);
 				most = Math.Max(most, up.Length);
@@ -106,7 +108,7 @@ namespace Game.Tests
 		}
 
 		// A finger put down, moved by step on each of frames frames, and lifted.
-		private static void Drag(Vector2 from, Vector2 step, int frames)
+		internal static void Drag(Vector2 from, Vector2 step, int frames)
 		{
 			for (int i = 0; i <= frames + 1; i++)
 			{

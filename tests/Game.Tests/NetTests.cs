@@ -1,4 +1,5 @@
 using System;
+using Dead;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,22 @@ namespace Game.Tests
 			Response failed = Fetch("http://api.game-server.example/gameapi/multiplayer/config");
 			Assert.Equal(Response.misformedResponse, failed.responseCode);
 			Assert.False(failed.hasResponse());
+		}
+
+		// A co-op client's hit reaches the enemy on the server through the enemy's [RPC] damage method.
+		[Fact]
+		public void HitSentToTheServerByRpcDamagesTheEnemy()
+		{
+			Player player = LevelTests.Play("Club", DifficultyValue.Easy, false);
+			GameObject zombies = GameObject.Find("Enemys/Zombies");
+			WaveManager.instance.ActivateEnemy(zombies);
+			EngineLoop.Step();
+			CEnemy enemy = zombies.GetComponentsInChildren<CEnemy>()[0];
+			int health = enemy.currentHealth;
+
+			enemy.networkView.RPC("RPCTakeDamage", RPCMode.Server, 10, "Pistol", Vector3.forward, enemy.transform.position, 0f,
+				(int)GameStatistics.Who.Zombie, (int)GameStatistics.With.Pistol, player.networkView.viewID);
+			Assert.True(enemy.currentHealth < health);
 		}
 	}
 }

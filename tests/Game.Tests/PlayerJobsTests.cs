@@ -61,12 +61,6 @@ namespace Game.Tests
 			return zombies;
 		}
 
-		static void Until(Func<bool> done)
-		{
-			for (int frame = 0; frame < 600 && !done(); frame++)
-				EngineLoop.Step();
-		}
-
 		// J34: a tapped bandage heals its amount but no further than full health, and is used up.
 		[Fact]
 		public void BandageHealsUpToFullHealthAndIsUsedUp()
@@ -95,12 +89,12 @@ namespace Game.Tests
 		[Fact]
 		public void GrenadeHurtsZombiesInItsRadius()
 		{
-			// The data cannot give a layer mask yet: the grenade's targets, the zombies' hit layer.
-			((ProjectileSpawn)((ItemPrefab)Resources.Load("Prefabs/Items/Grenade")).spawnObj).damageTargets = 1 << 10;
 			Player player = Play(DifficultyValue.Easy, 1, 105);
 			CEnemy[] zombies = Zombies(2);
 			zombies[0].transform.position = new Vector3(0, 0, 2.5f);
 			zombies[1].transform.position = new Vector3(0, 0, 25);
+			// They keep their places, as a level's stationary zombies do.
+			zombies[0].Stationary = zombies[1].Stationary = true;
 			int health = zombies[0].currentHealth;
 			TapItem(player);
 			EngineLoop.Run(6 * 30);

@@ -58,6 +58,7 @@ namespace UnityEngine
 			}
 			Each("Update");
 			NavMeshAgent.TickAll(Time.deltaTime);
+			Physics.Tick();
 			Scheduler.Resume(Scheduler.Phase.AfterUpdate);
 			Each("LateUpdate");
 			Each("OnPostRender");

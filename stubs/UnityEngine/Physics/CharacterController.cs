@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): CharacterController. No world to collide with: Move moves the transform
-// by the whole motion and touches nothing. To the Physics queries it is a sphere of half its height.
+// by the whole motion and touches nothing. To the Physics queries it is a sphere of half its height around its
+// center (in the object's space; (0,0,0), the transform's position, unless the scene sets it).
 namespace UnityEngine
 {
 	public class CharacterController : Collider
@@ -7,6 +8,7 @@ namespace UnityEngine
 		private Vector3 m_Velocity;
 
 		public float height { get; set; } = 2f;
+		public Vector3 center { get; set; }
 
 		// The last Move's motion per second.
 		public Vector3 velocity
@@ -23,7 +25,7 @@ namespace UnityEngine
 
 		internal override void Sphere(out Vector3 center, out float radius)
 		{
-			center = transform.position;
+			center = transform.TransformPoint(this.center);
 			radius = height * 0.5f;
 		}
 	}

@@ -13,6 +13,7 @@ namespace UnityEngine
 		private Vector3[] corners = new Vector3[0];
 		private int nextCorner;
 		private Vector3 m_Destination;
+		private bool hasDestination;
 		private Vector3 m_Velocity;
 		private bool velocitySet;
 
@@ -27,9 +28,10 @@ namespace UnityEngine
 			All.Add(this);
 		}
 
+		// The agent's own position while it was given none, as with the engine.
 		public Vector3 destination
 		{
-			get { return m_Destination; }
+			get { return hasDestination ? m_Destination : transform.position; }
 		}
 
 		public bool hasPath
@@ -78,6 +80,7 @@ namespace UnityEngine
 		public bool SetDestination(Vector3 target)
 		{
 			m_Destination = target;
+			hasDestination = true;
 			corners = new Vector3[] { target };
 			nextCorner = 0;
 			return true;
@@ -90,6 +93,7 @@ namespace UnityEngine
 			corners = (Vector3[])path.corners.Clone();
 			nextCorner = 0;
 			m_Destination = corners[corners.Length - 1];
+			hasDestination = true;
 			return true;
 		}
 
@@ -112,7 +116,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				float travel = Mathf.Min(speed * dt, remainingDistance - stoppingDistance);
+				float travel = remainingDistance > stoppingDistance ? speed * dt : 0f;
 				while (travel > 0f && hasPath)
 				{
 					Vector3 toCorner = corners[nextCorner] - position;
@@ -131,6 +135,9 @@ namespace UnityEngine
 				}
 				m_Velocity = (position - start) / dt;
 			}
+			Vector3 heading = new Vector3(position.x - start.x, 0f, position.z - start.z);
+			if (heading.sqrMagnitude > 0f)
+				transform.rotation = Quaternion.LookRotation(heading);
 			if (updatePosition)
 				transform.position = position;
 		}
