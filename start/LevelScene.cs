@@ -165,7 +165,10 @@ public static class LevelScene
 		GuiStory story = go.GetComponent<GuiStory>();
 		story.playerObject = player;
 		story.storyId = level;
-		story.slides = new StorySlide[] { new StorySlide { texture = "Story/Intro" } };
+		// The level's first story text (the Shanty level's texts are named Shantytown).
+		StorySlide.Content text = new StorySlide.Content();
+		text.localized = (StoryLocalizedID)System.Enum.Parse(typeof(StoryLocalizedID), (level == "Shanty" ? "Shantytown" : level) + "1");
+		story.slides = new StorySlide[] { new StorySlide { texture = "Story/Intro", texts = new StorySlide.Content[] { text } } };
 		return go;
 	}
 

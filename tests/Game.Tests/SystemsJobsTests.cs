@@ -116,7 +116,7 @@ namespace Game.Tests
 			foreach (AudioPackage package in CAudioManager.Instance.Packages)
 				package.Clips[0].length = 5;
 			CEnemy zombie = null;
-			for (int frame = 0; frame < 3000 && zombie == null; frame++)
+			for (int frame = 0; frame < 3000 && (zombie == null || zombie.currentHealth <= 0); frame++)
 			{
 				EngineLoop.Step();
 				zombie = (CEnemy)Object.FindObjectOfType(typeof(CEnemy));
