@@ -9,16 +9,16 @@ public static class HZInterstitialAd
 	// Tests only: ads count as available.
 	public static bool AvailableForTest;
 
-	private static AdDisplayListener listener;
+	private static readonly HZAdKind kind = new HZAdKind();
 
 	public static void setDisplayListener(AdDisplayListener displayListener)
 	{
-		listener = displayListener;
+		kind.listener = displayListener;
 	}
 
 	public static void fetch(string tag)
 	{
-		Tell(AvailableForTest ? "available" : "fetch_failed", tag);
+		kind.Fetch(AvailableForTest, tag);
 	}
 
 	public static bool isAvailable(string tag)
@@ -28,26 +28,7 @@ public static class HZInterstitialAd
 
 	public static void show(string tag)
 	{
-		if (AvailableForTest)
-		{
-			Tell("show", tag);
-			Tell("hide", tag);
-		}
-		else
-		{
-			Tell("failed", tag);
-		}
-	}
-
-	private static void Tell(string state, string tag)
-	{
-		PluginCallbacks.NextFrame(() =>
-		{
-			if (listener != null)
-			{
-				listener(state, tag);
-			}
-		});
+		kind.Show(AvailableForTest, tag);
 	}
 }
 
@@ -56,16 +37,16 @@ public static class HZIncentivizedAd
 	// Tests only: rewarded ads count as available and are watched to the end.
 	public static bool AvailableForTest;
 
-	private static HZInterstitialAd.AdDisplayListener listener;
+	private static readonly HZAdKind kind = new HZAdKind { result = "incentivized_result_complete" };
 
 	public static void setDisplayListener(HZInterstitialAd.AdDisplayListener displayListener)
 	{
-		listener = displayListener;
+		kind.listener = displayListener;
 	}
 
 	public static void fetch(string tag)
 	{
-		Tell(AvailableForTest ? "available" : "fetch_failed", tag);
+		kind.Fetch(AvailableForTest, tag);
 	}
 
 	public static bool isAvailable(string tag)
@@ -75,19 +56,38 @@ public static class HZIncentivizedAd
 
 	public static void show(string tag)
 	{
-		if (AvailableForTest)
-		{
-			Tell("show", tag);
-			Tell("incentivized_result_complete", tag);
-			Tell("hide", tag);
-		}
-		else
-		{
-			Tell("failed", tag);
-		}
+		kind.Show(AvailableForTest, tag);
+	}
+}
+
+// One kind of ad: its display listener, and the states it is told.
+internal class HZAdKind
+{
+	public HZInterstitialAd.AdDisplayListener listener;
+	// The state between "show" and "hide" (a rewarded ad's result), or none.
+	public string result;
+
+	public void Fetch(bool available, string tag)
+	{
+		Tell(available ? "available" : "fetch_failed", tag);
 	}
 
-	private static void Tell(string state, string tag)
+	public void Show(bool available, string tag)
+	{
+		if (!available)
+		{
+			Tell("failed", tag);
+			return;
+		}
+		Tell("show", tag);
+		if (result != null)
+		{
+			Tell(result, tag);
+		}
+		Tell("hide", tag);
+	}
+
+	private void Tell(string state, string tag)
 	{
 		PluginCallbacks.NextFrame(() =>
 		{
