@@ -1,9 +1,5 @@
 using System;
-using System.Collections;
-using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
