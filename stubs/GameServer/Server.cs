@@ -1,7 +1,8 @@
 // Stands in for the game's server: a small HTTP server on 127.0.0.1 that answers the calls the game
 // makes (gameapi/user, userdata, highscore, challenge, multiplayer/config, verifyreceipt, and flurry/)
 // in the reply shape the game parses: {"success":..,"message":..,"data":..}. It keeps users, their
-// saved data, highscores and challenges in memory, for as long as the Server object lives.
+// tokens, saved data, highscores, challenges and login days in a file in the game's data folder
+// (GAME_DATA_DIR/server.json), read when it starts and written after each call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +15,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using System.Threading;
 
@@ -71,13 +73,23 @@ namespace GameServer
 			public HashSet<string> completedBy = new HashSet<string>();
 		}
 
+		// All the server keeps, as its file holds it.
+		class State
+		{
+			public Dictionary<string, User> users = new Dictionary<string, User>();
+			public List<Highscore> highscores = new List<Highscore>();
+			public List<Challenge> challenges = new List<Challenge>();
+			public int lastUserId;
+			public int lastHighscoreId;
+			public int lastChallengeId;
+		}
+
+		// A highscore keeps its user as a reference to the same object as in the users.
+		static JsonSerializerOptions fileOptions = new JsonSerializerOptions { IncludeFields = true, ReferenceHandler = ReferenceHandler.Preserve };
+
 		HttpListener listener;
-		Dictionary<string, User> users = new Dictionary<string, User>();
-		List<Highscore> highscores = new List<Highscore>();
-		List<Challenge> challenges = new List<Challenge>();
-		int lastUserId;
-		int lastHighscoreId;
-		int lastChallengeId;
+		State state = new State();
+		string file;
 
 		public int Port { get; private set; }
 
@@ -92,9 +104,12 @@ namespace GameServer
 			Clock = () => DateTime.UtcNow;
 		}
 
-		// Listens on http://127.0.0.1:port/; port 0 picks a free one.
+		// Reads its file and listens on http://127.0.0.1:port/; port 0 picks a free one.
 		public void Start(int port)
 		{
+			file = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "server.json");
+			if (File.Exists(file))
+				state = JsonSerializer.Deserialize<State>(File.ReadAllText(file), fileOptions);
 			if (port == 0)
 			{
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -149,6 +164,8 @@ namespace GameServer
 				string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Trim('/');
 				Calls.Add(path);
 				reply = Answer(path, form, context.Request);
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllText(file, JsonSerializer.Serialize(state, fileOptions));
 				if (reply == null)
 				{
 					status = 404;
@@ -209,14 +226,14 @@ namespace GameServer
 			return Reply(true, string.Empty, UserJson(user));
 		}
 
-		// A user this server does not know (its memory starts empty each run) is taken on with its GUID.
+		// A user this server does not know is taken on with its GUID.
 		JsonObject Authenticate(Dictionary<string, byte[]> form)
 		{
 			string guid = Field(form, "user_guid");
 			if (guid == string.Empty)
 				return Reply(false, "user_guid missing", null);
 			User user;
-			if (!users.TryGetValue(guid, out user))
+			if (!state.users.TryGetValue(guid, out user))
 				user = NewUser(guid);
 			user.token = NewToken();
 			CountLogin(user);
@@ -226,7 +243,7 @@ namespace GameServer
 		JsonObject Ping(Dictionary<string, byte[]> form)
 		{
 			User user;
-			if (!users.TryGetValue(Field(form, "user_guid"), out user))
+			if (!state.users.TryGetValue(Field(form, "user_guid"), out user))
 				return Reply(false, "unknown user", null);
 			return Reply(true, string.Empty, UserJson(user));
 		}
@@ -256,11 +273,11 @@ namespace GameServer
 		User NewUser(string guid)
 		{
 			User user = new User();
-			user.id = ++lastUserId;
+			user.id = ++state.lastUserId;
 			user.guid = guid;
 			user.token = NewToken();
 			user.name = "Guest" + user.id;
-			users[guid] = user;
+			state.users[guid] = user;
 			return user;
 		}
 
@@ -293,7 +310,7 @@ namespace GameServer
 		User Authorized(Dictionary<string, byte[]> form)
 		{
 			User user;
-			if (!users.TryGetValue(Field(form, "user_guid"), out user) || user.token != Field(form, "access_token"))
+			if (!state.users.TryGetValue(Field(form, "user_guid"), out user) || user.token != Field(form, "access_token"))
 				return null;
 			return user;
 		}
@@ -377,15 +394,15 @@ namespace GameServer
 			string key = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(HighscoreSalt + user.guid + Field(form, "score_value") + Field(form, "table_id"))));
 			if (!string.Equals(key, Field(form, "key"), StringComparison.OrdinalIgnoreCase))
 				return Reply(false, "wrong key", null);
-			Highscore entry = highscores.Find(h => h.user == user && h.table == table);
+			Highscore entry = state.highscores.Find(h => h.user == user && h.table == table);
 			if (entry == null)
 			{
 				entry = new Highscore();
-				entry.id = ++lastHighscoreId;
+				entry.id = ++state.lastHighscoreId;
 				entry.user = user;
 				entry.table = table;
 				entry.score = int.MinValue;
-				highscores.Add(entry);
+				state.highscores.Add(entry);
 			}
 			if (score > entry.score)
 			{
@@ -420,7 +437,7 @@ namespace GameServer
 
 		List<Highscore> Ranked(int table)
 		{
-			return highscores.Where(h => h.table == table).OrderByDescending(h => h.score).ThenBy(h => h.created).ThenBy(h => h.id).ToList();
+			return state.highscores.Where(h => h.table == table).OrderByDescending(h => h.score).ThenBy(h => h.created).ThenBy(h => h.id).ToList();
 		}
 
 		static JsonObject HighscoreJson(Highscore entry, int rank, User asking)
@@ -455,12 +472,12 @@ namespace GameServer
 				return Reply(false, "user_fbid, score_value and table_id are needed", null);
 			user.facebookId = facebookId;
 			Challenge challenge = new Challenge();
-			challenge.id = ++lastChallengeId;
+			challenge.id = ++state.lastChallengeId;
 			challenge.senderId = facebookId;
 			challenge.table = table;
 			challenge.score = score;
 			challenge.created = Clock();
-			challenges.Add(challenge);
+			state.challenges.Add(challenge);
 			return Reply(true, string.Empty, ChallengeJson(challenge, string.Empty));
 		}
 
@@ -475,7 +492,7 @@ namespace GameServer
 				return Reply(false, "user_fbid is needed", null);
 			user.facebookId = facebookId;
 			JsonArray rows = new JsonArray();
-			foreach (Challenge challenge in challenges)
+			foreach (Challenge challenge in state.challenges)
 			{
 				if (challenge.senderId != facebookId && !challenge.completedBy.Contains(facebookId))
 					rows.Add(ChallengeJson(challenge, facebookId));
@@ -493,7 +510,7 @@ namespace GameServer
 			string facebookId = Field(form, "user_fbid");
 			int id;
 			int.TryParse(Field(form, "challenge_id"), NumberStyles.Integer, CultureInfo.InvariantCulture, out id);
-			Challenge challenge = challenges.Find(c => c.id == id);
+			Challenge challenge = state.challenges.Find(c => c.id == id);
 			if (challenge == null || facebookId == string.Empty)
 				return Reply(false, "no such challenge", null);
 			challenge.completedBy.Add(facebookId);

@@ -17,27 +17,32 @@ namespace Game.Tests
 	// The jobs that talk to the game server, run against the server stand-in on a loopback port.
 	public class ServerJobsTests : GameTest
 	{
-		readonly Server server = new Server();
+		Server server;
 		readonly DateTime today = DateTime.UtcNow.Date.AddHours(12);
 
 		public ServerJobsTests()
 		{
-			server.Start(0);
-			server.Clock = () => today;
-			string address = "127.0.0.1:" + server.Port;
-			Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
 			Restart();
 		}
 
 		public override void Dispose()
 		{
-			base.Dispose();
 			server.Dispose();
+			base.Dispose();
 		}
 
-		// A new process on the same data folder: the engine and the game's static state start over.
-		static new void Restart()
+		// A new process on the same data folder, as the start has it: a new server on its file and the
+		// machine's clock, and the engine and the game's static state start over.
+		new void Restart()
 		{
+			Func<DateTime> clock = server != null ? server.Clock : () => today;
+			if (server != null)
+				server.Dispose();
+			server = new Server();
+			server.Start(0);
+			server.Clock = clock;
+			string address = "127.0.0.1:" + server.Port;
+			Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
 			GameTest.Restart();
 			Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress), typeof(PlayerEquipment),
 				typeof(HighscoreHandler), typeof(MissionsContainer), typeof(IngameChallenges), typeof(MultiplayerCheck), typeof(RewardsHandling), typeof(ExternalScene));
@@ -132,8 +137,8 @@ namespace Game.Tests
 			StartGame();
 			Assert.Equal(guid, Zenlatec.ZenlatecUser.userGUID);
 			EngineLoop.Run(30 * 900);
-			Until(() => server.Calls.Count == 3);
-			Assert.Equal(new[] { "gameapi/user/register", "gameapi/user/auth", "gameapi/user/ping" }, server.Calls);
+			Until(() => server.Calls.Count == 2);
+			Assert.Equal(new[] { "gameapi/user/auth", "gameapi/user/ping" }, server.Calls);
 		}
 
 		// J5: saved progress goes up; a newer copy on the server makes the game ask, and the player takes it.
