@@ -1,9 +1,12 @@
 // Stand-in for the Facebook SDK (FB, FBResult, Facebook.HttpMethod). Sign-in is not rebuilt: Login signs
-// in one local user (GAME_SIGNIN_USER, default "Player"; id made from the name); API answers
-// "me?fields=name" with that user and other graph paths with empty data. Answers come next frame.
+// in one local user (GAME_SIGNIN_USER, default "Player"; id made from the name), kept in the data folder
+// (facebook.txt) until Logout, as the SDK keeps its session: Init finds it. API answers "me?fields=name"
+// with that user and other graph paths with empty data. Answers come next frame.
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using Facebook;
+using UnityEngine;
 
 namespace Facebook
 {
@@ -33,6 +36,8 @@ public static class FB
 {
 	private static string userName;
 
+	private static string SessionFile { get { return Path.Combine(Application.persistentDataPath, "facebook.txt"); } }
+
 	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; } = "";
@@ -41,6 +46,8 @@ public static class FB
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity, string authResponse)
 	{
 		IsInitialized = true;
+		if (File.Exists(SessionFile))
+			SignIn(File.ReadAllText(SessionFile));
 		PluginCallbacks.NextFrame(() => onInitComplete());
 	}
 
@@ -48,10 +55,8 @@ public static class FB
 	{
 		PluginCallbacks.NextFrame(() =>
 		{
-			userName = LocalSignIn.Name();
-			UserId = LocalSignIn.Id(userName);
-			AccessToken = "local-" + UserId;
-			IsLoggedIn = true;
+			SignIn(LocalSignIn.Name());
+			File.WriteAllText(SessionFile, userName);
 			callback(new FBResult(string.Empty, null));
 		});
 	}
@@ -61,6 +66,15 @@ public static class FB
 		IsLoggedIn = false;
 		UserId = "";
 		AccessToken = "";
+		File.Delete(SessionFile);
+	}
+
+	private static void SignIn(string name)
+	{
+		userName = name;
+		UserId = LocalSignIn.Id(userName);
+		AccessToken = "local-" + UserId;
+		IsLoggedIn = true;
 	}
 
 	public static void API(string query, HttpMethod method, FacebookDelegate callback)
