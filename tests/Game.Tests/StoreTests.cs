@@ -72,6 +72,8 @@ namespace Game.Tests
 			levels.buyLevelPopup.Show(levels.menuSlides[1].onClick.level);
 			EngineLoop.Run(2);
 
+			// Down moves the focus off the popup (where it starts while no key was used), and again back onto it.
+			Press(KeyCode.DownArrow);
 			Press(KeyCode.DownArrow);
 			Press(KeyCode.Return);
 			Assert.True(PlayerProgress.IsAcquired(2));

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): input. Plain: nothing is read from devices; the start or a
-// test sets keys, mouse, axes and touches through the Set* methods. "Down" and "Up" are the change since
-// the last frame. As on a device, the first touch also moves the mouse and holds its button 0.
+// test sets keys, mouse, axes and touches through the Set* methods; "Horizontal" and "Vertical" follow the
+// arrow keys (and A/D, W/S) until set themselves. "Down" and "Up" are the change since the last frame.
+// As on a device, the first touch also moves the mouse and holds its button 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -76,11 +77,24 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonUp(int button) { return !mouse[button] && lastMouse[button]; }
 
-		// Every axis exists; one that was never set is 0.
+		// Every axis exists; one that was never set is 0, but for "Horizontal" and "Vertical", which follow
+		// the arrow keys and A/D, W/S as the engine's default input settings have them.
 		public static float GetAxis(string axisName)
 		{
 			float value;
-			return axes.TryGetValue(axisName, out value) ? value : 0f;
+			if (axes.TryGetValue(axisName, out value))
+				return value;
+			if (axisName == "Horizontal")
+				return KeyAxis(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D);
+			if (axisName == "Vertical")
+				return KeyAxis(KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W);
+			return 0f;
+		}
+
+		// -1 while a negative key is held, 1 while a positive one is, 0 for both or neither.
+		private static float KeyAxis(KeyCode negative, KeyCode altNegative, KeyCode positive, KeyCode altPositive)
+		{
+			return (GetKey(positive) || GetKey(altPositive) ? 1f : 0f) - (GetKey(negative) || GetKey(altNegative) ? 1f : 0f);
 		}
 
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
