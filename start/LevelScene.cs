@@ -245,6 +245,8 @@ public static class LevelScene
 		sale.statusBar = sale.GetComponent<StatusBar>();
 		SummaryScreen2 summary = Scenery.Make("SummaryScreen", root, typeof(BackgroundArea), typeof(SummaryScreen2)).GetComponent<SummaryScreen2>();
 		summary.backgroundAreaController = summary.GetComponent<BackgroundArea>();
+		summary.backgroundAreaController.background = Scenery.Background();
+		summary.genericButton = Scenery.Button();
 		summary.leaderboard = Scenery.Make("InGameLeaderboard", root, typeof(BackgroundArea), typeof(InGameLeaderboard)).GetComponent<InGameLeaderboard>();
 		summary.leaderboard.backgroundAreaController = summary.leaderboard.GetComponent<BackgroundArea>();
 		// The session's earnings are the coins (the licence named Cash), as the Store's Gold.

@@ -82,7 +82,7 @@ public static class MainMenuScene
 		shop.shopLinkTabIndex = 4;
 		shop.tabController = Tabs(shop.gameObject, 5);
 		shop.slider = Scenery.Add<UIItemSlider>(shop.gameObject);
-		shop.backgroundArea = Scenery.Add<ItemsBackgroundArea>(shop.gameObject);
+		shop.backgroundArea = ItemsBackground(shop.gameObject);
 		shop.statusBar = StatusBar(shop.gameObject, shop);
 
 
@@ -92,7 +92,9 @@ public static class MainMenuScene
 		equip.StatSlotLicense = Load<License>("Licenses/StatsSlot");
 		equip.tabController = Tabs(equip.gameObject, 5);
 		equip.slider = Scenery.Add<UIItemSlider>(equip.gameObject);
-		equip.backgroundArea = Scenery.Add<ItemsBackgroundArea>(equip.gameObject);
+		equip.backgroundArea = ItemsBackground(equip.gameObject);
+		equip.genericButton = Scenery.Button();
+		equip.nameBackground = Scenery.Texture(150, 12);
 		equip.statusBar = StatusBar(equip.gameObject, shop);
 
 		LevelScreen levels = Screen<LevelScreen>(root, "LevelScreen", toHub);
@@ -142,6 +144,9 @@ public static class MainMenuScene
 		// goes straight back to the hub (and lets the progress sync run).
 		FacebookScreen facebook = Screen<FacebookScreen>(root, "FacebookScreen", toHub);
 		facebook.StartState = GUIState.Active;
+		facebook.background = Scenery.Background();
+		facebook.genericButton = Scenery.Button();
+		facebook.blueButton = Scenery.Button();
 
 		SettingsScreen settings = Screen<SettingsScreen>(root, "SettingsScreen", toHub);
 		settings.options = Scenery.Add<OptionsMenu2>(settings.gameObject);
@@ -149,13 +154,20 @@ public static class MainMenuScene
 		foreach (string language in new string[] { "English", "Russian", "Turkish", "Italian", "German", "Spanish", "French", "Portuguese" })
 			languages.Add(new OptionsMenu2.LanguageOption { ID = language, description = (MenuLocalizedID)Enum.Parse(typeof(MenuLocalizedID), "Language_" + language) });
 		settings.options.languages = languages.ToArray();
+		settings.options.Background = Scenery.Background();
+		settings.options.GenericButton = Scenery.Button();
 		settings.gameplay = Scenery.Add<GameplayMenu>(settings.gameObject);
 		settings.gameplay.QualityOptions = new GameplayMenu.GraphicsOption[]
 		{
 			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Reduced, Quality = 0 },
-			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Normal, Quality = 1 }
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Normal, Quality = 1 },
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_EyeCandy, Quality = 2 }
 		};
+		settings.gameplay.Background = Scenery.Background();
+		settings.gameplay.GenericButton = Scenery.Button();
 		settings.controls = Scenery.Add<ControllerMenu>(settings.gameObject);
+		settings.controls.background = Scenery.Background();
+		settings.controls.buttonTexture = Scenery.Button();
 		// Where the remap steps (15, in ControllerMenu.Remap's order) point on the pad picture.
 		settings.controls.iconPositions = new Vector2[15];
 		for (int i = 0; i < 15; i++)
@@ -169,6 +181,8 @@ public static class MainMenuScene
 
 		FounderpackScreen founder = Screen<FounderpackScreen>(root, "FounderpackScreen", toHub);
 		founder.founderPack = Load<RealMoneyGoods>("Currencies/FounderPack");
+		founder.background = Scenery.Background();
+		founder.buyIcon = Scenery.Button();
 
 		ItemSale sale = Screen<ItemSale>(root, "ItemSale", null);
 		sale.statusBar = StatusBar(sale.gameObject, shop);
@@ -234,6 +248,15 @@ public static class MainMenuScene
 		for (int i = 0; i < count; i++)
 			tabs.tabs[i] = new TabController.Tab();
 		return tabs;
+	}
+
+	// The shop's and equip screen's background art: the full-screen background and the items column.
+	private static ItemsBackgroundArea ItemsBackground(GameObject go)
+	{
+		ItemsBackgroundArea area = Scenery.Add<ItemsBackgroundArea>(go);
+		area.background = Scenery.Background();
+		area.column1 = Scenery.Texture(80, 104);
+		return area;
 	}
 
 	private static StatusBar StatusBar(GameObject go, ShopScreen2 shop)

@@ -8,8 +8,8 @@ using UnityEngine;
 
 public static class Scenery
 {
-	// Placeholder textures made since the last Sheet(); the scene's sheet lists them.
-	private static readonly List<UITexture> sprites = new List<UITexture>();
+	// Placeholder textures made since the last Sheet(), with their sizes; the scene's sheet lists them.
+	private static readonly List<UISheet.Sprite> sprites = new List<UISheet.Sprite>();
 	private static readonly Type[] ArtTypes = { typeof(UITexture), typeof(UIFont), typeof(Texture), typeof(AudioClip), typeof(Material), typeof(Mesh), typeof(Shader), typeof(AnimationClip) };
 
 	// An inactive object (so no Awake runs while it is being set up), under parent if given.
@@ -154,19 +154,31 @@ public static class Scenery
 		return (UnityEngine.Object)Activator.CreateInstance(type);
 	}
 
-	// A blank texture, 64x64 units on its own atlas until a UIManager loads the scene's sheet.
-	public static UITexture Texture()
+	// A blank texture of width x height sheet units (a unit is UIManager.UnitSize points, the UI is
+	// 160 units high), on its own atlas until a UIManager loads the scene's sheet.
+	public static UITexture Texture(float width = 16, float height = 16)
 	{
 		UITexture texture = ScriptableObject.CreateInstance<UITexture>();
 		texture.Atlas = new Texture2D(1, 1);
 		texture.Rectangle = new Rect(0, 0, 1, 1);
-		texture.Width = 64;
-		texture.Height = 64;
-		sprites.Add(texture);
+		texture.Width = (int)(width * 4);
+		texture.Height = (int)(height * 4);
+		sprites.Add(new UISheet.Sprite { Texture = texture, Rectangle = new Rect(0, 0, width, height) });
 		return texture;
 	}
 
-	// The UI sheet "UI/Sheet" plus a 16x16 sprite for each placeholder made since the last call, so
+	// A full-screen background (the 16:9 UI's size) and a button, as the screens' art has them.
+	public static UITexture Background()
+	{
+		return Texture(284, 160);
+	}
+
+	public static UITexture Button()
+	{
+		return Texture(40, 12);
+	}
+
+	// The UI sheet "UI/Sheet" plus a sprite for each placeholder made since the last call, so
 	// that all of a scene's art shares one atlas as the game's sheets do. Without the sheet's own
 	// font and sprites when withFont is false (a UIManager clears the atlas of its sheets' art when
 	// it goes).
@@ -179,8 +191,7 @@ public static class Scenery
 			sheet.Sprites = new UISheet.Sprite[0];
 		}
 		List<UISheet.Sprite> all = new List<UISheet.Sprite>(sheet.Sprites);
-		foreach (UITexture texture in sprites)
-			all.Add(new UISheet.Sprite { Texture = texture, Rectangle = new Rect(0, 0, 16, 16) });
+		all.AddRange(sprites);
 		sheet.Sprites = all.ToArray();
 		sprites.Clear();
 		return sheet;
