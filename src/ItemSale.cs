@@ -322,8 +322,12 @@ public class ItemSale : GuiScreen
 	
 	protected override void Update()
 	{
+		// With no offer left (Hide), only the screen's fade out still runs.
 		if (dontUpdate)
+		{
+			base.Update();
 			return;
+		}
 		
 		// Once the streamed texture is ready it becomes the item atlas at a quarter of its pixel
 		// size per unit; for a 512-pixel image and unit size 2 that is 256 units. Until then
