@@ -156,6 +156,9 @@ public static class MainMenuScene
 		settings.options.languages = languages.ToArray();
 		settings.options.Background = Scenery.Background();
 		settings.options.GenericButton = Scenery.Button();
+		// The icons on the options' rows are a row (a line of text) high.
+		settings.options.Plus = settings.options.Minus = settings.options.LeftArrow = settings.options.RightArrow = Scenery.Texture(5, 5);
+		settings.options.On = settings.options.Off = Scenery.Texture(12, 5);
 		settings.gameplay = Scenery.Add<GameplayMenu>(settings.gameObject);
 		settings.gameplay.QualityOptions = new GameplayMenu.GraphicsOption[]
 		{
@@ -165,6 +168,8 @@ public static class MainMenuScene
 		};
 		settings.gameplay.Background = Scenery.Background();
 		settings.gameplay.GenericButton = Scenery.Button();
+		settings.gameplay.Plus = settings.gameplay.Minus = settings.gameplay.LeftArrow = settings.gameplay.RightArrow = Scenery.Texture(5, 5);
+		settings.gameplay.On = settings.gameplay.Off = Scenery.Texture(12, 5);
 		settings.controls = Scenery.Add<ControllerMenu>(settings.gameObject);
 		settings.controls.background = Scenery.Background();
 		settings.controls.buttonTexture = Scenery.Button();

@@ -59,6 +59,14 @@ namespace Game.Tests
 			StoreTests.Tap(new Rect(position.x, position.y, popup.button.Width, popup.button.Height));
 		}
 
+		// A tap on the Facebook offer's first (login) or second (skip) button.
+		internal static void TapFacebook(int button)
+		{
+			FacebookScreen offer = UnityEngine.Object.FindObjectOfType<FacebookScreen>();
+			Vector2 position = (Vector2)typeof(FacebookScreen).GetField("button" + button + "Pos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(offer);
+			StoreTests.Tap(new Rect(position.x, position.y, offer.genericButton.Width, offer.genericButton.Height));
+		}
+
 		// The scenes as the program builds them, each load noted (and whether the loading screen was up).
 		void LoadScenes(params string[] names)
 		{
@@ -158,8 +166,7 @@ namespace Game.Tests
 			EngineLoop.Run(40);
 			StoreTests.Tap((Rect)typeof(EquipScreen2).GetField("UpgradeButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(equip));
 			Assert.True(equip.UpgradeMode);
-			// The upgrade's own area has no width with the placeholder art: its click handler instead.
-			typeof(EquipScreen2).GetMethod("OnUpgradeClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(equip, null);
+			StoreTests.Tap((Rect)typeof(EquipScreen2).GetField("availableUpgradeRect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(equip));
 			EngineLoop.Run(5);
 			Keys(KeyCode.Return);
 			Restart();
@@ -169,7 +176,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerProgress.GetAcquired(90));
 		}
 
-		// J23: the hub's Facebook slide offers the login; Return logs in and pays the likes reward, and Yes
+		// J23: the hub's Facebook slide offers the login; its login button logs in and pays the likes reward, and Yes
 		// (tapped: a Return on the last popup also reaches the hub) takes the Facebook name for the
 		// leaderboards. The slide again logs out and the reward goes.
 		[Fact]
@@ -182,7 +189,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
 			facebook.PerformOnClick(hub);
 			EngineLoop.Run(40);
-			Keys(KeyCode.Return);
+			TapFacebook(1);
+			EngineLoop.Run(10);
 			Assert.True(PlayerProgress.IsAcquired(reward));
 			TapPopup(0);
 			Assert.Equal("Tester", Zenlatec.UserName);

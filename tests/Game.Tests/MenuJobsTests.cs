@@ -45,11 +45,12 @@ namespace Game.Tests
 		{
 			StartMenu();
 			SettingsScreen settings = Open<SettingsScreen>("SettingsScreen");
-			settings.options.SendInput(5); // invert Y
-			settings.options.SendInput(13); // save
-			settings.options.SendInput(14); // on to the gameplay menu
-			settings.gameplay.SendInput(3, -1); // music one step down
-			settings.gameplay.SendInput(7); // save
+			Rect[] options = settings.options.GetButtonPositions(), gameplay = settings.gameplay.GetButtonPositions();
+			Tap(options[5]); // invert Y
+			Tap(options[13]); // save
+			Tap(options[14]); // on to the gameplay menu
+			Tap(new Rect(gameplay[3].x, gameplay[3].y, settings.gameplay.Minus.Width, settings.gameplay.Minus.Height)); // music one step down
+			Tap(gameplay[7]); // save
 
 			Restart();
 			UserGameSettings.LoadSettings();

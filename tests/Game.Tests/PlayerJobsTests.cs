@@ -211,13 +211,17 @@ namespace Game.Tests
 			EngineLoop.Run(30);
 			int cash = GameStatistics.Session.Gold(), score = GameStatistics.Session.Score();
 			Hit(player, 1000);
-			Until(() => player.summaryScreen.IsActive);
+			Until(() => player.summaryScreen.CurrentGUIState == GUIState.Active);
 			Assert.Equal(cash, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));
 			Assert.Equal(1, GameStatistics.Total.Sum(GameStatistics.Property.Kill, GameStatistics.Who.Zombie, GameStatistics.With.Any));
 			List<HighscoreHandler.HighscoreLocalData> scores = new List<HighscoreHandler.HighscoreLocalData>();
 			LocalFile.LoadLocalHighscore(ref scores);
 			Assert.Equal(score, scores[0].score);
 			Assert.True(scores[0].dirty);
+			// Its Retry, tapped, starts the level over.
+			StoreTests.Tap((Rect)typeof(SummaryScreen2).GetField("RetryButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.summaryScreen));
+			Assert.False(player.summaryScreen.IsActive);
+			Assert.Equal(player.MaxHealth, player.CurHealth);
 			ProgressTests.Restart();
 			PlayerProgress.LoadSettings();
 			Assert.Equal(cash, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));

@@ -64,7 +64,7 @@ namespace Game.Tests
 			go.SetActive(true);
 		}
 
-		// J23: the first start's Facebook offer, answered with its login button (Return), signs in and takes the user's name.
+		// J23: the first start's Facebook offer, answered with its login button, signs in and takes the user's name.
 		[Fact]
 		public void FacebookLoginTakesSignedInName()
 		{
@@ -75,7 +75,7 @@ namespace Game.Tests
 
 			// The menu has signed in with Google Play ("Player"); the Facebook account has another name.
 			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
-			StoreTests.Press(KeyCode.Return);
+			MenuHubTests.TapFacebook(1);
 			EngineLoop.Run(4);
 			Assert.True(FB.IsLoggedIn);
 			Assert.Equal("Tester", ZenlatecFB.userName);
