@@ -42,8 +42,11 @@ public static class LevelScene
 		// Scenery that low graphics quality leaves out.
 		GameObject detail = Scenery.Make("Detail", world, typeof(ParticleEmitter));
 		Scenery.Add<GraphicsQualityController>(world).controlledObjs = new GraphicsControlledObj[] { new GraphicsControlledObj { obj = detail, cullQuality = 2 } };
+		// The level's ambience: a blank clip, played on the emitter's own source.
+		Scenery.Make("Ambience", world, typeof(AudioSource), typeof(AmbienceSoundEffect)).GetComponent<AmbienceSoundEffect>().soundEffect = new SoundEffect { sounds = new AudioClip[1], preferLocal = true };
 
 		Player player = MakePlayer(root);
+		player.controlMapping = Controls(root);
 		player.musicContainers = new AudioSource[] { Scenery.Make("Music", root, typeof(AudioSource)).GetComponent<AudioSource>() };
 		Cameras(root, player);
 		root.GetComponent<Root>().Story = Story(root, player, level);
@@ -108,7 +111,7 @@ public static class LevelScene
 			GameObject go = Scenery.Make("AudioManager", null, typeof(CAudioManager));
 			List<AudioPackage> packages = new List<AudioPackage>();
 			foreach (string name in new string[] { "PlayerDeath", "PlayerPain", "CriticalHitBodyYell", "CriticalHitHeadYell", "ZombieEngage", "ZombieMouns", "ZombieAttack", "ZombieDeath" })
-				packages.Add(new AudioPackage { Name = name, Clips = new AudioClip[] { new AudioClip { name = name } } });
+				packages.Add(new AudioPackage { Name = name, Clips = new AudioClip[] { new AudioClip { name = name, length = 1 } } });
 			go.GetComponent<CAudioManager>().Packages = packages.ToArray();
 			Scenery.Fill(go.GetComponent<CAudioManager>());
 			go.SetActive(true);
@@ -137,6 +140,45 @@ public static class LevelScene
 		// Damage markers: top, right, left, bottom.
 		go.GetComponent<CHitMarking>().HitMarkers = new UITexture[] { Scenery.Texture(), Scenery.Texture(), Scenery.Texture(), Scenery.Texture() };
 		return player;
+	}
+
+	// The gamepad layouts (ControlMapping takes the user's own mapping first, then a known pad by its
+	// name, then the default): sticks on the X/Y and 3rd/4th axes (up is negative), A fires, the
+	// shoulders scope and change weapon, X reloads, B uses the item, Y changes it, Start pauses;
+	// the known pads also fire and scope with their triggers (8th and 7th axes).
+	private static ControlMapping Controls(GameObject root)
+	{
+		ControlMapping mapping = Scenery.Make("ControlMapping", root, typeof(ControlMapping)).GetComponent<ControlMapping>();
+		mapping.defaultConfig = Pad();
+		mapping.configurations = new ControlMapPair[] { new ControlMapPair { contains = new string[] { "xbox", "x-box" }, mapAsset = Pad(
+			new ControlMap.Analog { id = "8th Axis", target = AnalogInputs.Axis.Fire, map = Range.positive },
+			new ControlMap.Analog { id = "7th Axis", target = AnalogInputs.Axis.Scope, map = Range.positive }) } };
+		return mapping;
+	}
+
+	private static ControlMapAsset Pad(params ControlMap.Analog[] triggers)
+	{
+		ControlMapAsset pad = ScriptableObject.CreateInstance<ControlMapAsset>();
+		List<ControlMap.Analog> analogs = new List<ControlMap.Analog>
+		{
+			new ControlMap.Analog { id = "X Axis", target = AnalogInputs.Axis.MoveX },
+			new ControlMap.Analog { id = "Y Axis", target = AnalogInputs.Axis.MoveZ, scale = -1 },
+			new ControlMap.Analog { id = "3rd Axis", target = AnalogInputs.Axis.LookY },
+			new ControlMap.Analog { id = "4th Axis", target = AnalogInputs.Axis.LookX, scale = -1 }
+		};
+		analogs.AddRange(triggers);
+		pad.analogInputs = analogs.ToArray();
+		pad.keys = new ControlMap.Keys
+		{
+			fire = new KeyCode[] { KeyCode.JoystickButton0 },
+			useItem = new KeyCode[] { KeyCode.JoystickButton1 },
+			reload = new KeyCode[] { KeyCode.JoystickButton2 },
+			nextItem = new KeyCode[] { KeyCode.JoystickButton3 },
+			scope = new KeyCode[] { KeyCode.JoystickButton4 },
+			nextWeapon = new KeyCode[] { KeyCode.JoystickButton5 },
+			pause = new KeyCode[] { KeyCode.JoystickButton10 }
+		};
+		return pad;
 	}
 
 	// Licence drops for each skull count.
@@ -223,8 +265,9 @@ public static class LevelScene
 		enemy.FieldOfView = 60;
 		enemy.Order = eOrder.ROAM;
 		enemy.EyeHeight = 1.6f;
-		enemy.AttackDelay = 1;
-		enemy.AttackDelay2 = 1;
+		// Fixed steps (1/30 s) from the start of an attack to its hit: a second.
+		enemy.AttackDelay = 30;
+		enemy.AttackDelay2 = 30;
 		enemy.AnimList = prefab.GetComponent<Animation>();
 		enemy.HeadTransform = head.transform;
 		enemy.Collisions = prefab.GetComponent<CharacterController>();

@@ -157,7 +157,8 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => larvas.GetChild(0).gameObject.activeSelf, 300));
 		}
 
-		// J36: a zombie that sees the player walks up to it and hits it once in range and facing it.
+		// J36: a zombie that sees the player walks up to it and hits it once in range and facing it;
+		// the next hit waits for its attack to take its time.
 		[Fact]
 		public void ZombieThatSeesThePlayerWalksUpAndHitsIt()
 		{
@@ -174,6 +175,9 @@ namespace Game.Tests
 			Assert.Equal(health, player.CurHealth);
 			Assert.True(RunUntil(() => player.CurHealth < health, 150));
 			Assert.InRange(Vector3.Distance(zombie.position, player.transform.position), 0f, 2f);
+			health = player.CurHealth;
+			EngineLoop.Run(15);
+			Assert.Equal(health, player.CurHealth);
 		}
 
 		// The rat and the crocodile walk up to the player, face it and bite.

@@ -185,13 +185,21 @@ namespace Game.Tests
 		}
 
 		// J32: a finger held on the move side and pushed up walks the player forward through its
-		// character controller; one dragged across the look side turns it.
+		// character controller, and so does a connected pad's stick pushed up (its Y axis negative);
+		// a finger dragged across the look side turns it.
 		[Fact]
 		public void TouchMovesAndTurnsThePlayer()
 		{
+			Input.SetJoystickNames("Gamepad");
 			Player player = Play("Cabin", DifficultyValue.Hardcore, false);
 			Drag(new Vector2(Screen.width * 0.25f, Screen.height * 0.5f), new Vector2(0, 40), 15);
-			Assert.True(player.transform.position.z > 1f);
+			float z = player.transform.position.z;
+			Assert.True(z > 1f);
+			Assert.Equal(0f, player.transform.position.x, 3);
+			Input.SetAxis("Y Axis", -1);
+			EngineLoop.Run(15);
+			Input.SetAxis("Y Axis", 0);
+			Assert.True(player.transform.position.z > z + 1f);
 			Assert.Equal(0f, player.transform.position.x, 3);
 
 			Drag(RightSide, new Vector2(20, 0), 15);

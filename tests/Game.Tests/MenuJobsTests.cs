@@ -58,7 +58,7 @@ namespace Game.Tests
 		}
 
 		// J14: a gamepad remapped control by control in the controller menu and saved is the pad's
-		// mapping after a restart.
+		// mapping after a restart: the button given to Fire fires in the next level.
 		[Fact]
 		public void RemappedGamepadIsSavedAndLoadedBack()
 		{
@@ -81,12 +81,10 @@ namespace Game.Tests
 			settings.controls.SendInput(2); // save
 
 			Restart();
-			UserGameSettings.LoadSettings();
 			Input.SetJoystickNames("Pad One");
-			ControlMapping mapping = new GameObject("Controls").AddComponent<ControlMapping>();
-			EngineLoop.Step();
-			Assert.Equal(new KeyCode[] { (KeyCode)MapButton.Joy1_A }, mapping.keys.fire);
-			Assert.Equal("X Axis", Array.Find(mapping.activeController.data.analogInputs, analog => analog.target == AnalogInputs.Axis.MoveX).id);
+			PlayerWeapon pistol = LevelTests.Play("Cabin", DifficultyValue.Easy, false).GetWeapon(0);
+			Press((KeyCode)MapButton.Joy1_A);
+			Assert.Equal(pistol.Stats.AmmoSize - 1, pistol.AmmoInMag.Value);
 		}
 
 		// J26: the menu schedules its notices with the device; a notice whose time has passed pays its

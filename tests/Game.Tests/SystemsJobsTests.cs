@@ -98,7 +98,8 @@ namespace Game.Tests
 		}
 
 		// J45: the sound and music volumes set apply when the level starts; its music is off during
-		// the story and on after it; a zombie's death cry plays on a source from the audio manager's pool.
+		// the story and on after it, and its ambience plays; a zombie's death cry plays on a source
+		// from the audio manager's pool.
 		[Fact]
 		public void VolumesApplyMusicFollowsTheStoryAndDeathCryPlaysFromThePool()
 		{
@@ -112,9 +113,9 @@ namespace Game.Tests
 			EngineLoop.Run(300);
 			Assert.True(music.enabled);
 			Assert.Equal(0.4f, music.volume, 4);
+			AmbienceSoundEffect ambience = (AmbienceSoundEffect)Object.FindObjectOfType(typeof(AmbienceSoundEffect));
+			Assert.Same(ambience.soundEffect.sounds[0], ambience.audio.clip);
 
-			foreach (AudioPackage package in CAudioManager.Instance.Packages)
-				package.Clips[0].length = 5;
 			CEnemy zombie = null;
 			for (int frame = 0; frame < 3000 && (zombie == null || zombie.currentHealth <= 0); frame++)
 			{

@@ -28,8 +28,11 @@ namespace UnityEngine
 			}
 		}
 
+		// The same parent again keeps the transform's place among its siblings.
 		internal void SetParentKeepLocal(Transform value)
 		{
+			if ((object)m_parent == (object)value)
+				return;
 			if ((object)m_parent != null)
 				m_parent.children.Remove(this);
 			m_parent = value;
