@@ -102,8 +102,8 @@ namespace Game.Tests
 			Assert.Equal(health, zombies[1].currentHealth);
 		}
 
-		// J38: the killing hit brings up the revive prompt; Yes uses the revival kit and the player
-		// plays on at full health.
+		// J38: the killing hit brings up the revive prompt; Yes uses the revival kit, the revive is
+		// counted and the player plays on at full health, immune (a full damage reduction) for a while.
 		[Fact]
 		public void DeathOffersReviveAndTheKitRevives()
 		{
@@ -116,21 +116,19 @@ namespace Game.Tests
 			Assert.Equal(CharacterState.Playing, player.CharacterState);
 			Assert.Equal(player.MaxHealth, player.CurHealth);
 			Assert.Equal(0, PlayerProgress.GetAcquired(104));
-		}
-
-		// J38: a revive of the first kind makes the player immune (a full damage reduction) for a
-		// while; one of the third kind kills the zombies within 8 m.
-		[Fact]
-		public void ReviveKindsGiveTheirEffects()
-		{
-			Player player = Play(DifficultyValue.Easy, 0);
-			player.UseRevive(1);
+			Assert.Equal(1, GameStatistics.Session.Revives());
 			Hit(player, 30);
 			Assert.Equal(player.MaxHealth, player.CurHealth);
 			EngineLoop.Run(4 * 30);
 			Hit(player, 30);
 			Assert.Equal(player.MaxHealth - 30, player.CurHealth);
+		}
 
+		// J38: a revive of the third kind kills the zombies within 8 m.
+		[Fact]
+		public void ReviveKindsGiveTheirEffects()
+		{
+			Player player = Play(DifficultyValue.Easy, 0);
 			CEnemy[] zombies = Zombies(2);
 			zombies[0].transform.position = new Vector3(0, 0, 5);
 			zombies[1].transform.position = new Vector3(0, 0, 25);
