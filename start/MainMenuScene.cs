@@ -18,6 +18,9 @@ public static class MainMenuScene
 		List<GameObject> services = Services();
 
 		GameObject root = new GameObject("Root", typeof(AudioSource));
+		// The menu music (the Loader plays it): a blank clip, looping.
+		root.audio.clip = (AudioClip)Scenery.Art(typeof(AudioClip));
+		root.audio.loop = true;
 		Screens(root);
 		Scenery.FillTree(root);
 
@@ -195,6 +198,8 @@ public static class MainMenuScene
 		slides[ContinueSlide] = Slide(OnMenuSlideClickEvent.Signal, null, null);
 		slides[SoloSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, solo, null);
 		slides[CoopSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, coop, null);
+		// Offered only while the game has its co-op flow on.
+		slides[CoopSlide].isActive = GlobalGameSettings.UseMultiplayerFlow;
 		slides[EquipSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, equip, null);
 		slides[ShopSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, shop, null);
 		slides[MissionsSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, missions, null);

@@ -68,7 +68,7 @@ namespace Game.Tests
 		}
 
 		// J1: the Loader loads the settings (a saved low quality halves the resolution), loads the menu
-		// under its loading screen, brings the hub up and goes.
+		// under its loading screen, brings the hub up, plays the menu music and goes.
 		[Fact]
 		public void StartLoadsMenuThroughLoader()
 		{
@@ -80,10 +80,12 @@ namespace Game.Tests
 			Assert.Equal(new[] { "Loader", "MainMenu under loading" }, seen);
 			Assert.Equal(640, Screen.width);
 			Assert.Equal(GUIState.Active, GameObject.Find("MainMenu").GetComponent<SlideMenu>().CurrentGUIState);
+			Assert.True(GameObject.Find("Root").audio.isPlaying);
 			Assert.Null(GameObject.Find("Loader"));
 		}
 
-		// J2: Return opens Solo's level list, LeftShift goes back to the hub, two slides on Return opens Equip.
+		// J2: Return opens Solo's level list, LeftShift goes back to the hub, the next slide on Return
+		// opens Equip (the Co-op slide between them is not offered while co-op is off).
 		[Fact]
 		public void HubSlidesOpenScreensAndBackReturns()
 		{
@@ -97,7 +99,7 @@ namespace Game.Tests
 			EngineLoop.Run(30);
 			Assert.Equal(GUIState.Disabled, levels.CurrentGUIState);
 			Assert.Equal(GUIState.Active, hub.CurrentGUIState);
-			Keys(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+			Keys(KeyCode.RightArrow, KeyCode.Return);
 			EngineLoop.Run(30);
 			Assert.Equal(GUIState.Active, UnityEngine.Object.FindObjectOfType<EquipScreen2>().CurrentGUIState);
 		}
