@@ -49,7 +49,14 @@ public static class MainMenuScene
 		Service(services, "AudioManager", typeof(CAudioManager));
 		Service(services, "MusicHandler", typeof(AudioSource), typeof(MusicHandler));
 		Service(services, "RatePopup", typeof(RatePopup));
-		Service(services, "MissionsContainer", typeof(MissionsContainer));
+		// The container's missions and rewards, as the scene holds them, from its data.
+		MissionsContainer missions = Service(services, "MissionsContainer", typeof(MissionsContainer)).GetComponent<MissionsContainer>();
+		MissionsContainer data = Load<MissionsContainer>("Missions/MissionsContainer");
+		missions.missions = data.missions;
+		missions.dailyRewards = data.dailyRewards;
+		missions.dailyRewardImages = data.dailyRewardImages;
+		missions.monthlyRewards = data.monthlyRewards;
+		missions.monthlyRewardImages = data.monthlyRewardImages;
 		Service(services, "Notifications", typeof(CCNotificationServices)).GetComponent<CCNotificationServices>().rewards =
 			new License[] { Load<License>("Licenses/CashGiveaway") };
 

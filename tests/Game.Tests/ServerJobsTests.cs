@@ -218,37 +218,75 @@ namespace Game.Tests
 			Assert.Equal(cash + 200, Cash);
 		}
 
-		// J22: the server's last login starts a new mission day; a day after a completed mission keeps
-		// the streak, a gap resets it.
+		// J22: the program's start on a new day picks a mission that the hub's Missions slide shows; the
+		// player starts it there (its weapon equipped first) and meets its task in the level: the day's
+		// reward is paid and saved. The next day keeps the streak and brings the next mission; a gap
+		// resets the streak.
 		[Fact]
-		public void ServerLoginStartsMissionDayAndStreak()
+		public void DailyMissionStartedFromMissionsSlidePaysRewardAndStreak()
 		{
-			MissionsContainer.MissionAsset pistolKills = new MissionsContainer.MissionAsset { type = MissionsContainer.MissionAsset.MissionType.KillWith, MaxLevel = 99, with = GameStatistics.With.Pistol };
-			Func<MissionsContainer> start = () =>
+			Func<MissionsScreen2> start = () =>
 			{
-				PlayerProgress.LoadSettings();
-				Scenery.Localization();
-				GameObject go = Scenery.Make("MissionsContainer", null, typeof(MissionsContainer));
-				go.GetComponent<MissionsContainer>().missions = new[] { pistolKills };
-				Scenery.Fill(go.GetComponent<MissionsContainer>());
-				go.SetActive(true);
-				StartGame();
-				return MissionsContainer.Instance;
+				Restart();
+				EngineLoop.Scenes.AddRange(new[] { "Loader", "MainMenu", "Cabin" });
+				EngineLoop.SceneLoading += Program.OnSceneLoading;
+				Application.LoadLevel("Loader");
+				Until(() => MissionsContainer.Instance != null && MissionsContainer.Instance.ActiveMission != null);
+				EngineLoop.Run(60);
+				// The first start's Facebook offer, declined with Escape; the starter pack then comes.
+				if (FacebookScreen.Instance.CurrentGUIState == GUIState.Active)
+					Press(KeyCode.Escape);
+				Until(() => PlayerProgress.IsAcquired(1));
+				EngineLoop.Run(60);
+				foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return })
+				{
+					Press(key);
+					EngineLoop.Run(10);
+				}
+				EngineLoop.Run(40);
+				return UnityEngine.Object.FindObjectOfType<MissionsScreen2>();
 			};
-			MissionsContainer missions = start();
-			Assert.Same(pistolKills, missions.ActiveMission);
-			missions.CompleteMission();
-			Assert.True(missions.IsDailyCompleted());
+			MissionsScreen2 screen = start();
+			Assert.Equal(GUIState.Active, screen.CurrentGUIState);
+			string mission = MissionsContainer.Instance.GetDailyMissionDescription();
+			Assert.Contains("PISTOLS", mission);
+
+			// Later that day: the same mission; Start equips its weapon if none is carried, then starts
+			// its level.
+			screen = start();
+			Assert.Equal(mission, MissionsContainer.Instance.GetDailyMissionDescription());
+			Rect startButton = (Rect)typeof(MissionsScreen2).GetField("startArea", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+			for (int i = 0; i < 2 && Application.loadedLevelName == "MainMenu"; i++)
+				Tap(startButton);
+			Until(() => Dead.Player.Instance != null && Dead.Player.Instance.CharacterState == CharacterState.Playing);
+
+			// Zombies brought up and shot in the head until the task is met (a headshot kill counts for
+			// both kinds of pistol mission); the cash just before the kill that met it.
+			int cash = 0;
+			GameObject zombies = GameObject.Find("Enemys/Zombies");
+			for (int i = 0; i < 3000 && !MissionsContainer.Instance.IsDailyCompleted(); i++)
+			{
+				WaveManager.instance.ActivateEnemy(zombies);
+				EngineLoop.Step();
+				cash = Cash;
+				foreach (CEnemy enemy in zombies.GetComponentsInChildren<CEnemy>())
+					while (enemy.currentHealth > 0 && !MissionsContainer.Instance.IsDailyCompleted())
+						Dead.Player.Instance.DamageCollider(enemy.HeadTransform.GetComponent<Collider>(), Vector3.forward);
+			}
+			Assert.True(MissionsContainer.Instance.IsDailyCompleted());
+			Assert.Equal(cash + 100, Cash);
+			cash = Cash;
 
 			server.Clock = () => today.AddDays(1);
-			Restart();
-			missions = start();
-			Assert.False(missions.IsDailyCompleted());
-			Assert.Equal(1, missions.CompletedDailies);
+			start();
+			Assert.Equal(cash, Cash);
+			Assert.Equal(1, MissionsContainer.Instance.CompletedDailies);
+			Assert.False(MissionsContainer.Instance.IsDailyCompleted());
+			Assert.Contains("PISTOLS", MissionsContainer.Instance.GetDailyMissionDescription());
 
 			server.Clock = () => today.AddDays(3);
-			Restart();
-			Assert.Equal(0, start().CompletedDailies);
+			start();
+			Assert.Equal(0, MissionsContainer.Instance.CompletedDailies);
 		}
 
 		// J10: a watched rewarded video grants the shop item it was for; the ad network's confirmation
