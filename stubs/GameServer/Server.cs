@@ -88,6 +88,7 @@ namespace GameServer
 		static JsonSerializerOptions fileOptions = new JsonSerializerOptions { IncludeFields = true, ReferenceHandler = ReferenceHandler.Preserve };
 
 		HttpListener listener;
+		Thread thread;
 		State state = new State();
 		string file;
 
@@ -121,7 +122,7 @@ namespace GameServer
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
 			Port = port;
-			Thread thread = new Thread(Serve);
+			thread = new Thread(Serve);
 			thread.IsBackground = true;
 			thread.Start();
 		}
@@ -132,6 +133,8 @@ namespace GameServer
 			{
 				listener.Close();
 				listener = null;
+				// A call being answered still writes the file before the next server reads it.
+				thread.Join();
 			}
 		}
 

@@ -243,7 +243,7 @@ namespace Game.Tests
 					Press(KeyCode.Escape);
 				Until(() => PlayerProgress.IsAcquired(1));
 				EngineLoop.Run(60);
-				foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return })
+				foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return })
 				{
 					Press(key);
 					EngineLoop.Run(10);
