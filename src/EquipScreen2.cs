@@ -1913,7 +1913,7 @@ public class EquipScreen2 : GuiScreen
             return;
         }
 
-        if (!CheckIfWeaponEquiped())
+        if (!refreshActive && !CheckIfWeaponEquiped())
         {
             ShowNoWeaponEquipedAlert();
             return;

@@ -57,7 +57,19 @@ public class RewardsHandling : MonoBehaviour
 
             ActivateLicense(firstTimeReward.license, firstTimeReward.amount);
 
+            // The new player carries the weapons and the character this reward gives.
+            List<int> weapons = new List<int>();
+            foreach (License.SubLicense sub in firstTimeReward.license.SubLicenses)
+            {
+                if (sub.License is WeaponOptionAsset)
+                    weapons.Add(sub.License.Hash);
+                else if (sub.License is CharacterOptionAsset)
+                    PlayerProgress.Loadout.Character.Value = sub.License.Hash;
+            }
+            PlayerProgress.Loadout.Weapons = SafeVariable.ToSafeArray(weapons.ToArray());
+
             PlayerProgress.SaveSettings(true, PlayerProgress.ProgressArea.Items);
+            PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.Loadout);
         }
     }
 

@@ -10,10 +10,17 @@ namespace Game.Tests
 	public class MenuHubTests : GameTest
 	{
 		readonly List<string> seen = new List<string>();
+		readonly GameServer.Server server = new GameServer.Server();
 
 		public MenuHubTests()
 		{
 			Restart();
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			server.Dispose();
 		}
 
 		// The menu as a returning player sees it (no Facebook offer), the hub in.
@@ -26,14 +33,19 @@ namespace Game.Tests
 			return GameObject.Find("MainMenu").GetComponent<SlideMenu>();
 		}
 
-		// A player with the starter pack (pistol equipped), saved.
-		static void Starter()
+		// A new player's first start as the program makes it, the server stand-in on a loopback port: the
+		// Facebook offer skipped by key, the game grants the starter pack, the hub comes in.
+		void FirstStart()
 		{
-			PlayerProgress.LoadSettings();
-			PlayerProgress.AddConsumableRecursive(Resources.Load("Licenses/StarterPack") as License, 1);
-			PlayerProgress.Loadout.Weapons = new int[] { 40 }.ToSafeArray();
-			PlayerProgress.Loadout.Character.Value = 10;
-			PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.All);
+			server.Start(0);
+			string address = "127.0.0.1:" + server.Port;
+			Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+			LoadScenes("Loader", "MainMenu", "ExternalScene");
+			Application.LoadLevel("Loader");
+			EngineLoop.Run(90);
+			Keys(KeyCode.Escape);
+			SlideMenu hub = GameObject.Find("MainMenu").GetComponent<SlideMenu>();
+			Until(() => PlayerProgress.Equipment.lastClaimedDailyReward == 0 && hub.CurrentGUIState == GUIState.Active);
 		}
 
 		static void Keys(params KeyCode[] keys)
@@ -123,19 +135,16 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("Loader"));
 		}
 
-		// J11: by keys, the machete into the second weapon slot, a bandage into the first item slot and the
-		// other character; Escape saves the loadout.
+		// J11: a new player carries the starter pack's weapons and character; from the hub, by keys, a
+		// bandage into the first item slot and the other character; Escape saves the loadout.
 		[Fact]
 		public void EquippedLoadoutIsSavedOnBack()
 		{
-			Starter();
+			FirstStart();
 			PlayerProgress.SetAcquired(11);
-			Hub().SetActive(false, false);
-			EquipScreen2 equip = UnityEngine.Object.FindObjectOfType<EquipScreen2>();
-			equip.SetActive(true, true, null);
+			Keys(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
 			EngineLoop.Run(40);
-			Keys(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
-			Keys(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+			Keys(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
 			Keys(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.RightArrow);
 			Keys(KeyCode.Escape);
 			Restart();
@@ -150,11 +159,10 @@ namespace Game.Tests
 		[Fact]
 		public void WeaponUpgradeTakesPriceAndRaisesLevel()
 		{
-			Starter();
+			FirstStart();
 			PlayerProgress.AddConsumable(90, 2);
-			Hub().SetActive(false, false);
 			EquipScreen2 equip = UnityEngine.Object.FindObjectOfType<EquipScreen2>();
-			equip.SetActive(true, true, null);
+			Keys(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
 			EngineLoop.Run(40);
 			StoreTests.Tap((Rect)typeof(EquipScreen2).GetField("UpgradeButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(equip));
 			Assert.True(equip.UpgradeMode);
