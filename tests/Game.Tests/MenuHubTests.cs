@@ -179,7 +179,7 @@ namespace Game.Tests
 
 		// J23: the hub's Facebook slide offers the login; Return logs in and pays the likes reward, and Yes
 		// (tapped: a Return on the last popup also reaches the hub) takes the Facebook name for the
-		// leaderboards. The slide again logs out and the reward goes.
+		// leaderboards; the hub then moves by keys. The slide again logs out and the reward goes.
 		[Fact]
 		public void FacebookSlideLogsInWithRewardAndNameThenOut()
 		{
@@ -194,6 +194,8 @@ namespace Game.Tests
 			Assert.True(PlayerProgress.IsAcquired(reward));
 			TapPopup(0);
 			Assert.Equal("Tester", Zenlatec.UserName);
+			Keys(KeyCode.RightArrow);
+			Assert.Equal(MainMenuScene.SoloSlide + 1, hub.slider.GetActiveSlideIndex());
 			facebook.PerformOnClick(hub);
 			EngineLoop.Run(5);
 			Assert.False(FB.IsLoggedIn);
