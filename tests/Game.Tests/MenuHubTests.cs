@@ -152,7 +152,7 @@ namespace Game.Tests
 		{
 			FirstStart();
 			PlayerProgress.SetAcquired(11);
-			Keys(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+			Keys(KeyCode.RightArrow, KeyCode.Return);
 			EngineLoop.Run(40);
 			Keys(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
 			Keys(KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.RightArrow);
@@ -172,7 +172,7 @@ namespace Game.Tests
 			FirstStart();
 			PlayerProgress.AddConsumable(90, 2);
 			EquipScreen2 equip = UnityEngine.Object.FindObjectOfType<EquipScreen2>();
-			Keys(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+			Keys(KeyCode.RightArrow, KeyCode.Return);
 			EngineLoop.Run(40);
 			StoreTests.Tap((Rect)typeof(EquipScreen2).GetField("UpgradeButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(equip));
 			Assert.True(equip.UpgradeMode);
@@ -205,7 +205,7 @@ namespace Game.Tests
 			TapPopup(0);
 			Assert.Equal("Tester", Zenlatec.UserName);
 			Keys(KeyCode.RightArrow);
-			Assert.Equal(MainMenuScene.SoloSlide + 1, hub.slider.GetActiveSlideIndex());
+			Assert.Equal(MainMenuScene.EquipSlide, hub.slider.GetActiveSlideIndex());
 			facebook.PerformOnClick(hub);
 			EngineLoop.Run(5);
 			Assert.False(FB.IsLoggedIn);
