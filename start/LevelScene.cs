@@ -131,9 +131,7 @@ public static class LevelScene
 		IngameMenu menu = go.GetComponent<IngameMenu>();
 		menu.options = go.GetComponent<OptionsMenu2>();
 		menu.gameplay = go.GetComponent<GameplayMenu>();
-		// The pause menu's options offer the game's languages, as the settings screen does.
-		menu.options.languages = System.Array.ConvertAll(new string[] { "English", "Russian", "Turkish", "Italian", "German", "Spanish", "French", "Portuguese" },
-			language => new OptionsMenu2.LanguageOption { ID = language, description = (MenuLocalizedID)System.Enum.Parse(typeof(MenuLocalizedID), "Language_" + language) });
+		Scenery.Options(menu.options, menu.gameplay);
 		player.enemyDeathRewards = Rewards();
 		player.bossDeathRewards = Rewards();
 		player.SlowmotionCurve = new AnimationCurve(new Keyframe(0, 1));

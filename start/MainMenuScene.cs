@@ -160,26 +160,8 @@ public static class MainMenuScene
 
 		SettingsScreen settings = Screen<SettingsScreen>(root, "SettingsScreen", toHub);
 		settings.options = Scenery.Add<OptionsMenu2>(settings.gameObject);
-		List<OptionsMenu2.LanguageOption> languages = new List<OptionsMenu2.LanguageOption>();
-		foreach (string language in new string[] { "English", "Russian", "Turkish", "Italian", "German", "Spanish", "French", "Portuguese" })
-			languages.Add(new OptionsMenu2.LanguageOption { ID = language, description = (MenuLocalizedID)Enum.Parse(typeof(MenuLocalizedID), "Language_" + language) });
-		settings.options.languages = languages.ToArray();
-		settings.options.Background = Scenery.Background();
-		settings.options.GenericButton = Scenery.Button();
-		// The icons on the options' rows are a row (a line of text) high.
-		settings.options.Plus = settings.options.Minus = settings.options.LeftArrow = settings.options.RightArrow = Scenery.Texture(5, 5);
-		settings.options.On = settings.options.Off = Scenery.Texture(12, 5);
 		settings.gameplay = Scenery.Add<GameplayMenu>(settings.gameObject);
-		settings.gameplay.QualityOptions = new GameplayMenu.GraphicsOption[]
-		{
-			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Reduced, Quality = 0 },
-			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Normal, Quality = 1 },
-			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_EyeCandy, Quality = 2 }
-		};
-		settings.gameplay.Background = Scenery.Background();
-		settings.gameplay.GenericButton = Scenery.Button();
-		settings.gameplay.Plus = settings.gameplay.Minus = settings.gameplay.LeftArrow = settings.gameplay.RightArrow = Scenery.Texture(5, 5);
-		settings.gameplay.On = settings.gameplay.Off = Scenery.Texture(12, 5);
+		Scenery.Options(settings.options, settings.gameplay);
 		settings.controls = Scenery.Add<ControllerMenu>(settings.gameObject);
 		settings.controls.background = Scenery.Background();
 		settings.controls.buttonTexture = Scenery.Button();

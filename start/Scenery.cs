@@ -178,6 +178,29 @@ public static class Scenery
 		return Texture(40, 12);
 	}
 
+	// The settings' options and gameplay pages, as the settings screen and the pause menu hold them:
+	// the game's languages, one quality option per graphics level, and their art (a full-screen
+	// background, buttons, and row icons a row, a line of text, high).
+	public static void Options(OptionsMenu2 options, GameplayMenu gameplay)
+	{
+		options.languages = Array.ConvertAll(new string[] { "English", "Russian", "Turkish", "Italian", "German", "Spanish", "French", "Portuguese" },
+			language => new OptionsMenu2.LanguageOption { ID = language, description = (MenuLocalizedID)Enum.Parse(typeof(MenuLocalizedID), "Language_" + language) });
+		options.Background = Background();
+		options.GenericButton = Button();
+		options.Plus = options.Minus = options.LeftArrow = options.RightArrow = Texture(5, 5);
+		options.On = options.Off = Texture(12, 5);
+		gameplay.QualityOptions = new GameplayMenu.GraphicsOption[]
+		{
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Reduced, Quality = 0 },
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_Normal, Quality = 1 },
+			new GameplayMenu.GraphicsOption { Name = MenuLocalizedID.Quality_EyeCandy, Quality = 2 }
+		};
+		gameplay.Background = Background();
+		gameplay.GenericButton = Button();
+		gameplay.Plus = gameplay.Minus = gameplay.LeftArrow = gameplay.RightArrow = Texture(5, 5);
+		gameplay.On = gameplay.Off = Texture(12, 5);
+	}
+
 	// The UI sheet "UI/Sheet" plus a sprite for each placeholder made since the last call, so
 	// that all of a scene's art shares one atlas as the game's sheets do. Without the sheet's own
 	// font and sprites when withFont is false (a UIManager clears the atlas of its sheets' art when

@@ -168,7 +168,7 @@ namespace Game.Tests
 			Assert.True(menu.IsVisible);
 			Assert.True(GameTime.IsPaused());
 
-			menu.options.SendInput(15);
+			StoreTests.Tap(menu.options.GetButtonPositions()[15]);
 			StoreTests.Press(KeyCode.RightArrow);
 			StoreTests.Press(KeyCode.Return);
 			EngineLoop.Run(150);
