@@ -280,11 +280,14 @@ namespace Game.Tests
 			}
 			Assert.True(MissionsContainer.Instance.IsDailyCompleted());
 			Assert.Equal(cash + 100, Cash);
+			// The server takes the save before the program ends, or the next start asks which copy to keep.
+			Until(() => PlayerProgress.Equipment.SynchVersion == PlayerProgress.Equipment.FileVersion);
 			cash = Cash;
 
+			// The next day's menu finds the ten headshot kills and pays the HeadshotZombies challenge: 1 cash.
 			server.Clock = () => today.AddDays(1);
 			start();
-			Assert.Equal(cash, Cash);
+			Assert.Equal(cash + 1, Cash);
 			Assert.Equal(1, MissionsContainer.Instance.CompletedDailies);
 			Assert.False(MissionsContainer.Instance.IsDailyCompleted());
 			Assert.Contains("PISTOLS", MissionsContainer.Instance.GetDailyMissionDescription());
