@@ -47,7 +47,7 @@ namespace Game.Tests
 		}
 
 		// A new start of the program on the same data folder: the engine, the settings and progress the
-		// game loaded, and the scene it was to go to start over.
+		// game loaded, its server login, and the scene it was to go to start over.
 		internal static void Restart()
 		{
 			typeof(PlayerProgress).GetField("isLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
@@ -57,6 +57,7 @@ namespace Game.Tests
 			typeof(ExternalScene).GetMethod("Reset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			GUINavigator.ResetHighlightDetection();
 			EngineLoop.Reset();
+			Clear(typeof(Zenlatec));
 		}
 
 		// These classes' static state as a new process has it: numbers and flags zero, texts empty, lists
