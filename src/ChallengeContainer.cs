@@ -34,11 +34,13 @@ public class ChallengeContainer : ScriptableObject
 	/// <summary>
 	/// Marks the challenge completed and gives the player its reward license, sub-licenses
 	/// included; the reward then shows among the owned rewards, and PlayerUpgrades applies it.
-	/// Both are saved with the player's progress (the Achievements and Items areas).
+	/// The completion is saved at once (the Achievements area), so that a reward that a later save
+	/// of the Items area keeps is never paid again; the reward is saved with the player's progress.
 	/// </summary>
 	public void CompleteChallenge(ChallengeAsset asset)
 	{
 		PlayerProgress.GrantAchievement(asset.Hash);
+		PlayerProgress.SaveSettings(false, PlayerProgress.ProgressArea.Achievements);
 
 		if (asset.shared.reward != null)
 			PlayerProgress.AddConsumableRecursive(asset.shared.reward, 1);

@@ -284,10 +284,9 @@ namespace Game.Tests
 			Until(() => PlayerProgress.Equipment.SynchVersion == PlayerProgress.Equipment.FileVersion);
 			cash = Cash;
 
-			// The next day's menu finds the ten headshot kills and pays the HeadshotZombies challenge: 1 cash.
 			server.Clock = () => today.AddDays(1);
 			start();
-			Assert.Equal(cash + 1, Cash);
+			Assert.Equal(cash, Cash);
 			Assert.Equal(1, MissionsContainer.Instance.CompletedDailies);
 			Assert.False(MissionsContainer.Instance.IsDailyCompleted());
 			Assert.Contains("PISTOLS", MissionsContainer.Instance.GetDailyMissionDescription());
