@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Each test starts on an empty engine with its own data folder.
+	/// Each test starts as a new start of the program (Restart) on its own data folder.
 	/// </summary>
 	public abstract class GameTest : IDisposable
 	{
@@ -33,7 +33,7 @@ namespace Game.Tests
 		{
 			DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-			EngineLoop.Reset();
+			Restart();
 		}
 
 		public virtual void Dispose()
@@ -46,8 +46,8 @@ namespace Game.Tests
 				Directory.Delete(DataDir, true);
 		}
 
-		// A new start of the program on the same data folder: the engine, the settings and progress the
-		// game loaded, its server login, and the scene it was to go to start over.
+		// A new start of the program on the same data folder: the engine, the settings, progress, statistics
+		// and local files the game loaded, its server and Facebook logins, and the scene it was to go to start over.
 		internal static void Restart()
 		{
 			typeof(PlayerProgress).GetField("isLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
@@ -57,7 +57,13 @@ namespace Game.Tests
 			typeof(ExternalScene).GetMethod("Reset", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			GUINavigator.ResetHighlightDetection();
 			EngineLoop.Reset();
-			Clear(typeof(Zenlatec));
+			GameStatistics.Session = new GameStatistics.Counters();
+			Array.Clear(GameStatistics.Levels, 0, GameStatistics.Levels.Length);
+			GameStatistics.SessionEvents().Clear();
+			typeof(GameStatistics).GetField("achievements", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Achievements());
+			typeof(GameStatistics).GetField("challenges", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Challenges());
+			Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress), typeof(PlayerEquipment), typeof(HighscoreHandler),
+				typeof(MissionsContainer), typeof(IngameChallenges), typeof(MultiplayerCheck), typeof(RewardsHandling), typeof(ExternalScene), typeof(GameSessionBackup), typeof(FB));
 		}
 
 		// These classes' static state as a new process has it: numbers and flags zero, texts empty, lists

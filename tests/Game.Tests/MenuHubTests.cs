@@ -192,7 +192,6 @@ namespace Game.Tests
 		[Fact]
 		public void FacebookSlideLogsInWithRewardAndNameThenOut()
 		{
-			FB.Logout();
 			SlideMenu hub = Hub();
 			MenuSlide facebook = hub.menuSlides[MainMenuScene.FacebookSlide];
 			int reward = RewardsHandling.Instance.facebookLikesRewards.Hash;

@@ -68,7 +68,6 @@ namespace Game.Tests
 		[Fact]
 		public void FacebookLoginTakesSignedInName()
 		{
-			FB.Logout();
 			Restart();
 			PlayerProgress.LoadSettings();
 			StoreTests.Menu();

@@ -44,8 +44,6 @@ namespace Game.Tests
 			string address = "127.0.0.1:" + server.Port;
 			Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
 			GameTest.Restart();
-			Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress), typeof(PlayerEquipment),
-				typeof(HighscoreHandler), typeof(MissionsContainer), typeof(IngameChallenges), typeof(MultiplayerCheck), typeof(RewardsHandling), typeof(ExternalScene));
 			FlurryApi.EndSession();
 			NerdFlurry.Events.Clear();
 		}
