@@ -19,8 +19,8 @@ namespace Game.Tests
 
 		public override void Dispose()
 		{
-			base.Dispose();
 			server.Dispose();
+			base.Dispose();
 		}
 
 		// The menu as a returning player sees it (no Facebook offer), the hub in.
