@@ -147,7 +147,13 @@ namespace GameServer
 				HttpListenerContext context;
 				try
 				{
-					context = current.GetContext();
+					// A Close just after the wait began can leave it unanswered: the wait ends once the
+					// listener has stopped.
+					IAsyncResult pending = current.BeginGetContext(null, null);
+					while (!pending.AsyncWaitHandle.WaitOne(100))
+						if (!current.IsListening)
+							return;
+					context = current.EndGetContext(pending);
 				}
 				catch (Exception)
 				{
