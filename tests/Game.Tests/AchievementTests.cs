@@ -57,14 +57,14 @@ namespace Game.Tests
 			for (int i = 0; i < 9; i++)
 				GameStatistics.Update(1f);
 			Assert.True(PlayerProgress.IsAchieved(102));
-			Assert.Equal(1, PlayerProgress.GetAcquired(80));
+			Assert.Equal(1, PlayerProgress.GetAcquired(81));
 			Assert.Contains(GameStatistics.SessionEvents(), e => e.Type == SessionEventType.ChallengeCompleted);
 
 			GameStatistics.EndSession();
 			GameStatistics.StartSession();
 			for (int i = 0; i < 10; i++)
 				GameStatistics.Update(1f);
-			Assert.Equal(1, PlayerProgress.GetAcquired(80));
+			Assert.Equal(1, PlayerProgress.GetAcquired(81));
 		}
 
 		// J18: the progress screen sums the lifetime stats and sorts achievements and challenges into done and open.
