@@ -64,6 +64,14 @@ namespace Game.Tests
 			StoreTests.Tap(area);
 		}
 
+		// The hub moved by keys onto its Facebook slide.
+		static void ToFacebookSlide(SlideMenu hub)
+		{
+			for (int i = 0; i < MainMenuScene.FacebookSlide && hub.slider.GetActiveSlideIndex() < MainMenuScene.FacebookSlide; i++)
+				Keys(KeyCode.RightArrow);
+			Assert.Equal(MainMenuScene.FacebookSlide, hub.slider.GetActiveSlideIndex());
+		}
+
 		static void TapPopup(int button)
 		{
 			GenericPopup popup = GenericPopup.Instance;
@@ -186,17 +194,17 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerProgress.GetAcquired(90));
 		}
 
-		// J23: the hub's Facebook slide offers the login; its login button logs in and pays the likes reward, and Yes
+		// J23: the hub's Facebook slide, reached by keys, offers the login; its login button logs in and pays the likes reward, and Yes
 		// (tapped: a Return on the last popup also reaches the hub) takes the Facebook name for the
 		// leaderboards; the hub then moves by keys. The slide again logs out and the reward goes.
 		[Fact]
 		public void FacebookSlideLogsInWithRewardAndNameThenOut()
 		{
 			SlideMenu hub = Hub();
-			MenuSlide facebook = hub.menuSlides[MainMenuScene.FacebookSlide];
 			int reward = RewardsHandling.Instance.facebookLikesRewards.Hash;
 			Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", "Tester");
-			facebook.PerformOnClick(hub);
+			ToFacebookSlide(hub);
+			Keys(KeyCode.Return);
 			EngineLoop.Run(40);
 			TapFacebook(1);
 			EngineLoop.Run(10);
@@ -205,7 +213,8 @@ namespace Game.Tests
 			Assert.Equal("Tester", Zenlatec.UserName);
 			Keys(KeyCode.RightArrow);
 			Assert.Equal(MainMenuScene.EquipSlide, hub.slider.GetActiveSlideIndex());
-			facebook.PerformOnClick(hub);
+			ToFacebookSlide(hub);
+			Keys(KeyCode.Return);
 			EngineLoop.Run(5);
 			Assert.False(FB.IsLoggedIn);
 			Assert.False(PlayerProgress.IsAcquired(reward));
