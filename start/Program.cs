@@ -28,9 +28,8 @@ public static class Program
 
 		GameServer.Server server = new GameServer.Server();
 		server.Start(0);
-		string address = "127.0.0.1:" + server.Port;
+		string address = MapHosts(server.Port);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
-		Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
 		// The game's own internet check opens a public site: the proxy setting sends it to this machine.
 		GameServer.Internet internet = new GameServer.Internet();
 		internet.Start();
@@ -58,6 +57,14 @@ public static class Program
 		server.Dispose();
 		internet.Dispose();
 		return 0;
+	}
+
+	// The game's fixed server hosts are sent to the server stand-in on this machine's port.
+	public static string MapHosts(int port)
+	{
+		string address = "127.0.0.1:" + port;
+		Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+		return address;
 	}
 
 	public static void OnSceneLoading(string scene)

@@ -38,8 +38,7 @@ namespace Game.Tests
 		void FirstStart()
 		{
 			server.Start(0);
-			string address = "127.0.0.1:" + server.Port;
-			Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+			Program.MapHosts(server.Port);
 			LoadScenes("Loader", "MainMenu", "ExternalScene");
 			Application.LoadLevel("Loader");
 			EngineLoop.Run(90);

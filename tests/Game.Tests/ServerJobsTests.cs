@@ -41,8 +41,7 @@ namespace Game.Tests
 			server = new Server();
 			server.Start(0);
 			server.Clock = clock;
-			string address = "127.0.0.1:" + server.Port;
-			Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+			Program.MapHosts(server.Port);
 			GameTest.Restart();
 			FlurryApi.EndSession();
 			NerdFlurry.Events.Clear();

@@ -67,8 +67,7 @@ namespace Game.Tests
 			using (GameServer.Server server = new GameServer.Server())
 			{
 				server.Start(0);
-				string address = "127.0.0.1:" + server.Port;
-				Environment.SetEnvironmentVariable("GAME_HOST_MAP", "api.game-server.example=" + address + ";the-dead-prod1.game-backend.example=" + address);
+				Program.MapHosts(server.Port);
 				Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress));
 				new GameObject("Zenlatec").AddComponent<Zenlatec>();
 				Until(() => Zenlatec.ZenlatecUser != null);
