@@ -2,7 +2,7 @@
 // makes (gameapi/user, userdata, highscore, challenge, multiplayer/config, verifyreceipt, and flurry/)
 // in the reply shape the game parses: {"success":..,"message":..,"data":..}. It keeps users, their
 // tokens, saved data, highscores, challenges and login days in a file in the game's data folder
-// (GAME_DATA_DIR/server.json), read when it starts and written after each call.
+// (GAME_DATA_DIR/server.json), read when it starts and written when a call changes it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -91,6 +91,7 @@ namespace GameServer
 		Thread thread;
 		State state = new State();
 		string file;
+		string saved;
 
 		public int Port { get; private set; }
 
@@ -110,7 +111,10 @@ namespace GameServer
 		{
 			file = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "server.json");
 			if (File.Exists(file))
-				state = JsonSerializer.Deserialize<State>(File.ReadAllText(file), fileOptions);
+			{
+				saved = File.ReadAllText(file);
+				state = JsonSerializer.Deserialize<State>(saved, fileOptions);
+			}
 			if (port == 0)
 			{
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -173,8 +177,13 @@ namespace GameServer
 				string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Trim('/');
 				Calls.Add(path);
 				reply = Answer(path, form, context.Request);
-				Directory.CreateDirectory(Path.GetDirectoryName(file));
-				File.WriteAllText(file, JsonSerializer.Serialize(state, fileOptions));
+				string text = JsonSerializer.Serialize(state, fileOptions);
+				if (text != saved)
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(file));
+					File.WriteAllText(file, text);
+					saved = text;
+				}
 				if (reply == null)
 				{
 					status = 404;
