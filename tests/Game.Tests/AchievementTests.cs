@@ -10,7 +10,6 @@ namespace Game.Tests
 	{
 		public AchievementTests()
 		{
-			Restart();
 			PlayerProgress.LoadSettings();
 		}
 

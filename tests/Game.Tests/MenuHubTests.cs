@@ -12,11 +12,6 @@ namespace Game.Tests
 		readonly List<string> seen = new List<string>();
 		readonly GameServer.Server server = new GameServer.Server();
 
-		public MenuHubTests()
-		{
-			Restart();
-		}
-
 		public override void Dispose()
 		{
 			server.Dispose();

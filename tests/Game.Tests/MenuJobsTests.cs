@@ -10,17 +10,6 @@ namespace Game.Tests
 	// the menu scene as the program loads it.
 	public class MenuJobsTests : GameTest
 	{
-		public MenuJobsTests()
-		{
-			Restart();
-		}
-
-		public override void Dispose()
-		{
-			Restart();
-			base.Dispose();
-		}
-
 		// The program's start (start/Program.cs) until the Loader has handed over to the main menu.
 		static void StartMenu()
 		{

@@ -11,11 +11,6 @@ namespace Game.Tests
 	// game, in a level as the Loader starts it.
 	public class PlayerJobsTests : GameTest
 	{
-		public PlayerJobsTests()
-		{
-			ProgressTests.Restart();
-		}
-
 		// A game saved here is not the next test's: the backup is read again from its data folder.
 		public override void Dispose()
 		{

@@ -8,13 +8,6 @@ namespace Game.Tests
 	// Rules the jobs rest on that plain slips had broken.
 	public class SlipTests : GameTest
 	{
-		// What these tests leave behind would reach the next tests: a saved session, a login.
-		public override void Dispose()
-		{
-			Clear(typeof(GameSessionBackup), typeof(LocalFile), typeof(MissionsContainer), typeof(Zenlatec), typeof(ZenvoVan.Config));
-			base.Dispose();
-		}
-
 		// J29: a game saved at a wave end is continued after a restart on the difficulty it was played on.
 		[Fact]
 		public void ContinuedGameKeepsItsDifficultyAfterRestart()
@@ -48,7 +41,6 @@ namespace Game.Tests
 			Restart();
 			PlayerProgress.LoadSettings();
 			Scenery.Localization();
-			Clear(typeof(MissionsContainer));
 			MissionsContainer missions = new GameObject("Missions").AddComponent<MissionsContainer>();
 			missions.dailyRewards = new License.SubLicense[0];
 			missions.monthlyRewards = new License[] { Resources.Load("Items/Bandage") as License, Resources.Load("Items/MedKit") as License };
@@ -68,7 +60,6 @@ namespace Game.Tests
 			{
 				server.Start(0);
 				Program.MapHosts(server.Port);
-				Clear(typeof(Zenlatec), typeof(ZenvoVan.Config), typeof(LocalFile), typeof(PlayerProgress));
 				new GameObject("Zenlatec").AddComponent<Zenlatec>();
 				Until(() => Zenlatec.ZenlatecUser != null);
 				PlayerProgress.LoadSettings();

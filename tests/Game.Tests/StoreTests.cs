@@ -12,7 +12,6 @@ namespace Game.Tests
 
 		public StoreTests()
 		{
-			Restart();
 			PlayerProgress.LoadSettings();
 			// A returning player: the Facebook offer is not shown again.
 			PlayerPrefsUtility.SetBoolValue("FB_LOGIN_SKIPPING", true);
