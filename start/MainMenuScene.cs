@@ -82,8 +82,9 @@ public static class MainMenuScene
 		return services;
 	}
 
-	// Root's children wake from the last one back, so the hub comes last and the popups just before
-	// it; the other screens go back to the hub.
+	// Root's children wake from the last one back, so the popups come last and the hub just before
+	// them; the other screens go back to the hub. Made after the screens they cover, the popups get
+	// Update after them, so a screen still sees a popup shown in the frame it is answered.
 	private static void Screens(GameObject root)
 	{
 		List<GuiScreen> toHub = new List<GuiScreen>();
@@ -181,11 +182,6 @@ public static class MainMenuScene
 		founder.background = Scenery.Background();
 		founder.buyIcon = Scenery.Button();
 
-		ItemSale sale = Screen<ItemSale>(root, "ItemSale", null);
-		sale.statusBar = StatusBar(sale.gameObject, shop);
-		Screen<RewardDialog>(root, "RewardDialog", null);
-		Screen<GenericPopup>(root, "GenericPopup", null);
-
 		SlideMenu hub = Screen<SlideMenu>(root, "MainMenu", null);
 		hub.StartState = GUIState.AnimateIn;
 		hub.SlideIn = 1;
@@ -220,6 +216,11 @@ public static class MainMenuScene
 		slides[QuitSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, quit, null);
 		slides[FounderSlide] = Slide(OnMenuSlideClickEvent.GoToScreen, founder, null);
 		hub.menuSlides = slides;
+
+		ItemSale sale = Screen<ItemSale>(root, "ItemSale", null);
+		sale.statusBar = StatusBar(sale.gameObject, shop);
+		Screen<RewardDialog>(root, "RewardDialog", null);
+		Screen<GenericPopup>(root, "GenericPopup", null);
 	}
 
 	// A screen on its own child of Root, inactive until Build has set it up; added to toHub when

@@ -189,8 +189,8 @@ namespace Game.Tests
 		}
 
 		// J23: the hub's Facebook slide, reached by keys, offers the login; its login button logs in and pays the likes reward, and Yes
-		// (tapped: a Return on the last popup also reaches the hub) takes the Facebook name for the
-		// leaderboards; the hub then moves by keys. The slide again logs out and the reward goes.
+		// (tapped) takes the Facebook name for the leaderboards; the hub then moves by keys. The slide
+		// again logs out and the reward goes; Return on that popup reaches the popup alone, not the hub.
 		[Fact]
 		public void FacebookSlideLogsInWithRewardAndNameThenOut()
 		{
@@ -212,6 +212,11 @@ namespace Game.Tests
 			EngineLoop.Run(5);
 			Assert.False(FB.IsLoggedIn);
 			Assert.False(PlayerProgress.IsAcquired(reward));
+			Assert.True(GenericPopup.Instance.IsShown());
+			Keys(KeyCode.Return);
+			Assert.False(GenericPopup.Instance.IsShown());
+			Assert.Equal(GUIState.Active, hub.CurrentGUIState);
+			Assert.Equal(GUIState.Disabled, UnityEngine.Object.FindObjectOfType<LevelScreen>().CurrentGUIState);
 		}
 
 		// J24: the menu signs in with Google Play and keeps it as the last login; the next start signs in
