@@ -424,6 +424,8 @@ public static class LevelScene
 		boss.FirePath = Projectile(prefab, "FirePath").AddComponent<LineRenderer>();
 		boss.GrenadeProjectile = Projectile(prefab, "Grenade").AddComponent<WeaponProjectile>();
 		boss.SmokeProjectile = Projectile(prefab, "Smoke").AddComponent<WeaponProjectile>();
+		boss.GrenadeProjectile.damageTargets = 1 << PlayerLayer;
+		boss.SmokeProjectile.damageTargets = 1 << PlayerLayer;
 		Scenery.Fill(boss);
 		return prefab;
 	}
@@ -457,6 +459,7 @@ public static class LevelScene
 		king.Weapon = new WeaponStats { Damage = 10 };
 		king.Blood = Part<ParticleSystem>(prefab, "Blood");
 		king.SpitProjectile = Projectile(prefab, "Spit").AddComponent<WeaponProjectile>();
+		king.SpitProjectile.damageTargets = 1 << PlayerLayer;
 		king.larvaSpawn = spawn.GetComponent<SpawnPoint>();
 		Scenery.Fill(king);
 		return prefab;
