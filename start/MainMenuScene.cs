@@ -82,9 +82,9 @@ public static class MainMenuScene
 		return services;
 	}
 
-	// Root's children wake from the last one back, so the popups come last and the hub just before
-	// them; the other screens go back to the hub. Made after the screens they cover, the popups get
-	// Update after them, so a screen still sees a popup shown in the frame it is answered.
+	// Root's children wake from the last one back: the popups, made last, wake first and the hub next;
+	// the other screens go back to the hub. Made after the screens they cover, the popups get Update
+	// after them, so a screen still sees a popup shown in the frame it is answered.
 	private static void Screens(GameObject root)
 	{
 		List<GuiScreen> toHub = new List<GuiScreen>();
