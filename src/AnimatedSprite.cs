@@ -41,9 +41,9 @@ public class AnimatedSprite : MonoBehaviour
 		currentTime = 0.0f;
 		currentFrame = 0;
 		
-		// Frames divided by Fps is the time for each step: with 16 frames at 24 fps, a frame
-		// advances every 0.67 s.
-		frameTime = (float)Frames / (float)Fps;
+		// One divided by Fps is the time for each step: at 24 fps, a frame
+		// advances every 0.042 s.
+		frameTime = 1.0f / (float)Fps;
 		
 		UpdateFrame();
 	}
