@@ -66,6 +66,10 @@ public class AudioPlayQueue : MonoBehaviour
 	
 	public void Play()
 	{
+		if( currentSource == null )
+		{
+			currentSource = gameObject.GetComponent<AudioSource>();
+		}
 		if( Sounds.Length == 0 || currentSource == null )
 		{
 			return;
