@@ -254,7 +254,7 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 		backgroundArea = new Rect(
 			(UIManager.Width - adjustedWidth) / 2f,
-			(adjustedHeight - scaledWidth) / 2f,
+			(UIManager.Height - scaledWidth) / 2f,
 			adjustedWidth,
 			scaledWidth
 		);
@@ -395,7 +395,7 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 			new InputMappingUtility.Data(loc._Scope, InputMappingUtility.Code.Scope, AnalogInputs.Axis.Scope, 0.25f, 0.2f, true, true, obligatory: true),
 			new InputMappingUtility.Data(loc._Reload, InputMappingUtility.Code.Reload, AnalogInputs.Axis.None),
 			new InputMappingUtility.Data(loc._ToggleWeapon, InputMappingUtility.Code.NextWeapon, AnalogInputs.Axis.None),
-			new InputMappingUtility.Data(loc._ToggleItem, InputMappingUtility.Code.NextWeapon, AnalogInputs.Axis.None),
+			new InputMappingUtility.Data(loc._ToggleItem, InputMappingUtility.Code.NextItem, AnalogInputs.Axis.None),
 			new InputMappingUtility.Data(loc._NextWeapon, InputMappingUtility.Code.NextWeapon, AnalogInputs.Axis.WeaponNext, 0.25f, 0.2f, true),
 			new InputMappingUtility.Data(loc._PreviousWeapon, InputMappingUtility.Code.PrevWeapon, AnalogInputs.Axis.WeaponPrev, 0.25f, 0.2f, true, true),
 			new InputMappingUtility.Data(loc._NextItem, InputMappingUtility.Code.NextItem, AnalogInputs.Axis.ItemNext, 0.25f, 0.2f, true),

@@ -75,6 +75,8 @@ namespace Game.Tests
 			PlayerWeapon pistol = LevelTests.Play("Cabin", DifficultyValue.Easy, false).GetWeapon(0);
 			Press((KeyCode)MapButton.Joy1_A);
 			Assert.Equal(pistol.Stats.AmmoSize - 1, pistol.AmmoInMag.Value);
+			Press((KeyCode)buttons[6]); // the one given to Toggle Item leaves the weapon as it is
+			Assert.Equal(0, Dead.Player.Instance.CurrentWeapon);
 		}
 
 		// J26: the menu schedules its notices with the device; a notice whose time has passed pays its
