@@ -656,6 +656,7 @@ public class DailyRewardScreen : GuiScreen
     bool HandleTouchInput()
     {   
         UnityEngine.Vector2 clickPos = GUINavigator.ToUIManagerPosition(GUINavigator.GetClickPos());
+        RewardsHandling rewards = GetComponent<RewardsHandling>();
 
         // btnRect is tested once for every one of the seven slots; Claim can run only once because
         // it clears unclaimedDailyReward, after which CanClaim fails.
@@ -672,8 +673,8 @@ public class DailyRewardScreen : GuiScreen
             if(slotsRect[i].Contains(clickPos))
             {
                 // Selecting the slot that is already selected does nothing, which avoids reloading
-                // the preview and replaying the click sound.
-                if(selected != i)
+                // the preview and replaying the click sound. Slots without a reward cannot be selected.
+                if(selected != i && i < rewards.recurringReward.Length && rewards.recurringReward[i] != null)
                 {
                     selected = i;
                     LoadImageForSelection();
