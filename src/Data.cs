@@ -129,6 +129,7 @@ public class HighscoreTable : JSONFormat
         else
         {
             // critical error have occured
+            entries = new HighscoreEntry[0];
         }
 
         if (entries.Length > 0)
