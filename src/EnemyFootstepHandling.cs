@@ -23,6 +23,7 @@ public class EnemyFootstepHandling : MonoBehaviour {
 	private float stop;
 	
 	private int intervalIndex = 0;
+	private bool wasInWindow = false;
 	
 	
 	void Awake(){
@@ -65,17 +66,22 @@ public class EnemyFootstepHandling : MonoBehaviour {
 				float timeNormalized = time / clipLength;
 				// Advancing the index right away makes the next window the target, so one window
 				// gives only one sound.
-				if (timeNormalized >= start && timeNormalized <= stop){
+				// With a single window the target never changes, so it plays only on entering it.
+				bool inWindow = timeNormalized >= start && timeNormalized <= stop;
+				if (inWindow && !wasInWindow){
 					intervalIndex ++;
 					playSound = true;
 				}
+				wasInWindow = inWindow && s == 1;
 				// Only the first tracked clip found playing counts.
 				break;
 			}
 		}
 		// When no tracked clip plays, the next walk starts again from the first window.
-		if (resetIntervalIndex)
+		if (resetIntervalIndex){
 			intervalIndex = 0;
+			wasInWindow = false;
+		}
 		
 		if (playSound == false) return;
 		
