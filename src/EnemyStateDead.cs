@@ -20,7 +20,7 @@ public class EnemyStateDead : EnemyState {
 		// switch to the transparent materials used for fading out
 		if (enemy.FadeOnDecay && enemy.TransMat.Length > 0) {
 			skinnedMeshRenderer.material = enemy.TransMat[0];
-			if (enemy.TransMat.Length > 1) {
+			if (enemy.TransMat.Length > 1 && meshRenderer != null) {
 				meshRenderer.material = enemy.TransMat[1];
 			}
 		}
