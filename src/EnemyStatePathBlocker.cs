@@ -39,8 +39,9 @@ class EnemyStatePathBlocker : EnemyState
         }
 
         float dist = Vector3.Distance(enemy.pathBlocker.transform.position, enemy.transform.position);
-        // Stops at 3.5 times attack range, and starts swinging only when facing within 15 degrees.
-        if (dist < enemy.Range*3.5f){
+        // Stops within 1.5 times attack range, where its hits land, and starts swinging only when
+        // facing within 15 degrees.
+        if (dist < enemy.Range*1.5f){
             enemy.NavAgent.speed = 0f;
 
             if (BaseEnemy.IsFacingPoint(enemy.transform, enemy.pathBlocker.transform.position, 15f, dist))
