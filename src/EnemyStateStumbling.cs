@@ -39,7 +39,7 @@ class EnemyStateStumbling : EnemyState
 	            enemy.PlayAnimation(this.bestHitAnim.name, AnimationType.CrossFade, 0f);
 				if (enemy.Stationary) {
 					enemy.PlayAnimation ("Idle",
-						AnimationType.CrossFade, 0f);
+						AnimationType.CrossFadeQueued, 0f);
 				} else {
 					enemy.activeWalk = 
 						enemy.PlayAnimation ("Walk",
@@ -98,6 +98,8 @@ class EnemyStateStumbling : EnemyState
 
     private void SetupHitAnimations(CEnemy enemy)
     {
+		if (enemy.hitAnimations == null)
+			return;
 		foreach (HitAnimation hit in enemy.hitAnimations)
 		{
 			//If we should have the body part of the enemy added to the animation, do so
