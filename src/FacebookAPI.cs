@@ -121,17 +121,20 @@ public class FacebookAPI : MonoBehaviour
 		}
 			
 		// Polls the Java side once per fixed update until it reports completion. After that the
-		// token is polled until it is non-empty.
+		// token is read once, and an empty token means no login took place.
 		do
 	    {			
             done = jc.CallStatic<int>("done");
             yield return new WaitForFixedUpdate();
         }while (done == 0);
 
-        while (accessToken.Length == 0)
+        accessToken = jc.CallStatic<string>("getAccessToken") ?? string.Empty;
+        if (accessToken.Length == 0)
         {
-            accessToken = jc.CallStatic<string>("getAccessToken");
-            yield return new WaitForFixedUpdate();
+            tokenType = TokenType.Undefined;
+            if (callback != null)
+                callback(userName, facebookID, accessToken);
+            yield break;
         }
 
         if(userName.Length == 0) 
@@ -188,13 +191,13 @@ public class FacebookAPI : MonoBehaviour
             yield return new WaitForFixedUpdate();
         }while (done == 0);
 
-        while (accessToken == string.Empty)
+        accessToken = jc.CallStatic<string>("getAccessToken") ?? string.Empty;
+        if (accessToken.Length == 0)
         {
-
-            accessToken = jc.CallStatic<string>("getAccessToken");
-
-            yield return new WaitForFixedUpdate();
-
+            tokenType = TokenType.Undefined;
+            if (callback != null)
+                callback(userName, facebookID, accessToken);
+            yield break;
         }
 	    tokenType = TokenType.Post;
         if (callback != null)
