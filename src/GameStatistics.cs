@@ -222,8 +222,12 @@ public class GameStatistics
             {
                 return Sum(property, who);
             }
+            else if(who == Who.Any)
+            {
+                return Sum(property, with);
+            }
 
-            return Sum(property, with);
+            return Get(property, who, with);
         }
 
         /// <summary>
