@@ -19,6 +19,7 @@ public abstract class GameTime
 	private static float slowmotionActiveDuration = 0.0f;
 	private static float slowmotionMaxDuration = 1.0f;
 	private static Coroutine slowmotionRutine = null;
+	private static MonoBehaviour slowmotionSender = null;
 	private static AnimationCurve slowmotionCurve = new AnimationCurve();
 	
     public static void SetTimeScale(float timeScale)
@@ -55,9 +56,10 @@ public abstract class GameTime
 		}
 
 		// Only one coroutine runs at a time. Later calls only change the duration it reads.
-		if(slowmotionRutine == null)
+		if(slowmotionRutine == null || slowmotionSender == null || !slowmotionSender.gameObject.activeInHierarchy)
 		{
 			lastTimeStamp = Time.realtimeSinceStartup;
+			slowmotionSender = sender;
 			slowmotionRutine = sender.StartCoroutine(UpdateSlowmotion());
 		}
 	}
@@ -83,6 +85,7 @@ public abstract class GameTime
 			yield return new WaitForFixedUpdate();
 		}
 		activeTimeScale = 1;
+		ApplyTimeScale();
 		slowmotionRutine = null;
 		yield return false;
 	}
@@ -112,7 +115,7 @@ public abstract class GameTime
 	{
 		// Averages scaled and unscaled delta, so the player feels half the slow motion. For
 		// example, timeScale 0.5 and deltaTime 0.01 gives 0.015.
-		float slomoImmunity = Time.deltaTime * (1 / Time.timeScale);//Roughly equals to reverting Time.timeScale modifications
+		float slomoImmunity = Time.timeScale > 0f ? Time.deltaTime * (1 / Time.timeScale) : 0f;//Roughly equals to reverting Time.timeScale modifications
 		return (Time.deltaTime + slomoImmunity) * 0.5f;
 	}
 	
