@@ -347,7 +347,7 @@ public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
         if (Drag(Option(2, MenuLocalized.Instance.Get(MenuLocalizedID.OptionsSFXVolume).ToUpper(), audioValue), out dragDelta)) {
             this.PlaySound(buttonClick);
             // The step here is the raw dragDelta: ±1 for a tap on a side third, ±10 (OptionCount)
-            // for a swipe. From 95, a swipe right gives min(100, 105) = 100.
+            // for a swipe. From 95, a swipe left gives min(100, 105) = 100.
             UserGameSettings.activeAudioVolume = Math.Max(1, Math.Min(100, (audioValue + dragDelta))) / 100f;
         }
 
@@ -531,8 +531,8 @@ public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
                 // Ended or cancelled: this counts as a tap only if the finger lifts inside the
                 // same row it started on.
                 for (int j = 0; j < OptionCount; j++) {
-                    if (touches[j].touchId == touch.fingerId && potentialRow == j) {
-                        touches[j].tap = true;
+                    if (touches[j].touchId == touch.fingerId) {
+                        touches[j].tap = potentialRow == j;
                         touches[j].reset = true;
                     }
                 }
