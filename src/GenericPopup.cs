@@ -106,6 +106,8 @@ public class GenericPopup : GuiScreen
 
     public void ClearQueue()
     {
+        GuiScreen.canHideSliderMenu = true;
+        dontUpdate = true;
         currentContent = null;
         this.popupQueue.Clear();
         SetActive(false, false);
