@@ -478,7 +478,7 @@ public class GuiScreen : MonoBehaviour
 		
 		// The text is shrunk only when it is wider than areaWidth. For example, width 200 in area
 		// 150 gives a scale of 0.75.
-		float targetScale = textRect.width < (areaWidth) ? 1 : (areaWidth) / textRect.width ;
+		float targetScale = textRect.width * fontSize < (areaWidth) ? 1 : (areaWidth) / (textRect.width * fontSize);
 		
 		float diff = 1 - targetScale;
 		// Each side is trimmed by half the shrink. For example, width 200 with diff 0.25 gives 25
