@@ -213,7 +213,7 @@ public class GuiStory : MonoBehaviour
         if (slideAspect < 1.0)
         {
             height = UIManager.Height;
-            width = height / slideAspect;
+            width = height * slideAspect;
             if (width > UIManager.Width)
             {
                 // if we exceed width then limit size
