@@ -242,7 +242,7 @@ public class HighscoreHandler
     /// <param name="playerIndex">index of player row or -1 if not in list</param>
     static HighscoreRow[] AddScore(HighscoreRow[] rows, HighscoreRow newScore, int playerIndex = -1)
     {
-        List<HighscoreRow> list = new List<HighscoreRow>(rows);
+        List<HighscoreRow> list = new List<HighscoreRow>(Array.ConvertAll<HighscoreRow, HighscoreRow>(rows, CopyRow));
         if (playerIndex != -1)
         {
             list[playerIndex].Level = newScore.Level;
@@ -273,6 +273,21 @@ public class HighscoreHandler
         rows = list.ToArray();
 
         return rows;
+    }
+
+    static HighscoreRow CopyRow(HighscoreRow row)
+    {
+        return new HighscoreRow()
+        {
+            isPlayer = row.isPlayer,
+            Rank = row.Rank,
+            Name = row.Name,
+            Revives = row.Revives,
+            Level = row.Level,
+            Wave = row.Wave,
+            Score = row.Score,
+            ScoreVal = row.ScoreVal
+        };
     }
 
     public static void LoadLocalHighscore()
