@@ -20,8 +20,11 @@ public class ItemPrefab : MonoBehaviour
 	/// </summary>
 	private static Dictionary<ItemSpawn, ItemSpawn[]> spawns = new Dictionary<ItemSpawn, ItemSpawn[]>();
 
+	private static int liveItems = 0;
+
 	void Awake()
 	{
+		liveItems++;
 		// A zero queue size or no spawn prefab means this item creates no pool entry, and
 		// GetProjectile then returns null for it.
 		if (spawnObj == null || ItemSpawnQueueSize == 0) return;
@@ -78,7 +81,11 @@ public class ItemPrefab : MonoBehaviour
 
 	void OnDestroy()
 	{
-		DestroyProjectiles();
+		if (--liveItems <= 0)
+		{
+			liveItems = 0;
+			DestroyProjectiles();
+		}
 	}
 
 	/// <summary>
