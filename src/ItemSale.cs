@@ -182,10 +182,11 @@ public class ItemSale : GuiScreen
 	protected override bool HandleInput()
 	{
 		base.HandleInput();
-		HandleKeyInput();
 		// Input is ignored while a generic popup is shown on top of this dialog.
 		if (GenericPopup.Instance.IsShown())
 			return false;
+		if (!GUINavigator.UsingHint)
+			HandleKeyInput();
 		
 		if (GUINavigator.GotClick())
 		{
@@ -542,12 +543,14 @@ public class ItemSale : GuiScreen
 		{
 			if (response == Response.Exit)
 			{
-				currentContent.callback(-1);
+				if (currentContent.callback != null)
+					currentContent.callback(-1);
 				Hide();
 			}
 			else if (response == Response.Gold)
 			{
-				currentContent.callback(1);
+				if (currentContent.callback != null)
+					currentContent.callback(1);
 				Hide();
 			}
 		}
@@ -615,7 +618,7 @@ public class ItemSale : GuiScreen
 			{
 				return Response.Gold;
 			}
-			else if (Inside(position - GenericPosition1, GenericBtn.Width, GenericBtn.Height))
+			else if (ButtonRowAlternative == ItemSaleType.SingleButton && Inside(position - GenericPosition1, GenericBtn.Width, GenericBtn.Height))
 			{
 				return Response.Gold;
 			}
