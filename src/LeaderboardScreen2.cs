@@ -247,6 +247,8 @@ public class LeaderboardScreen2 : GuiScreen
 		{
 			// Replaces the empty placeholder once the table arrives. Rows are processed in place,
 			// so each name and score is formatted only once per load rather than on every frame.
+			// A table for a level that is no longer selected is ignored.
+			if (levels[activeLevel].leaderboard.hash != hash) return;
 			highscoreRows = HighscoreHandler.ModifyWithLast(rows, userRow);
 			for(int i = 0; i < highscoreRows.Length; i++)
 			{
