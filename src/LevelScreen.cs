@@ -409,7 +409,7 @@ public class LevelScreen : SlideMenu
         if (buyLevelPopup.CurrentGUIState == GUIState.Disabled)
         {
             activeVertElement = SliderYIndex;
-            if (vertClick != 0)
+            if (vertClick != 0 && difficultySlides != null)
             {
                 difficultySlides.CycleDifficulty(vertClick);
             }
