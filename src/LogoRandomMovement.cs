@@ -108,6 +108,7 @@ public class LogoRandomMovement : MonoBehaviour
         timeStamp = Time.time;
         show = true;
         enabled = true;
+        UnityHelper.SetActiveChildren(this.gameObject, true);
     }
 
     public void Hide()
