@@ -58,6 +58,11 @@ public class MenuZombieBehaviour : MonoBehaviour
     /// </summary>
     private void FixedUpdate()
     {
+        if (IdleAnimation == null)
+        {
+            return;
+        }
+
         attackAnimationDelay -= Time.fixedDeltaTime;
         if (attackAnimationDelay < 0.0f)
         {
