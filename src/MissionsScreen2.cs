@@ -479,18 +479,18 @@ public class MissionsScreen2 : GuiScreen
 	}
 
 	/// <summary>
-	/// Reward i goes to slot i+2. The slot for the active day is active+1. The "today" slot shows
+	/// Reward i goes to slot i+1. The slot for the active day is active+1. The "today" slot shows
 	/// reward active, or reward active-1 once today's daily is done and active is at least 1. If
 	/// active is outside every range, no slot is highlighted and the "today" slot keeps its
 	/// previous item.
 	/// </summary>
 	private void SetDailyRewards(int active, License.SubLicense[] rewards, UITexture[] rewardImages)
 	{
-		// Bounds on all three arrays keep mismatched lengths from throwing, but slot i+2 is not
-		// itself bounded by dailyRewards.Length.
-		for (int i = 0; i < rewards.Length && i < dailyRewards.Length && i < rewardImages.Length; i++)
+		// Bounds on all three arrays keep mismatched lengths from throwing, and slot i+1 is
+		// bounded by dailyRewards.Length.
+		for (int i = 0; i < rewards.Length && i + 1 < dailyRewards.Length && i < rewardImages.Length; i++)
 		{
-			dailyRewards[i + 2].SetItem(rewardImages[i], rewards[i].Count);
+			dailyRewards[i + 1].SetItem(rewardImages[i], rewards[i].Count);
 		}
 
 		if (active > -1 && active < rewards.Length && active + 1 < dailyRewards.Length)
