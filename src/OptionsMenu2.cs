@@ -194,12 +194,15 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		// because the exit rect was built in screen coordinates already.
 		this.items = this.AlignBot(this.items);
 		this.itemsDraw = this.AlignBot(this.itemsDraw);
+		this.scrollArea.y += this.backgroundArea.yMin;
+		rect5.y += this.backgroundArea.yMin;
+		this.scrollbar.m_sliderBase = rect5;
 		rect4 = this.items[13];
 		this.scrollItemsExtent = this.scrollArea;
 		this.scrollItemsExtent.yMax += height2 + (float)unitSize;
 		// The list extent reaches down to the last row placed, so the extent minus the visible
 		// height is the scroll range.
-		this.scrollItemsExtent.yMin = orig.yMin;
+		this.scrollItemsExtent.yMin = orig.yMin + this.backgroundArea.yMin;
 		this.inputClip = new Rect(0f, 0f, (float)UIManager.Width, (float)UIManager.Height);
 		// Offset 2 is the first scrollable row. The segments share their arrays with items and
 		// itemsDraw, so writes through them move the live rects.
