@@ -151,7 +151,7 @@ public class PlayerAimAssist
 		// The previous target is always sorted first, so the lock persists while it stays visible.
 		// The rest are ordered by nearest to the aim line.
 		s_targets.Sort(delegate(Target a, Target b) { 
-			if (s_lastTarget.which != null)
+			if (s_lastTarget.which != null && a.which != b.which)
 			{
 				if (a.which == s_lastTarget.which)
 				{
@@ -193,6 +193,10 @@ public class PlayerAimAssist
 					if (s_previousPosition != Vector3.zero)
 						UpdatePredition(s_lastTarget.which.transform.position - s_previousPosition);
 					s_previousPosition = s_lastTarget.which.transform.position;
+				}
+				else
+				{
+					s_previousPosition = target.which.transform.position;
 				}
 
 				s_lastTarget = target;
