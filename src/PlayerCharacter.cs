@@ -503,7 +503,7 @@ public class PlayerCharacter
         if (!InUse || GameTime.IsPaused()) return;
 
         // Debug toggle: the Y key kills or revives every remote character.
-        if (Input.GetKeyDown(KeyCode.Y))
+        if (showDebug && Input.GetKeyDown(KeyCode.Y))
         {
             if (alive)
                 Die();
@@ -654,7 +654,7 @@ public class PlayerCharacter
                 hipTransform.rotation = Quaternion.Inverse(yawRotation) * hipTransform.rotation;
 
                 float hipAngle = pitchDirr;
-                hipTransform.Rotate(tr.right, hipAngle);
+                hipTransform.Rotate(tr.right, hipAngle, Space.World);
             }
 
             prefab.transform.localRotation = Quaternion.identity;
