@@ -85,7 +85,13 @@ public class PlayerFootStepHandling : MonoBehaviour {
 			if (original != null)
 			{
 				var scriptSource = original.GetComponent<PlayerFootStepHandling>();
-				sounds = scriptSource.sounds;
+				var sourceSounds = scriptSource.sounds;
+				sounds = new FootstepSounds();
+				sounds.floor = sourceSounds.floor;
+				sounds.wood = sourceSounds.wood;
+				sounds.concrete = sourceSounds.concrete;
+				sounds.water = sourceSounds.water;
+				sounds.metal = sourceSounds.metal;
 			}
 		}
 	}
