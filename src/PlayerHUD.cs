@@ -54,6 +54,7 @@ public class PlayerHUD : MonoBehaviour
 	private Vector3				ItemOffset;
 	private Vector2				JoystickOffset;
 	private readonly Item[]		items = new Item[MaxItemCount];
+	private Item				currentItemView;
 	private readonly Vector2[]	itemPositions = new Vector2[MaxItemCount];
 	private int					itemCount = 0;
 	private int					activeWeapon = 0;
@@ -150,9 +151,9 @@ public class PlayerHUD : MonoBehaviour
 
 		if ((playerItems.Length > 0) && (Player.currentItem >= 0))
 		{
-			items[Player.currentItem].icon = playerItems[Player.currentItem].icon;
-			items[Player.currentItem].name = playerItems[Player.currentItem].Stats.name;
-			items[Player.currentItem].count = playerItems[Player.currentItem].count;
+			currentItemView.icon = playerItems[Player.currentItem].icon;
+			currentItemView.name = playerItems[Player.currentItem].Stats.name;
+			currentItemView.count = playerItems[Player.currentItem].count;
 
 			// Active item is always disabled from the normal items
 			inputController.EnableItem(0, false, 0);
@@ -628,7 +629,7 @@ public class PlayerHUD : MonoBehaviour
 			CrosshairEnabled = false;
 		}
 
-		Vector2 target = enabled ? CrosshairTargetPosition : new Vector2(UIManager.Width / 2, UIManager.Height / 2);
+		Vector2 target = CrosshairEnabled ? CrosshairTargetPosition : new Vector2(UIManager.Width / 2, UIManager.Height / 2);
 
 		// This is exponential smoothing. Each call closes 6.5% of the remaining distance to the
 		// target, so the crosshair eases in rather than snapping. With tracking off, it eases back
@@ -1005,9 +1006,8 @@ public class PlayerHUD : MonoBehaviour
 		    itemColor2.a = (byte)(255 * two);
 		    textColor2.a = (byte)(TextColor.a * two);
 
-            // Player.currentItem indexes the items array, so it must stay below MaxItemCount
-            // whenever items are shown.
-            Item activeItem = items[Player.currentItem];
+            // The active item is kept apart from the packed slots, so packing does not replace it.
+            Item activeItem = currentItemView;
 
             Vector3 position = alternativeItemPos;
 		    Vector3 offset = new Vector2(10, 25) * UIManager.UnitSize;
