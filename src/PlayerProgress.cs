@@ -254,7 +254,7 @@ public abstract class PlayerProgress
 								GameStatistics.Levels[(int) level].Encode(writer);
 								levelData = ((MemoryStream) writer.BaseStream).ToArray();
 								
-								LocalFile.SetData( "STATS_" + (int) GameStatistics.Level(), levelData );
+								LocalFile.SetData( "STATS_" + (int) level, levelData );
 								
 								LocalFile.Save();
 							}
@@ -539,6 +539,11 @@ public abstract class PlayerProgress
 					TestSynchComplete();
 				}
 			}
+			else if ( remoteData == null )
+			{
+				SynchingUserStats = false;
+				TestSynchComplete();
+			}
 			else
 			{
 				// Read the remote data to the global stats variable
@@ -777,10 +782,11 @@ public abstract class PlayerProgress
 			Zenlatec.RetrieveUserInfo(statsKey, delegate(object userData)
 			{
 				byte[] data = null;
-				// If userData is null, data stays null and the MemoryStream below throws.
+				// If userData is null, there is no remote data to read.
 				if ( userData == null )
 				{
 					// Existing remote data doesn't exist
+					return;
 				}
 				else
 				{
@@ -820,6 +826,8 @@ public abstract class PlayerProgress
 				}
 			
 				// Read the data
+				if ( data == null )
+					return;
 				using ( BinaryReader reader = new BinaryReader(new MemoryStream(data)) )
 					Equipment.Decode(reader);
 
@@ -843,6 +851,8 @@ public abstract class PlayerProgress
 				}
 				
 				// Read the data
+				if ( data == null )
+					return;
 				using ( BinaryReader reader = new BinaryReader(new MemoryStream(data)) )
 					Achievements.Decode(reader);
 					
