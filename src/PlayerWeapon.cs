@@ -334,7 +334,7 @@ public class PlayerWeapon
 	/// amount around forward, giving a cone of spread.
 	/// </summary>
 	Vector3 RandomOffset(Vector3 forward, float angle) {
-		Quaternion delta = Quaternion.AngleAxis(UnityEngine.Random.Range(0.0f, angle), Vector3.forward);
+		Quaternion delta = Quaternion.AngleAxis(UnityEngine.Random.Range(0.0f, angle), Quaternion.LookRotation(forward) * Vector3.right);
 		Vector3 offset = delta * forward;
 		delta = Quaternion.AngleAxis(UnityEngine.Random.Range(0, 360), forward);
 		offset = delta * offset;
