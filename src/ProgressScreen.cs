@@ -278,7 +278,7 @@ public class ProgressScreen : GuiScreen {
     /// </summary>
     private string FormatTime(float seconds) {
         var timespan = TimeSpan.FromSeconds(seconds);
-        return string.Format("{0:D2}h:{1:D2}m:{2:D2}s", timespan.Hours, timespan.Minutes, timespan.Seconds);
+        return string.Format("{0:D2}h:{1:D2}m:{2:D2}s", (int)timespan.TotalHours, timespan.Minutes, timespan.Seconds);
     }
 
     /// <summary>
