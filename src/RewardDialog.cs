@@ -343,7 +343,7 @@ public class RewardDialog : GuiScreen {
             rect1.yMax = TitleArea.yMin;
             // Fits the picture into the left half keeping its aspect ratio: scales by height when
             // the picture is relatively taller than the box, otherwise by width.
-            if ( Item.Width / Item.Height < rect1.width / rect1.height )
+            if ( (float)Item.Width / Item.Height < rect1.width / rect1.height )
             {
                 xMaxOffset = rect1.height / Item.Height;
             } 
