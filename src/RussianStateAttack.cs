@@ -19,6 +19,12 @@ public class RussianStateAttack : GenericState<Russian>
     float currentHideDelay;
     float currentChargeDelay;
 
+    public RussianStateAttack()
+    {
+        ResetHideDelay();
+        ResetChargeDelay();
+    }
+
     public void Enter(Russian unit)
     {
         if (!unit.AnimList.IsPlaying(unit.WalkAnim.name))
