@@ -55,9 +55,9 @@ public class RussianStateHide : GenericState<Russian>
 		if (hideTimer < HideEffectDuration)
 		{
 			hideTimer += Time.deltaTime;
-			// The model is moved off the map halfway through the smoke effect, and this repeats
-			// every frame until the effect ends.
-			if (hideTimer > HideEffectDuration * 0.5F)
+			// The model is moved off the map halfway through the smoke effect, and only while it
+			// is still on the map.
+			if (hideTimer > HideEffectDuration * 0.5F && russian.transform.position != offMapPosition)
 			{
 				HideModel(russian);
 			}
