@@ -77,10 +77,10 @@ public class ScheduledNotifications {
                             // load then restores it as an empty dictionary.
                             writer.Write(Json.Serialize(info.userInfo as Dictionary<string, object>));
                             // BinaryWriter throws on a null string, so a null title, subject or
-                            // body ends the write at that record.
-                            writer.Write(info.title);
-                            writer.Write(info.subject);
-                            writer.Write(info.body);
+                            // body is written as an empty string.
+                            writer.Write(info.title ?? string.Empty);
+                            writer.Write(info.subject ?? string.Empty);
+                            writer.Write(info.body ?? string.Empty);
                             writer.Write(info.fireDate.ToBinary());
                             writer.Write(info.id);
                         }
