@@ -64,8 +64,6 @@ public class SearchingForGameScreen : GuiScreen
 	protected override void Update ()
 	{
 		base.Update ();
-		
-		GetTouchInput();
 										
 		// timer for popup
 		currentStatus = ConnectionController.GetStatus();
