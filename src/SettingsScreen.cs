@@ -196,7 +196,7 @@ public class SettingsScreen : GuiScreen {
     {
         // Cycles 0, 1, 2, 0 in the order of the menus array.
         selectedMenu = (selectedMenu + 1) % menus.Length;
-        isControlScreen = false;
+        isControlScreen = object.ReferenceEquals(currentMenu, options);
         if (GUINavigator.UsingHint) {
             SetActiveElement(0, 0);
         }

@@ -47,6 +47,22 @@ namespace Game.Tests
 			Assert.Equal(0.99f, UserGameSettings.activeMusicVolume);
 		}
 
+		// An option changed and left unsaved is undone when the screen is left, also after going
+		// round the other menus back to the first.
+		[Fact]
+		public void UnsavedOptionIsUndoneOnExitAfterGoingRound()
+		{
+			StartMenu();
+			SettingsScreen settings = Open<SettingsScreen>("SettingsScreen");
+			Rect[] options = settings.options.GetButtonPositions();
+			Tap(options[14]); // on to the gameplay menu
+			Tap(settings.gameplay.GetButtonPositions()[8]); // on to the controller menu, which with no pad goes on to the first
+			Tap(options[5]); // invert Y
+			Assert.True(UserGameSettings.invertY);
+			Tap(options[0]); // exit
+			Assert.False(UserGameSettings.invertY);
+		}
+
 		// J14: a gamepad remapped control by control in the controller menu and saved is the pad's
 		// mapping after a restart: the button given to Fire fires in the next level.
 		[Fact]
