@@ -73,6 +73,7 @@ public class ShantyBoss : BaseEnemy
 	internal static uint dropCounter = 0;
 
     private int StartHealth;
+    private bool hasStarted = false;
     public bool canSeePlayer = true;
     internal GameObject pathBlocker;
 
@@ -158,6 +159,7 @@ public class ShantyBoss : BaseEnemy
     
     void Start()
     {
+        hasStarted = true;
         NavAgent.enabled = false;
         
         SpawnPoint point = null;
@@ -209,7 +211,7 @@ public class ShantyBoss : BaseEnemy
 
     void OnEnable()
     {
-        Start();
+        if (hasStarted) Start();
     }
 
     public void FireProjectile(MonoBehaviour sender, Vector3 pos, Vector3 dir, int damage, int type)
@@ -750,7 +752,7 @@ public class ShantyBoss : BaseEnemy
     }
 
     [RPC]
-    void RPCRequestProjectileViewId(NetworkMessageInfo info, int type)
+    void RPCRequestProjectileViewId(int type, NetworkMessageInfo info)
     {
         NetworkView view;
         if (type == 0)
