@@ -91,10 +91,15 @@ public class SkinnedMeshSwapper
 			var replay = anim.clip != null;
 
 			//Remove all animation clips from the exising Animation component.
+		var oldClips = new List<AnimationClip>();
 		foreach (AnimationState clip in anim)
 		{
 			// Every existing clip is removed before the new ones are added.
-			anim.RemoveClip(clip.clip);
+			oldClips.Add(clip.clip);
+		}
+		foreach (var oldClip in oldClips)
+		{
+			anim.RemoveClip(oldClip);
 		}
 		
 			//Copy all animation clips from the weapon's Animation component to the character's Animation component.
