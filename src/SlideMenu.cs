@@ -118,6 +118,11 @@ public class MenuSlide
 			{
 				ConnectionController.SetLevelToLoad(onClick.level);
 				ConnectionController.UseMultiplayer(true, true);
+				if (onClick.screen != null)
+				{
+					onClick.screen.SetActive(true, true);
+					return true;
+				}
 			}
 			break;
 		case OnMenuSlideClickEvent.Signal:
@@ -403,7 +408,7 @@ public class SlideMenu : GuiScreen
 		// Movement is capped at MaxSpeed pixels per second, so with a 1/60 s frame it moves at
 		// most about 8.3 px.
 		delta = Mathf.Min(delta, MaxSpeed * Time.deltaTime);
-		slider.yOffset += hidden ? -delta : delta;
+		slider.yOffset += slider.yOffset > newYPos ? -delta : delta;
 
 		// Calculate Visility.
 		float offset = slider.yOffset;
