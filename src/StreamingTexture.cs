@@ -49,7 +49,12 @@ public class StreamingTexture
 
         if (fileRequest != null)
         {
-            if (fileRequest.isDone)
+            if (pendingFileRequest != null)
+            {
+                // A newer load was queued after this request started; its result is discarded.
+                fileRequest = null;
+            }
+            else if (fileRequest.isDone)
             {
                 if (fileRequest.error == null)
                 {
