@@ -104,6 +104,7 @@ public class SummaryScreen2 : GuiScreen
     private float contentHeight = 0f;
     private UITexture s_curStatIcon;
     private Color32 BGcolor = UIColor.Black;
+    private bool touchActionTaken = false;
 
     void Start()
     {
@@ -747,7 +748,7 @@ public class SummaryScreen2 : GuiScreen
 
     /// <summary>
     /// A click is routed to the first button whose area contains it, with Retry only counted when
-    /// canShowRestart is set. The touch input read here can trigger the same actions a second time.
+    /// canShowRestart is set. A click is ignored when its touch already ran a button action as it began.
     /// </summary>
     protected override bool HandleInput()
     {
@@ -755,7 +756,7 @@ public class SummaryScreen2 : GuiScreen
             return false;
 
         GetTouchInput();
-        if(GUINavigator.GotClick())
+        if(!touchActionTaken && GUINavigator.GotClick())
         {
             Vector2 position = GUINavigator.ToUIManagerPosition(GUINavigator.GetClickPos());
             if (canShowRestart && RetryButtonArea.Contains(position))
@@ -912,6 +913,7 @@ public class SummaryScreen2 : GuiScreen
             Vector2 position = GUINavigator.ToUIManagerPosition(t.position);
             if (t.phase == TouchPhase.Began)
             {
+                touchActionTaken = Inside(position, MenuButtonArea) || Inside(position, RetryButtonArea) || Inside(position, LeaderboardButtonArea) || Inside(position, EveryplayButtonArea);
                 if (Inside(position, MenuButtonArea))
 				{
                     Quit();
