@@ -49,7 +49,7 @@ public class TimedEventController : GuiScreen
 		button.Texture = defaultButton;
 		button.IsActive = true;
 		if(randomPosition)
-		button.Position = new Vector2(UnityEngine.Random.Range(0, UIManager.Width - defaultButton.Width), UnityEngine.Random.Range(0, UIManager.Width - defaultButton.Height));
+		button.Position = new Vector2(UnityEngine.Random.Range(0, UIManager.Width - defaultButton.Width), UnityEngine.Random.Range(0, UIManager.Height - defaultButton.Height));
 		return button;
 	}
 
