@@ -189,7 +189,7 @@ public class UIItemSlider : MonoBehaviour
 			
 			float scaleAdjust = height * MaxScale;
 			float top = yOffset - (scaleAdjust - height) / 2;
-			return  (touchPosY - top) <= height;
+			return  (touchPosY - top) >= 0 && (touchPosY - top) <= height;
 		}
 	
 	}
