@@ -55,7 +55,10 @@ public class WeaponPrefab : MonoBehaviour {
     public PickUp ammoDrop;
     public GameObject LowPolly;
 
+    static int liveWeapons = 0;
+
     void Awake () {
+        liveWeapons++;
         InitializeProjectiles();
     }
 
@@ -77,9 +80,6 @@ public class WeaponPrefab : MonoBehaviour {
                     GameObject newProj = null;
                     if(ConnectionController.IsConnected) {
                         newProj = ((Transform)Network.Instantiate(Projectile.transform, Vector3.zero, Quaternion.identity, 0)).gameObject;
-                        // Once connected, later copies come from the newly created network
-                        // instance rather than the prefab.
-                        shared.projectile = newProj.GetComponent<WeaponProjectile>();
                     }
                     else {
                         newProj = Instantiate(Projectile.gameObject) as GameObject;
@@ -100,7 +100,6 @@ public class WeaponPrefab : MonoBehaviour {
                 GameObject newProj = null;
                 if(ConnectionController.IsConnected) {
                     newProj = ((Transform)Network.Instantiate(Projectile.transform, Projectile.transform.position, Projectile.transform.rotation, 0)).gameObject;
-                    shared.projectile = newProj.GetComponent<WeaponProjectile>();
                 } else {
                     newProj = Instantiate(Projectile.gameObject) as GameObject;
                 }
@@ -111,15 +110,18 @@ public class WeaponPrefab : MonoBehaviour {
                 projs[i] = newProj.GetComponent<WeaponProjectile>();
             }
 
-            // Keyed by Projectile as it is at this point, which after a networked spawn is the
-            // last created instance rather than the prefab used in TryGetValue.
+            // Keyed by the projectile prefab, the same key used in TryGetValue.
             projectiles.Add(Projectile, projs);
         }
     }
 
     void OnDestroy() {
-        // Empties the whole shared pool, for every weapon, when any one instance is destroyed.
-        DestroyProjectiles();
+        // Empties the whole shared pool, for every weapon, when the last instance is destroyed.
+        liveWeapons--;
+        if(liveWeapons <= 0) {
+            liveWeapons = 0;
+            DestroyProjectiles();
+        }
     }
 
     /// <summary>
