@@ -312,7 +312,7 @@ public class Zenlatec : MonoBehaviour {
 	public static bool SubmitUserInfo(string keyname, int fileVersion, int synchVersion, byte[] data, APICallback callback = null, bool overrideRemote = false){
 		if(!isConnectedToAPI){
 			Login(delegate(object userData) { 
-				if(typeof(bool) == userData.GetType() && (bool)userData){
+				if(isConnectedToAPI){
 					SubmitUserInfo(keyname, fileVersion, synchVersion, data, callback, overrideRemote);
 				}
 			});
