@@ -807,9 +807,9 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 				{
 					// A tap only registers when the finger ends on the row where it began, so
 					// sliding off a row cancels it.
-					if (this.touches[l].touchId == touch.fingerId && row == l)
+					if (this.touches[l].touchId == touch.fingerId)
 					{
-						this.touches[l].tap = true;
+						this.touches[l].tap = row == l;
 						this.touches[l].reset = true;
 					}
 				}
