@@ -301,6 +301,7 @@ public class ChallengeTable : JSONFormat
         else
         {
             // critical error have occured
+            entries = new ChallengeEntry[0];
         }
     }
 
