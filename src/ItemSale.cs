@@ -445,7 +445,7 @@ public class ItemSale : GuiScreen
 			
 			// Scaling by the tighter axis fits the image inside the box while keeping its aspect
 			// ratio, then the image is centred on the box.
-			if (Item.Width / Item.Height < (box.width / box.height))
+			if ((float)Item.Width / Item.Height < (box.width / box.height))
 				scale = box.height / Item.Height;
 			else 
 				scale = box.width / Item.Width;
