@@ -562,7 +562,7 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		Rect frame = font.Measure(name, num);
 		// Labels wider than areaWidth (65% of the button) shrink uniformly. Example: frame 200,
 		// area 130 gives scale 0.65, and 35 is trimmed from each side before centring.
-		float scale = frame.width < areaWidth ? 1.0f : areaWidth / frame.width;
+		float scale = frame.width * fontSize < areaWidth ? 1.0f : areaWidth / (frame.width * fontSize);
 		float unscaled = 1.0f - scale;
 		int horizontalMargin = (int)(frame.width * unscaled * 0.5f);
 		int verticalMargin = (int)(frame.height * unscaled * 0.5f);

@@ -1014,7 +1014,7 @@ public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
 
         // The scale is shrink-only, as in DrawScaledText. factor is the fraction removed, for
         // example 0.25 when the text is shrunk to 75%.
-        float screenScaling = bounds.width < areaWidth ? 1 : (areaWidth / bounds.width);
+        float screenScaling = bounds.width * fontSize < areaWidth ? 1 : (areaWidth / (bounds.width * fontSize));
         float factor = 1 - screenScaling;
         // Compensate the text being too small or tooo big
         int offs = (int)(bounds.width * factor / 2);

@@ -1222,7 +1222,7 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		Rect rect = this.font.Measure(array, length);
 		// Like DrawScaledText: text wider than areaWidth shrinks to fit, and the centring offset
 		// is reduced by the same shrink.
-		float num = (rect.width >= areaWidth) ? (areaWidth / rect.width) : 1f;
+		float num = (rect.width * fontSize >= areaWidth) ? (areaWidth / (rect.width * fontSize)) : 1f;
 		float num2 = 1f - num;
 		int left = (int)((float)rect.width * num2 * 0.5f);
 		int top = (int)((float)rect.height * num2 * 0.5f);
