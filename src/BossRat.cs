@@ -67,6 +67,7 @@ public class BossRat : BaseEnemy
     private int m_headshotCount;
 
     private int StartHealth;
+    private bool m_hasStarted = false;
     internal GameObject m_blocker;
 
     #endregion
@@ -133,6 +134,7 @@ public class BossRat : BaseEnemy
 
     private void Start()
     {
+        m_hasStarted = true;
         m_navAgent.enabled = false;
         // spawn where it should
         SpawnPoint spawn = null;
@@ -174,7 +176,7 @@ public class BossRat : BaseEnemy
     }
     private void OnEnable()
     {
-        Start();
+        if (m_hasStarted) Start();
     }
     #endregion
 

@@ -79,6 +79,7 @@ public class Crock : BaseEnemy
     private float timeAtLastDamage;
 	private int headshotCount;
     private int StartHealth;
+    private bool hasStarted = false;
 
     public GameObject categoryType { get; private set; }
 
@@ -166,6 +167,7 @@ public class Crock : BaseEnemy
 
 	private void Start()
     {
+        hasStarted = true;
         // The agent stays off while the transform is moved to the spawn point, and only the owner
         // (or offline play) turns it back on; remote copies keep it disabled.
         NavAgent.enabled = false;
@@ -219,7 +221,7 @@ public class Crock : BaseEnemy
     private void OnEnable()
     {
         // Runs Start again when a pooled object is re-enabled, so a respawned boss is reset.
-        Start();
+        if (hasStarted) Start();
     }
 
     /// <summary>

@@ -47,6 +47,7 @@ public class LarvaKing : BaseEnemy
 	private float timeAtLastDamage;
 	
 	private int StartHealth = 0;
+	private bool hasStarted = false;
 
 	protected override void Awake()
 	{
@@ -96,6 +97,7 @@ public class LarvaKing : BaseEnemy
 	
 	private void Start()
 	{
+		hasStarted = true;
 		currentHealth = StartHealth = Mathf.RoundToInt(MaxHealth * HealthMultiplier(false));
 		attackDamage = Mathf.RoundToInt(Weapon.Damage * DamageMultiplier(true));
 		headshotCount = 0;
@@ -133,7 +135,7 @@ public class LarvaKing : BaseEnemy
 	
 	private void OnEnable()
 	{
-		Start();
+		if (hasStarted) Start();
 	}
 	
 	internal void SetTarget(Vector3 target)

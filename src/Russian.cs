@@ -91,6 +91,7 @@ public class Russian : BaseEnemy
     internal int headshotCount;
     float timeAtLastDamage = 0;
     int StartHealth;
+    bool hasStarted = false;
 
     internal GameObject pathBlocker;
 
@@ -146,6 +147,7 @@ public class Russian : BaseEnemy
 
     internal void Start()
     {
+        hasStarted = true;
         currentHealth = StartHealth = Mathf.RoundToInt(MaxHealth * HealthMultiplier(false));
         attackDamage = Mathf.RoundToInt(Weapon.Damage * DamageMultiplier(true));
         headshotCount = 0;
@@ -177,7 +179,7 @@ public class Russian : BaseEnemy
     void OnEnable()
     {
         //Restart
-        Restart();
+        if (hasStarted) Restart();
     }
 
     void TakeDamage(DamageInfo damageInfo)
