@@ -734,6 +734,11 @@ public abstract class PlayerProgress
 					TestSynchComplete();
 				}
 			}
+			else if ( remoteData == null )
+			{
+				SynchingUserAchievements = false;
+				TestSynchComplete();
+			}
 			else
 			{
 				using ( BinaryReader reader = new BinaryReader(new MemoryStream(remoteData)) )
