@@ -129,6 +129,7 @@ public class ItemSale : GuiScreen
 	/// </summary>
 	public void ClearQueue()
 	{	
+		canHideSliderMenu = true;
 		currentContent = null;
 		popupQueue.Clear();
 		SetActive(false);
