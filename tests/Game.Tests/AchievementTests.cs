@@ -19,7 +19,7 @@ namespace Game.Tests
 			base.Dispose();
 		}
 
-		// J19: the third bottle zombie earns NextDrink; it goes to Google Play and is saved, still unsynched.
+		// The third bottle zombie earns NextDrink; it goes to Google Play and is saved, still unsynched.
 		[Fact]
 		public void AchievementUnlocksReportsAndIsSavedForSync()
 		{
@@ -44,7 +44,7 @@ namespace Game.Tests
 			Assert.NotEqual(PlayerProgress.Achievements.SynchVersion, PlayerProgress.Achievements.FileVersion);
 		}
 
-		// J20: kills in play complete the pistol challenge over the partial per-frame updates; its reward is paid once.
+		// Kills in play complete the pistol challenge over the partial per-frame updates; its reward is paid once.
 		[Fact]
 		public void StatChallengeCompletesDuringPlayAndPaysOnce()
 		{
@@ -66,7 +66,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerProgress.GetAcquired(81));
 		}
 
-		// J18: the progress screen sums the lifetime stats and sorts achievements and challenges into done and open.
+		// The progress screen sums the lifetime stats and sorts achievements and challenges into done and open.
 		[Fact]
 		public void ProgressScreenShowsStatsAchievementsAndChallenges()
 		{

@@ -21,7 +21,7 @@ namespace Game.Tests
 			Assert.Same(club, LevelOptionAsset.GetByLeaderboardIndex(club.Stats.leaderboards[2].hash));
 		}
 
-		// J15: changing the language reloads the tables; a language with no table falls back to English.
+		// Changing the language reloads the tables; a language with no table falls back to English.
 		[Fact]
 		public void ChangeLanguageReloadsTablesFallingBackToEnglish()
 		{

@@ -34,7 +34,7 @@ namespace Game.Tests
 					player.DamageCollider(enemy.transform.Find(part).GetComponent<Collider>(), Vector3.forward);
 		}
 
-		// J37, J35: each level's last wave brings its boss; shot dead, it plays its death, goes, and
+		// Each level's last wave brings its boss; shot dead, it plays its death, goes, and
 		// the wave ends on it, the next one starting.
 		[Theory]
 		[InlineData("Cabin")]
@@ -77,7 +77,7 @@ namespace Game.Tests
 			Assert.Equal(0, player.CurHealth);
 		}
 
-		// J39: a kill pays the zombie's score, XP and cash (10 each) at the difficulty's reward scale
+		// A kill pays the zombie's score, XP and cash (10 each) at the difficulty's reward scale
 		// (2) and the weekend bonus, a headshot kill twice the score and cash; at a full drop rate
 		// each kill gives a licence.
 		[Fact]
@@ -97,7 +97,7 @@ namespace Game.Tests
 			Assert.Equal(bandages + 2, PlayerProgress.GetAcquired(player.enemyDeathRewards[0].items[0].Hash));
 		}
 
-		// J39: of three kills one leaves a box of the ammunition of the player's gun where the zombie
+		// Of three kills one leaves a box of the ammunition of the player's gun where the zombie
 		// fell; the player walking into it gets its rounds and the box goes.
 		[Fact]
 		public void KillsDropAmmoThePlayerPicksUpByWalkingIntoIt()
@@ -125,7 +125,7 @@ namespace Game.Tests
 			Assert.False(boxes[0].renderer.enabled);
 		}
 
-		// J39: the kill that takes the player to the next level brings up the level-up popup.
+		// The kill that takes the player to the next level brings up the level-up popup.
 		[Fact]
 		public void KillThatLevelsUpShowsTheLevelUpPopup()
 		{
@@ -157,7 +157,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => larvas.GetChild(0).gameObject.activeSelf, 300));
 		}
 
-		// J36: a zombie that sees the player walks up to it and hits it once in range and facing it;
+		// A zombie that sees the player walks up to it and hits it once in range and facing it;
 		// the next hit waits for its attack to take its time.
 		[Fact]
 		public void ZombieThatSeesThePlayerWalksUpAndHitsIt()

@@ -38,7 +38,7 @@ namespace Game.Tests
 			PlayerProgress.AddPlayerExperience(PlayerProgress.GetLevelExperience(level) - PlayerProgress.GetPlayerExperience());
 		}
 
-		// J31: a level scales XP and cash by the player's level against the level's limits, and Root
+		// A level scales XP and cash by the player's level against the level's limits, and Root
 		// starts the player once the story has played.
 		[Fact]
 		public void LevelStartHalvesRewardsAtTheLimitAndStartsThePlayerAfterTheStory()
@@ -74,7 +74,7 @@ namespace Game.Tests
 			Assert.Equal(cash, GlobalGameSettings.CashMultiplier, 4);
 		}
 
-		// J35: at most the difficulty's number of zombies are up at once, no more than the wave's
+		// At most the difficulty's number of zombies are up at once, no more than the wave's
 		// count come, and the next wave starts once they are all killed.
 		[Fact]
 		public void WaveSpawnsWithinItsLimitsAndTheNextStartsAfterItsKills()
@@ -122,7 +122,7 @@ namespace Game.Tests
 		private static Vector2 RightSide { get { return new Vector2(Screen.width * 0.6f, Screen.height * 0.3f); } }
 		private static Vector2 Corner { get { return new Vector2(Screen.width, Screen.height); } }
 
-		// J33: a tap on the look side fires a round, a tap on the weapon button reloads from the
+		// A tap on the look side fires a round, a tap on the weapon button reloads from the
 		// reserve, a swipe on it switches weapon once the old one is hidden and the new one shown.
 		[Fact]
 		public void TapFiresTapOnWeaponReloadsSwipeSwitches()
@@ -184,7 +184,7 @@ namespace Game.Tests
 			Assert.Equal(reserve - 3, player.GetCategoryAmmo(shotgun.Category()));
 		}
 
-		// J32: a finger held on the move side and pushed up walks the player forward through its
+		// A finger held on the move side and pushed up walks the player forward through its
 		// character controller, and so does a connected pad's stick pushed up (its Y axis negative);
 		// a finger dragged across the look side turns it.
 		[Fact]

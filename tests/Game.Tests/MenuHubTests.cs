@@ -89,7 +89,7 @@ namespace Game.Tests
 			EngineLoop.SceneLoading += Program.OnSceneLoading;
 		}
 
-		// J1: the Loader loads the settings (a saved low quality halves the resolution), loads the menu
+		// The Loader loads the settings (a saved low quality halves the resolution), loads the menu
 		// under its loading screen, brings the hub up, plays the menu music and goes.
 		[Fact]
 		public void StartLoadsMenuThroughLoader()
@@ -106,7 +106,7 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("Loader"));
 		}
 
-		// J2: Return opens Solo's level list, LeftShift goes back to the hub, the next slide on Return
+		// Return opens Solo's level list, LeftShift goes back to the hub, the next slide on Return
 		// opens Equip (the Co-op slide between them is not offered while co-op is off).
 		[Fact]
 		public void HubSlidesOpenScreensAndBackReturns()
@@ -126,7 +126,7 @@ namespace Game.Tests
 			Assert.Equal(GUIState.Active, UnityEngine.Object.FindObjectOfType<EquipScreen2>().CurrentGUIState);
 		}
 
-		// J6: a bought level (Club) and a difficulty are chosen and Start tapped: the Loader loads the level
+		// A bought level (Club) and a difficulty are chosen and Start tapped: the Loader loads the level
 		// on that difficulty and goes.
 		[Fact]
 		public void ChosenLevelStartsOnChosenDifficulty()
@@ -147,7 +147,7 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("Loader"));
 		}
 
-		// J11: a new player carries the starter pack's weapons and character; from the hub, by keys, a
+		// A new player carries the starter pack's weapons and character; from the hub, by keys, a
 		// bandage into the first item slot and the other character; Escape saves the loadout.
 		[Fact]
 		public void EquippedLoadoutIsSavedOnBack()
@@ -166,7 +166,7 @@ namespace Game.Tests
 			Assert.Equal(11, PlayerProgress.Loadout.Character.Value);
 		}
 
-		// J12: the upgrade button opens the pistol's upgrades; its next upgrade, confirmed, takes the
+		// The upgrade button opens the pistol's upgrades; its next upgrade, confirmed, takes the
 		// price (500 cash, one weapon part) and raises the level, saved.
 		[Fact]
 		public void WeaponUpgradeTakesPriceAndRaisesLevel()
@@ -188,7 +188,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerProgress.GetAcquired(90));
 		}
 
-		// J23: the hub's Facebook slide, reached by keys, offers the login; its login button logs in and pays the likes reward, and Yes
+		// The hub's Facebook slide, reached by keys, offers the login; its login button logs in and pays the likes reward, and Yes
 		// (tapped) takes the Facebook name for the leaderboards; the hub then moves by keys. The slide
 		// again logs out and the reward goes; Return on that popup reaches the popup alone, not the hub.
 		[Fact]
@@ -219,7 +219,7 @@ namespace Game.Tests
 			Assert.Equal(GUIState.Disabled, UnityEngine.Object.FindObjectOfType<LevelScreen>().CurrentGUIState);
 		}
 
-		// J24: the menu signs in with Google Play and keeps it as the last login; the next start signs in
+		// The menu signs in with Google Play and keeps it as the last login; the next start signs in
 		// silently.
 		[Fact]
 		public void GooglePlaySignsInThenSilentlyAtNextStart()

@@ -28,7 +28,7 @@ namespace Game.Tests
 			return screen;
 		}
 
-		// J13: options changed in both settings menus and saved are back after the program restarts.
+		// Options changed in both settings menus and saved are back after the program restarts.
 		[Fact]
 		public void SavedSettingsAreReadBackAfterRestart()
 		{
@@ -63,7 +63,7 @@ namespace Game.Tests
 			Assert.False(UserGameSettings.invertY);
 		}
 
-		// J14: a gamepad remapped control by control in the controller menu and saved is the pad's
+		// A gamepad remapped control by control in the controller menu and saved is the pad's
 		// mapping after a restart: the button given to Fire fires in the next level.
 		[Fact]
 		public void RemappedGamepadIsSavedAndLoadedBack()
@@ -95,7 +95,7 @@ namespace Game.Tests
 			Assert.Equal(0, Dead.Player.Instance.CurrentWeapon);
 		}
 
-		// J26: the menu schedules its notices with the device; a notice whose time has passed pays its
+		// The menu schedules its notices with the device; a notice whose time has passed pays its
 		// reward (the comeback cash giveaway) at the next start, and only once.
 		[Fact]
 		public void NoticesAreScheduledAndAPastOnePaysOnce()
@@ -113,7 +113,7 @@ namespace Game.Tests
 			Assert.Contains(AndroidJavaObject.Calls, call => call.Contains("DelayedNotification.schedule(") && call.Contains("Comeback"));
 		}
 
-		// J27: the rate prompt shows after returns to the game on three separate days, not before (two
+		// The rate prompt shows after returns to the game on three separate days, not before (two
 		// returns on one day count once), and Rate opens the store page. A new day: the stored day of
 		// the last count is yesterday.
 		[Fact]
@@ -138,7 +138,7 @@ namespace Game.Tests
 			Assert.Equal(4, PlayerPrefs.GetInt("FOCUS_COUNT"));
 		}
 
-		// J28: the credits scroll until a tap goes back; Yes on the quit screen quits the program.
+		// The credits scroll until a tap goes back; Yes on the quit screen quits the program.
 		[Fact]
 		public void CreditsScrollAndQuitQuits()
 		{

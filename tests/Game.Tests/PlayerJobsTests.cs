@@ -56,7 +56,7 @@ namespace Game.Tests
 			return zombies;
 		}
 
-		// J34: a tapped bandage heals its amount but no further than full health, and is used up.
+		// A tapped bandage heals its amount but no further than full health, and is used up.
 		[Fact]
 		public void BandageHealsUpToFullHealthAndIsUsedUp()
 		{
@@ -67,7 +67,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerProgress.GetAcquired(100));
 		}
 
-		// J34: a damage boost adds its upgrade for its time (30 s), then takes it away.
+		// A damage boost adds its upgrade for its time (30 s), then takes it away.
 		[Fact]
 		public void DamageBoostLastsItsTime()
 		{
@@ -80,7 +80,7 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerUpgrades.GetBoostedDamage(WeaponCategory.Pistol, 100));
 		}
 
-		// J34: a thrown grenade goes off after its time and hurts the zombies within its radius only.
+		// A thrown grenade goes off after its time and hurts the zombies within its radius only.
 		[Fact]
 		public void GrenadeHurtsZombiesInItsRadius()
 		{
@@ -97,7 +97,7 @@ namespace Game.Tests
 			Assert.Equal(health, zombies[1].currentHealth);
 		}
 
-		// J38: the killing hit brings up the revive prompt; Yes uses the revival kit, the revive is
+		// The killing hit brings up the revive prompt; Yes uses the revival kit, the revive is
 		// counted and the player plays on at full health, immune (a full damage reduction) for a while.
 		[Fact]
 		public void DeathOffersReviveAndTheKitRevives()
@@ -119,7 +119,7 @@ namespace Game.Tests
 			Assert.Equal(player.MaxHealth - 30, player.CurHealth);
 		}
 
-		// J38: a revive of the third kind kills the zombies within 8 m.
+		// A revive of the third kind kills the zombies within 8 m.
 		[Fact]
 		public void ReviveKindsGiveTheirEffects()
 		{
@@ -132,7 +132,7 @@ namespace Game.Tests
 			Assert.True(zombies[1].currentHealth > 0);
 		}
 
-		// J38: without a kit, a player who can pay is offered one; buying it with cash revives.
+		// Without a kit, a player who can pay is offered one; buying it with cash revives.
 		[Fact]
 		public void RevivePurchasePaysAndRevives()
 		{
@@ -148,7 +148,7 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerProgress.GetAcquired(104));
 		}
 
-		// J40: the pause button pauses the game under its menu; its quit button, confirmed, drops the backup,
+		// The pause button pauses the game under its menu; its quit button, confirmed, drops the backup,
 		// saves progress (the bandage used) and goes through the Loader to the main menu.
 		[Fact]
 		public void PauseMenuQuitClearsBackupSavesAndLoadsMainMenu()
@@ -174,7 +174,7 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerProgress.GetAcquired(100));
 		}
 
-		// J40: Space restarts: the zombies go, the waves start over and the player is back at full health.
+		// Space restarts: the zombies go, the waves start over and the player is back at full health.
 		[Fact]
 		public void SpaceRestartsTheGame()
 		{
@@ -191,7 +191,7 @@ namespace Game.Tests
 			Assert.Equal(player.MaxHealth, player.CurHealth);
 		}
 
-		// J41: at the end of a game (no revive on Hardcore) the summary credits the session's cash,
+		// At the end of a game (no revive on Hardcore) the summary credits the session's cash,
 		// adds the session to the statistics, saves, and keeps the score to submit (dirty: no server).
 		[Fact]
 		public void SummaryCreditsCashRecordsSavesAndKeepsTheScore()
@@ -220,7 +220,7 @@ namespace Game.Tests
 			Assert.Equal(cash, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));
 		}
 
-		// J29: a game left after a wave is continued from the menu's continue slide on its level and
+		// A game left after a wave is continued from the menu's continue slide on its level and
 		// difficulty, at the next wave with the health and ammunition it had.
 		[Fact]
 		public void ContinuedGameResumesWaveHealthAmmoAndDifficulty()

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
 	public class ProgressTests : GameTest
 	{
-		// J4: licences, loadout, stats and achievements saved by the game's own save call are back after a restart.
+		// Licences, loadout, stats and achievements saved by the game's own save call are back after a restart.
 		[Fact]
 		public void SavedProgressSurvivesRestart()
 		{

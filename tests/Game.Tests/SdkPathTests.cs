@@ -37,7 +37,7 @@ namespace Game.Tests
 			Assert.True(scores.entries[0].IsUser);
 		}
 
-		// J26: a notice with a reward, saved when the game loses focus, pays the reward once fired at the next start.
+		// A notice with a reward, saved when the game loses focus, pays the reward once fired at the next start.
 		[Fact]
 		public void FiredNoticeSavedOnFocusLossPaysRewardAtNextStart()
 		{
@@ -64,7 +64,7 @@ namespace Game.Tests
 			go.SetActive(true);
 		}
 
-		// J23: the first start's Facebook offer, answered with its login button, signs in and takes the user's name.
+		// The first start's Facebook offer, answered with its login button, signs in and takes the user's name.
 		[Fact]
 		public void FacebookLoginTakesSignedInName()
 		{

@@ -121,7 +121,7 @@ namespace Game.Tests
 			return all.ToArray();
 		}
 
-		// J3: the first start registers and keeps the GUID; a later start authenticates with it and pings.
+		// The first start registers and keeps the GUID; a later start authenticates with it and pings.
 		[Fact]
 		public void GuestAccountRegistersThenAuthenticatesAndPings()
 		{
@@ -138,7 +138,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "gameapi/user/auth", "gameapi/user/ping" }, server.Calls);
 		}
 
-		// J5: saved progress goes up; a newer copy on the server makes the game ask, and the player takes it.
+		// Saved progress goes up; a newer copy on the server makes the game ask, and the player takes it.
 		[Fact]
 		public void CloudSyncUploadsAndAsksBeforeTakingNewerRemote()
 		{
@@ -171,7 +171,7 @@ namespace Game.Tests
 			Until(() => Cash == 900);
 		}
 
-		// J16/J17: a score submitted offline stays dirty and goes up when the game is back; the table
+		// A score submitted offline stays dirty and goes up when the game is back; the table
 		// comes back ranked with the player's row, and the last run is merged in.
 		[Fact]
 		public void LeaderboardScoreIsResubmittedAndTableComesBackRanked()
@@ -200,7 +200,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1000, 900 }, Array.ConvertAll(rows, r => r.ScoreVal));
 		}
 
-		// J21: the server's login streak sets the day that can be claimed; the screen's claim button grants it once.
+		// The server's login streak sets the day that can be claimed; the screen's claim button grants it once.
 		[Fact]
 		public void DailyRewardOfServerDayIsClaimedOnce()
 		{
@@ -220,7 +220,7 @@ namespace Game.Tests
 			Assert.Equal(cash + 200, Cash);
 		}
 
-		// J22: the program's start on a new day picks a mission that the hub's Missions slide shows; the
+		// The program's start on a new day picks a mission that the hub's Missions slide shows; the
 		// player starts it there (its weapon equipped first) and meets its task in the level: the day's
 		// reward is paid and saved. The next day keeps the streak and brings the next mission; a gap
 		// resets the streak.
@@ -293,7 +293,7 @@ namespace Game.Tests
 			Assert.Equal(0, MissionsContainer.Instance.CompletedDailies);
 		}
 
-		// J10: a watched rewarded video grants the shop item it was for; the ad network's confirmation
+		// A watched rewarded video grants the shop item it was for; the ad network's confirmation
 		// (its message to the Zenlatec object) makes the server pay the ad reward.
 		[Fact]
 		public void RewardedVideoGrantsItemAndServerPaysAdReward()
@@ -315,7 +315,7 @@ namespace Game.Tests
 			Until(() => Cash == 100);
 		}
 
-		// J25: a friend's challenge is fetched, becomes the level's challenge, and beating its score
+		// A friend's challenge is fetched, becomes the level's challenge, and beating its score
 		// completes it on the server.
 		[Fact]
 		public void FriendChallengeIsCompletedByBeatingItsScore()
@@ -342,7 +342,7 @@ namespace Game.Tests
 			Assert.Empty(challenges.entries);
 		}
 
-		// J30's multiplayer config: the check asks the server and takes its master server and NAT facilitator.
+		// The co-op multiplayer config: the check asks the server and takes its master server and NAT facilitator.
 		[Fact]
 		public void MultiplayerCheckTakesServerConfig()
 		{
@@ -353,7 +353,7 @@ namespace Game.Tests
 			Assert.Equal(server.Port, ZenvoVan.Config.NatFaciliatorPort);
 		}
 
-		// J43: the analytics session opens with the game and closes on quit; events go to Flurry and to
+		// The analytics session opens with the game and closes on quit; events go to Flurry and to
 		// the server's mirror.
 		[Fact]
 		public void AnalyticsReachFlurryAndServerMirror()

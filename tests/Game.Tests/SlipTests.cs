@@ -8,7 +8,7 @@ namespace Game.Tests
 	// Rules the jobs rest on that plain slips had broken.
 	public class SlipTests : GameTest
 	{
-		// J29: a game saved at a wave end is continued after a restart on the difficulty it was played on.
+		// A game saved at a wave end is continued after a restart on the difficulty it was played on.
 		[Fact]
 		public void ContinuedGameKeepsItsDifficultyAfterRestart()
 		{
@@ -20,7 +20,7 @@ namespace Game.Tests
 			Assert.Equal(DifficultyValue.Insane, GameSessionBackup.GetDifficulty());
 		}
 
-		// J39: a kill's licence drop can give any licence of the list, the last one too.
+		// A kill's licence drop can give any licence of the list, the last one too.
 		[Fact]
 		public void LicenceDropCanGiveTheLastLicence()
 		{
@@ -34,7 +34,7 @@ namespace Game.Tests
 			Assert.True(PlayerProgress.GetAcquired(last.Hash) > 0);
 		}
 
-		// J22: four weeks of dailies pay the month's reward once; the next daily starts a new week.
+		// Four weeks of dailies pay the month's reward once; the next daily starts a new week.
 		[Fact]
 		public void MonthlyRewardIsPaidOnce()
 		{
@@ -51,7 +51,7 @@ namespace Game.Tests
 			Assert.Equal(0, missions.CompletedWeeks);
 		}
 
-		// J5: the player keeps the local achievements over another device's: the server then holds them
+		// The player keeps the local achievements over another device's: the server then holds them
 		// under their own version, so an older copy no longer replaces them.
 		[Fact]
 		public void KeptLocalAchievementsStayAboveAnOlderCopy()

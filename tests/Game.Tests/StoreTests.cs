@@ -35,7 +35,7 @@ namespace Game.Tests
 			return root.GetComponentsInChildren<T>(true)[0];
 		}
 
-		// J8: the shop's cash button on the first item (Bandage, 100 cash) is refused while cash is short, then pays.
+		// The shop's cash button on the first item (Bandage, 100 cash) is refused while cash is short, then pays.
 		[Fact]
 		public void ShopCashButtonBuysItemOnlyWhenAffordable()
 		{
@@ -58,7 +58,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerProgress.GetAcquired(100));
 		}
 
-		// J7: the buy popup of the locked Club (50 gems), focused and confirmed with keys, buys it.
+		// The buy popup of the locked Club (50 gems), focused and confirmed with keys, buys it.
 		[Fact]
 		public void LevelBuyPopupBuysLockedLevelWithGems()
 		{
@@ -80,7 +80,7 @@ namespace Game.Tests
 			Assert.Equal(GUIState.Disabled, levels.buyLevelPopup.CurrentGUIState);
 		}
 
-		// J9: the founder pack's buy asks the billing: unpaid grants nothing; paid grants the pack and its contents.
+		// The founder pack's buy asks the billing: unpaid grants nothing; paid grants the pack and its contents.
 		[Fact]
 		public void FounderPackGrantedOnlyWhenBillingPays()
 		{

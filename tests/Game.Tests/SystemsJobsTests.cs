@@ -18,7 +18,7 @@ namespace Game.Tests
 			base.Dispose();
 		}
 
-		// J30: the hub's co-op slide searches for a game on the preferred level; finding none in its
+		// The hub's co-op slide searches for a game on the preferred level; finding none in its
 		// 30 s the search screen's status turns to "no games available, hosting", the server starts,
 		// registers the game and the level loads through the Loader.
 		[Fact]
@@ -58,7 +58,7 @@ namespace Game.Tests
 			Assert.True(Player.Instance);
 		}
 
-		// J42: recording is not supported here: the setting starts off, the level's recorder starts
+		// Recording is not supported here: the setting starts off, the level's recorder starts
 		// nothing, the pause menu the lost focus opens refuses the record switch, and the summary
 		// lays out its buttons with no sharing button.
 		[Fact]
@@ -82,7 +82,7 @@ namespace Game.Tests
 			Assert.NotEqual(default(Rect), Field<Rect>(player.summaryScreen, "LeaderboardButtonArea"));
 		}
 
-		// J44: below quality 2 the level starts on the low preset and its quality controller hides the
+		// Below quality 2 the level starts on the low preset and its quality controller hides the
 		// scenery marked for quality 2 and stops its particles.
 		[Fact]
 		public void LowQualityHidesTheDetailScenery()
@@ -97,7 +97,7 @@ namespace Game.Tests
 			Assert.Equal(200, GraphicsQualityController.MaxLodQuality);
 		}
 
-		// J45: the sound and music volumes set apply when the level starts; its music is off during
+		// The sound and music volumes set apply when the level starts; its music is off during
 		// the story and on after it, and its ambience plays; a zombie's death cry plays on a source
 		// from the audio manager's pool.
 		[Fact]
