@@ -194,8 +194,8 @@ public class GuiStory : MonoBehaviour
     private bool ShouldPlayStory()
     {
         string key = string.Format("PLAYCOUNT_{0}", storyId.ToUpper());
-        // The count comes back after it has been incremented, so whether the story plays depends
-        // on the value Increment returns, or on alwaysPlayStory.
+        // Increment returns the count from before this showing, so the story plays the first
+        // time, or every time with alwaysPlayStory.
         int plays = PlayerPrefsUtility.Increment(key);
         return plays < 1 || UserGameSettings.alwaysPlayStory;
     }
