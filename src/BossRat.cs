@@ -152,9 +152,9 @@ public class BossRat : BaseEnemy
             }
         }
 
-        m_currentHealth = StartHealth = (int)Mathf.RoundToInt((float)m_stats.maxHealth * HealthMultiplier(false));
+        m_currentHealth = StartHealth = Mathf.RoundToInt(m_stats.maxHealth * HealthMultiplier(false));
 
-        m_attackDamage = (int)Mathf.RoundToInt((float)m_weapon.Damage * DamageMultiplier());
+        m_attackDamage = Mathf.RoundToInt(m_weapon.Damage * DamageMultiplier());
         m_headshotCount = 0;
         SetAIState(BossRatAIState.Spawn);
 
@@ -168,7 +168,7 @@ public class BossRat : BaseEnemy
     private int GetMaxHealth()
     {
         float healthMulti = HealthMultiplier(false);
-        return (int)Mathf.RoundToInt((float)m_stats.maxHealth * healthMulti);
+        return Mathf.RoundToInt(m_stats.maxHealth * healthMulti);
     }
     private void Restart()
     {

@@ -692,10 +692,10 @@ public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
     }
 
     void Center(Rect[] items) {
-        float width = (float)Mathf.Floor(UIManager.Width/2);
+        float width = Mathf.Floor(UIManager.Width/2);
         float yStart = items[6].yMin;
         float yEnd = items[0].yMax + TextOptionHeight;
-        float yMargin = (float)Mathf.Floor((UIManager.Height - (yEnd - yStart)) / 2);
+        float yMargin = Mathf.Floor((UIManager.Height - (yEnd - yStart)) / 2);
 
         // Shift everything onto the middle of the screen
         for (int i= 0; i < items.Length; i++) {
@@ -712,7 +712,7 @@ public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
     /// moved from centre-relative to screen coordinates and lifted by the background's bottom y.
     /// </summary>
     Rect[] AlignBot(Rect[] items) {
-        float width = (float)Mathf.Floor(UIManager.Width / 2);
+        float width = Mathf.Floor(UIManager.Width / 2);
         float bottomMargin = backgroundArea.yMin;
         
 
@@ -727,7 +727,7 @@ public class GameplayMenu : AudioBehaviour, IOptionsMenu, IDrawable {
     }
 
     void AlignBot(ref Rect item) {
-        float width = (float)Mathf.Floor(UIManager.Width / 2);
+        float width = Mathf.Floor(UIManager.Width / 2);
         float bottomMargin = backgroundArea.yMin;
 
 
