@@ -134,57 +134,57 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		this.TextColor = textColor;
 		this.callback = callback;
 		int unitSize = UIManager.UnitSize;
-		int num = unitSize;
+		int padding = unitSize;
 		this.CalcBackgroundRect((float)unitSize * 4f);
 		this.innerWidth = Mathf.Floor(this.backgroundArea.width * 0.925f);
 		this.leftMargin = Mathf.Floor(this.backgroundArea.xMin + (this.backgroundArea.width - this.innerWidth) / 2f);
-		this.TextOptionHeight = (float)((float)font.LineSpacing + (float)num) * this.scaleFactor;
+		this.TextOptionHeight = ((float)font.LineSpacing + (float)padding) * this.scaleFactor;
 		this.DragDelta = (float)(16 * unitSize);
 		this.TextOptionWidth = (float)(75 * unitSize);
 		this.TapMargin = (float)(16 * unitSize);
 		this.TextOffset = (float)(unitSize * 5 / 2);
-		float height = (float)((float)this.GenericButton.Height * 0.6f) * this.scaleFactor;
-		float height2 = (float)((float)this.GenericButton.Height * 0.05f) * this.scaleFactor;
+		float buttonRowPos = ((float)this.GenericButton.Height * 0.6f) * this.scaleFactor;
+		float yMargin = ((float)this.GenericButton.Height * 0.05f) * this.scaleFactor;
 		// Horizontal gap when three generic buttons and four equal gaps fill the inner width.
-		float num2 = (this.innerWidth - (float)this.GenericButton.Width * 3f * this.scaleFactor) / 4f;
-		float num3 = (this.innerWidth - this.innerWidth * 0.35f) / 2f;
-		num3 += this.innerWidth * 0.35f - this.innerWidth * 0.5f;
-		int num4 = 2;
-		int num5 = 13;
-		int num6 = UIManager.UnitSize * 6;
-		Rect rect = new Rect(this.leftMargin + this.innerWidth - (float)this.ExitButton.Width * 1.5f - (float)(unitSize * 2), this.backgroundArea.yMax - (float)this.ExitButton.Height * 1.5f - (float)(unitSize * 2) - (this.backgroundArea.width - this.innerWidth) / 2f, (float)(this.ExitButton.Width * 2), (float)(this.ExitButton.Height * 2));
-		Rect rect2 = new Rect(this.innerWidth / 2f - (float)this.GenericButton.Width * this.scaleFactor - num2, height, (float)this.GenericButton.Width * this.scaleFactor, (float)this.GenericButton.Height * this.scaleFactor);
-		Rect rect3 = new Rect((float)(-(float)((int)((float)this.GenericButton.Width / 2))) * this.scaleFactor, height, (float)this.GenericButton.Width * this.scaleFactor, (float)this.GenericButton.Height * this.scaleFactor);
-		Rect rect4 = new Rect(-this.innerWidth / 2f + num2, height, (float)this.GenericButton.Width * this.scaleFactor, (float)this.GenericButton.Height * this.scaleFactor);
+		float xMargin = (this.innerWidth - (float)this.GenericButton.Width * 3f * this.scaleFactor) / 4f;
+		float valueXPos = (this.innerWidth - this.innerWidth * 0.35f) / 2f;
+		valueXPos += this.innerWidth * 0.35f - this.innerWidth * 0.5f;
+		int scrollOffset = 2;
+		int scrollCount = 13;
+		int scrollbarWidth = UIManager.UnitSize * 6;
+		Rect exitRect = new Rect(this.leftMargin + this.innerWidth - (float)this.ExitButton.Width * 1.5f - (float)(unitSize * 2), this.backgroundArea.yMax - (float)this.ExitButton.Height * 1.5f - (float)(unitSize * 2) - (this.backgroundArea.width - this.innerWidth) / 2f, (float)(this.ExitButton.Width * 2), (float)(this.ExitButton.Height * 2));
+		Rect rightButtonRect = new Rect(this.innerWidth / 2f - (float)this.GenericButton.Width * this.scaleFactor - xMargin, buttonRowPos, (float)this.GenericButton.Width * this.scaleFactor, (float)this.GenericButton.Height * this.scaleFactor);
+		Rect middleButtonRect = new Rect((-(float)((int)((float)this.GenericButton.Width / 2))) * this.scaleFactor, buttonRowPos, (float)this.GenericButton.Width * this.scaleFactor, (float)this.GenericButton.Height * this.scaleFactor);
+		Rect leftButtonRect = new Rect(-this.innerWidth / 2f + xMargin, buttonRowPos, (float)this.GenericButton.Width * this.scaleFactor, (float)this.GenericButton.Height * this.scaleFactor);
 		// Six option rows are visible at once. The rest are reached by scrolling.
-		int num7 = Mathf.CeilToInt(this.TextOptionHeight) * 6;
-		Rect rect5 = new Rect(this.leftMargin + this.innerWidth - (float)num6, rect4.yMax + height2, (float)num6, (float)num7);
-		this.scrollArea = new Rect(this.leftMargin, rect5.y, this.innerWidth - rect5.width, (float)num7);
-		this.scrollbar.m_sliderBase = rect5;
-		this.items[15] = rect2;
-		this.items[14] = rect3;
-		this.items[13] = rect4;
-		this.items[0] = rect;
-		Rect orig = new Rect(num3 - (float)this.On.Width * 0.5f, this.scrollArea.yMax - this.TextOptionHeight - (float)unitSize, (float)this.On.Width, this.TextOptionHeight);
-		Rect rect6 = new Rect(-(float)this.Minus.Width * 1.75f + orig.xMin - orig.width, orig.yMin, (float)this.Minus.Width + orig.width + (float)this.Plus.Width, this.TextOptionHeight);
-		this.items[2] = rect6;
-		Rect rect7 = new Rect((float)this.Plus.Width * 1.25f + rect6.xMax, orig.yMin, (float)this.Minus.Width + orig.width + (float)this.Plus.Width, this.TextOptionHeight);
-		this.items[3] = rect7;
-		Rect rect8 = new Rect(-(float)this.LeftArrow.Width * 1f + orig.xMin - orig.width, orig.yMin - this.TextOptionHeight - (float)unitSize, (float)this.LeftArrow.Width + orig.width * 3f + (float)this.RightArrow.Width, this.TextOptionHeight);
-		this.items[4] = rect8;
+		int scrollHeight = Mathf.CeilToInt(this.TextOptionHeight) * 6;
+		Rect sliderBase = new Rect(this.leftMargin + this.innerWidth - (float)scrollbarWidth, leftButtonRect.yMax + yMargin, (float)scrollbarWidth, (float)scrollHeight);
+		this.scrollArea = new Rect(this.leftMargin, sliderBase.y, this.innerWidth - sliderBase.width, (float)scrollHeight);
+		this.scrollbar.m_sliderBase = sliderBase;
+		this.items[15] = rightButtonRect;
+		this.items[14] = middleButtonRect;
+		this.items[13] = leftButtonRect;
+		this.items[0] = exitRect;
+		Rect orig = new Rect(valueXPos - (float)this.On.Width * 0.5f, this.scrollArea.yMax - this.TextOptionHeight - (float)unitSize, (float)this.On.Width, this.TextOptionHeight);
+		Rect sensitivityXRect = new Rect(-(float)this.Minus.Width * 1.75f + orig.xMin - orig.width, orig.yMin, (float)this.Minus.Width + orig.width + (float)this.Plus.Width, this.TextOptionHeight);
+		this.items[2] = sensitivityXRect;
+		Rect sensitivityYRect = new Rect((float)this.Plus.Width * 1.25f + sensitivityXRect.xMax, orig.yMin, (float)this.Minus.Width + orig.width + (float)this.Plus.Width, this.TextOptionHeight);
+		this.items[3] = sensitivityYRect;
+		Rect languageRect = new Rect(-(float)this.LeftArrow.Width * 1f + orig.xMin - orig.width, orig.yMin - this.TextOptionHeight - (float)unitSize, (float)this.LeftArrow.Width + orig.width * 3f + (float)this.RightArrow.Width, this.TextOptionHeight);
+		this.items[4] = languageRect;
 		// Moves the cursor one row plus a unit below the language row. RowAdd then steps it down
 		// one row height per toggle, in OptionButtons order.
 		orig.y -= this.TextOptionHeight + (float)unitSize;
-		float num8 = this.TextOptionHeight;
-		this.items[5] = this.RowAdd(ref orig, num8);
-		this.items[6] = this.RowAdd(ref orig, num8);
-		this.items[7] = this.RowAdd(ref orig, num8);
-		this.items[8] = this.RowAdd(ref orig, num8);
-		this.items[9] = this.RowAdd(ref orig, num8);
-		this.items[10] = this.RowAdd(ref orig, num8);
-		this.items[11] = this.RowAdd(ref orig, num8);
-		Rect rect9 = new Rect((float)(unitSize * 2 - this.Controls[0].Width / 2) - this.TapMargin, this.scrollArea.yMax, (float)this.Controls[0].Width + this.TapMargin * 2f, (float)this.Controls[0].Height * this.scaleFactor);
-		this.items[1] = rect9;
+		float rowHeight = this.TextOptionHeight;
+		this.items[5] = this.RowAdd(ref orig, rowHeight);
+		this.items[6] = this.RowAdd(ref orig, rowHeight);
+		this.items[7] = this.RowAdd(ref orig, rowHeight);
+		this.items[8] = this.RowAdd(ref orig, rowHeight);
+		this.items[9] = this.RowAdd(ref orig, rowHeight);
+		this.items[10] = this.RowAdd(ref orig, rowHeight);
+		this.items[11] = this.RowAdd(ref orig, rowHeight);
+		Rect controllerRect = new Rect((float)(unitSize * 2 - this.Controls[0].Width / 2) - this.TapMargin, this.scrollArea.yMax, (float)this.Controls[0].Width + this.TapMargin * 2f, (float)this.Controls[0].Height * this.scaleFactor);
+		this.items[1] = controllerRect;
 		// The copy is taken before the exit rect is replaced, so the exit hit area in items is
 		// twice the drawn texture, giving a larger touch target than what is shown.
 		Array.Copy(this.items, this.itemsDraw, this.itemsDraw.Length);
@@ -195,19 +195,19 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		this.items = this.AlignBot(this.items);
 		this.itemsDraw = this.AlignBot(this.itemsDraw);
 		this.scrollArea.y += this.backgroundArea.yMin;
-		rect5.y += this.backgroundArea.yMin;
-		this.scrollbar.m_sliderBase = rect5;
-		rect4 = this.items[13];
+		sliderBase.y += this.backgroundArea.yMin;
+		this.scrollbar.m_sliderBase = sliderBase;
+		leftButtonRect = this.items[13];
 		this.scrollItemsExtent = this.scrollArea;
-		this.scrollItemsExtent.yMax += height2 + (float)unitSize;
+		this.scrollItemsExtent.yMax += yMargin + (float)unitSize;
 		// The list extent reaches down to the last row placed, so the extent minus the visible
 		// height is the scroll range.
 		this.scrollItemsExtent.yMin = orig.yMin + this.backgroundArea.yMin;
 		this.inputClip = new Rect(0f, 0f, (float)UIManager.Width, (float)UIManager.Height);
 		// Offset 2 is the first scrollable row. The segments share their arrays with items and
 		// itemsDraw, so writes through them move the live rects.
-		this.scrollItems = new ArraySegment<Rect>(this.items, num4, num5);
-		this.scrollItemsDraw = new ArraySegment<Rect>(this.itemsDraw, num4, num5);
+		this.scrollItems = new ArraySegment<Rect>(this.items, scrollOffset, scrollCount);
+		this.scrollItemsDraw = new ArraySegment<Rect>(this.itemsDraw, scrollOffset, scrollCount);
 		this.originalScrollItems = new Rect[this.scrollItems.Count - this.scrollItems.Offset];
 		this.originalScrollItemsDraw = new Rect[this.scrollItemsDraw.Count - this.scrollItems.Offset];
 		// These snapshots hold the unscrolled row positions. UpdateSlider always rebuilds the live
@@ -217,8 +217,8 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		// The slider length is the visible fraction of the list. A list that fully fits gives 1 or
 		// more.
 		this.scrollbar.scaleSlider(this.scrollArea.height / this.scrollItemsExtent.height);
-		UnityEngine.Vector2 vector = GUINavigator.ToUIManagerPosition(Input.mousePosition);
-		this.previousMousePosition = vector;
+		UnityEngine.Vector2 mousePosition = GUINavigator.ToUIManagerPosition(Input.mousePosition);
+		this.previousMousePosition = mousePosition;
 		// Collapsing the atlas rect to its centre makes every quad drawn with WhiteTexture sample
 		// one texel. Lines and panels then come out as solid tint without the texture's edges
 		// bleeding in.
@@ -243,25 +243,25 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private void CalcBackgroundRect(float sideMargins)
 	{
-		float num = (float)UIManager.Height - sideMargins * 2f;
-		float num2 = num;
+		float availableHeight = (float)UIManager.Height - sideMargins * 2f;
+		float height = availableHeight;
 		// The background is first scaled to fill the height left after the margins. If that makes
 		// it wider than the screen, it is scaled to the screen width instead and the height is
 		// shrunk to match. Example: height 600 with a 300x400 texture gives scale 2 and width 800;
 		// on a 640-wide screen the scale becomes 0.8 of that, so the size is 640x480.
-		this.scaleFactor = num2 / (float)this.Background.Height;
-		float num3 = (float)this.Background.Width;
-		num3 *= this.scaleFactor;
-		if (num3 > (float)UIManager.Width)
+		this.scaleFactor = height / (float)this.Background.Height;
+		float width = (float)this.Background.Width;
+		width *= this.scaleFactor;
+		if (width > (float)UIManager.Width)
 		{
-			float num4 = num3;
-			num3 = (float)UIManager.Width;
-			this.scaleFactor = num3 / num4;
-			num2 *= this.scaleFactor;
+			float fullWidth = width;
+			width = (float)UIManager.Width;
+			this.scaleFactor = width / fullWidth;
+			height *= this.scaleFactor;
 		}
-		this.backgroundArea = new Rect(((float)UIManager.Width - num3) / 2f, (num - num2) / 2f, num3, num2);
+		this.backgroundArea = new Rect(((float)UIManager.Width - width) / 2f, (availableHeight - height) / 2f, width, height);
 		// Recomputed from the final height so scaleFactor is valid on either branch.
-		this.scaleFactor = num2 / (float)this.Background.Height;
+		this.scaleFactor = height / (float)this.Background.Height;
 	}
 
 	public void Show()
@@ -269,7 +269,7 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		// Clears touch state left from before the menu was hidden, so an old tap cannot fire on
 		// the first frame.
 		this.canTakeInput = true;
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < (int)OptionButtons.Count; i++)
 		{
 			this.touches[i].Reset();
 		}
@@ -297,11 +297,11 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 				break;
 			}
 			this.PlaySound(this.buttonClick);
-			int num = (int)UserGameSettings.activeController;
+			int controller = (int)UserGameSettings.activeController;
 			// Adding 3 before the modulo keeps the result non-negative when stepping back. With
 			// Joystick at 0 and a negative direction, (0 + 3 - 1) % 3 = 2, which wraps to the last
 			// of the three schemes.
-			UserGameSettings.activeController = (ControlType)((num + 3 + ((direction >= 0) ? 1 : (-1))) % 3);
+			UserGameSettings.activeController = (ControlType)((controller + 3 + ((direction >= 0) ? 1 : (-1))) % 3);
 			break;
 		}
 		case 2:
@@ -311,11 +311,11 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 				break;
 			}
 			this.PlaySound(this.buttonClick);
-			int num2 = (int)Mathf.Round(UserGameSettings.activeSensitivity_x * 100f);
+			int percent = (int)Mathf.Round(UserGameSettings.activeSensitivity_x * 100f);
 			// Sensitivity is stored as a fraction but edited as a whole percent. It is rounded,
 			// stepped, clamped to 1..100 and divided back, so 0.25 with direction +1 becomes 0.26.
 			// The lower clamp means it can never reach zero.
-			UserGameSettings.activeSensitivity_x = (float)Math.Max(1, Math.Min(100, num2 + direction)) / 100f;
+			UserGameSettings.activeSensitivity_x = (float)Math.Max(1, Math.Min(100, percent + direction)) / 100f;
 			break;
 		}
 		case 3:
@@ -325,8 +325,8 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 				break;
 			}
 			this.PlaySound(this.buttonClick);
-			int num3 = (int)Mathf.Round(UserGameSettings.activeSensitivity_y * 100f);
-			UserGameSettings.activeSensitivity_y = (float)Math.Max(1, Math.Min(100, num3 + direction)) / 100f;
+			int percent = (int)Mathf.Round(UserGameSettings.activeSensitivity_y * 100f);
+			UserGameSettings.activeSensitivity_y = (float)Math.Max(1, Math.Min(100, percent + direction)) / 100f;
 			break;
 		}
 		case 5:
@@ -414,8 +414,8 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	{
 		// When no language has been saved yet, "English" is looked up, and it resolves to index 0
 		// unless an entry has that ID.
-		string stringValue = PlayerPrefsUtility.GetStringValue("LANGUAGE", "English");
-		return this.GetLanguageIndex(stringValue);
+		string language = PlayerPrefsUtility.GetStringValue("LANGUAGE", "English");
+		return this.GetLanguageIndex(language);
 	}
 
 	private void ChangeLanguage(int direction)
@@ -446,102 +446,102 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		this.DrawBackground2();
 		this.DrawTitle();
 		this.UpdateSlider();
-		int index = 0;
-		float num = (float)UIManager.UnitSize;
-		if (this.Drag(this.Option(OptionsMenu2.OptionButtons.GameController, this.Controls[(int)UserGameSettings.activeController], 0.8f), out index))
+		int direction = 0;
+		float unitSize = (float)UIManager.UnitSize;
+		if (this.Drag(this.Option(OptionsMenu2.OptionButtons.GameController, this.Controls[(int)UserGameSettings.activeController], 0.8f), out direction))
 		{
 			this.PlaySound(this.buttonClick);
-			int num2 = (int)UserGameSettings.activeController;
-			UserGameSettings.activeController = (ControlType)((num2 + 3 + ((index >= 0) ? 1 : (-1))) % 3);
+			int controller = (int)UserGameSettings.activeController;
+			UserGameSettings.activeController = (ControlType)((controller + 3 + ((direction >= 0) ? 1 : (-1))) % 3);
 		}
 		// While scroll rows are drawn, taps and drags only count inside the visible list, so a row
 		// scrolled under the header cannot be hit.
 		this.inputClip = this.scrollArea;
 		// Rows are clipped to the scroll area, and the two inner bands three units in from each
 		// edge presumably fade the rows as they scroll out.
-		UIManager.Instance().ClipVerticalScroll(this.scrollArea.yMin, this.scrollArea.yMin + (float)((float)UIManager.UnitSize * 3), this.scrollArea.yMax - (float)((float)UIManager.UnitSize * 3), this.scrollArea.yMax);
+		UIManager.Instance().ClipVerticalScroll(this.scrollArea.yMin, this.scrollArea.yMin + ((float)UIManager.UnitSize * 3), this.scrollArea.yMax - ((float)UIManager.UnitSize * 3), this.scrollArea.yMax);
 		this.DrawName(2, instance._OptionsSensitivity.ToUpper());
-		Rect itemsDraw = this.itemsDraw[2];
-		Rect rect = itemsDraw;
-		int num3 = (int)Mathf.Round(UserGameSettings.activeSensitivity_x * 100f);
-		if (this.Drag(this.Option(OptionsMenu2.OptionButtons.ActiveSensitivity_X, "X", num3, false), out index))
+		Rect row = this.itemsDraw[2];
+		Rect rowAbove = row;
+		int sensitivityX = (int)Mathf.Round(UserGameSettings.activeSensitivity_x * 100f);
+		if (this.Drag(this.Option(OptionsMenu2.OptionButtons.ActiveSensitivity_X, "X", sensitivityX, false), out direction))
 		{
 			this.PlaySound(this.buttonClick);
-			UserGameSettings.activeSensitivity_x = (float)Math.Max(1, Math.Min(100, num3 + index)) / 100f;
+			UserGameSettings.activeSensitivity_x = (float)Math.Max(1, Math.Min(100, sensitivityX + direction)) / 100f;
 		}
-		int num4 = (int)Mathf.Round(UserGameSettings.activeSensitivity_y * 100f);
-		if (this.Drag(this.Option(OptionsMenu2.OptionButtons.ActiveSensitivity_Y, "Y", num4, false), out index))
+		int sensitivityY = (int)Mathf.Round(UserGameSettings.activeSensitivity_y * 100f);
+		if (this.Drag(this.Option(OptionsMenu2.OptionButtons.ActiveSensitivity_Y, "Y", sensitivityY, false), out direction))
 		{
 			this.PlaySound(this.buttonClick);
-			UserGameSettings.activeSensitivity_y = (float)Math.Max(1, Math.Min(100, num4 + index)) / 100f;
+			UserGameSettings.activeSensitivity_y = (float)Math.Max(1, Math.Min(100, sensitivityY + direction)) / 100f;
 		}
-		rect = itemsDraw;
+		rowAbove = row;
 		this.DrawName(4, instance._Settings_Language_Upper);
-		itemsDraw = this.itemsDraw[4];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
-		if (this.Drag(this.Option(4, string.Empty, MenuLocalized.Instance.Get(this.languages[this.currentLanguageIndex].description).ToUpper(), false), out index))
+		row = this.itemsDraw[4];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
+		if (this.Drag(this.Option(4, string.Empty, MenuLocalized.Instance.Get(this.languages[this.currentLanguageIndex].description).ToUpper(), false), out direction))
 		{
 			this.PlaySound(this.buttonClick);
-			this.ChangeLanguage((index >= 0) ? 1 : (-1));
+			this.ChangeLanguage((direction >= 0) ? 1 : (-1));
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[5];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
+		rowAbove = row;
+		row = this.itemsDraw[5];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
 		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.InvertY, instance._OptionsInvertY.ToUpper(), UserGameSettings.invertY, true), true))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.invertY = !UserGameSettings.invertY;
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[6];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
+		rowAbove = row;
+		row = this.itemsDraw[6];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
 		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.LeftHand, instance._OptionsLefthand.ToUpper(), UserGameSettings.leftHand, true), true))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.leftHand = !UserGameSettings.leftHand;
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[7];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
+		rowAbove = row;
+		row = this.itemsDraw[7];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
 		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.DoubleTap, instance._OptionsDoubletapItems.ToUpper(), UserGameSettings.doubleTapItems, true), true))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.doubleTapItems = !UserGameSettings.doubleTapItems;
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[8];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
+		rowAbove = row;
+		row = this.itemsDraw[8];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
 		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.ReloadButton, instance._OptionsReloadbutton.ToUpper(), UserGameSettings.reloadButton, true), true))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.reloadButton = !UserGameSettings.reloadButton;
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[9];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
+		rowAbove = row;
+		row = this.itemsDraw[9];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
 		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.SmoothInput, instance._OptionsSmoothInput.ToUpper(), UserGameSettings.smoothInput, true), true))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.smoothInput = !UserGameSettings.smoothInput;
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[10];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
-		bool flag = CCEveryplay.IsRecordingSupported();
-		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.RecordGameplay, instance._OptionsRecord.ToUpper(), UserGameSettings.recordGameplay, flag), flag))
+		rowAbove = row;
+		row = this.itemsDraw[10];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
+		bool recordingSupported = CCEveryplay.IsRecordingSupported();
+		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.RecordGameplay, instance._OptionsRecord.ToUpper(), UserGameSettings.recordGameplay, recordingSupported), recordingSupported))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.recordGameplay = !UserGameSettings.recordGameplay;
 		}
-		rect = itemsDraw;
-		itemsDraw = this.itemsDraw[11];
-		this.DrawVerticalLineBetween(rect, itemsDraw, 0f);
+		rowAbove = row;
+		row = this.itemsDraw[11];
+		this.DrawVerticalLineBetween(rowAbove, row, 0f);
 		if (this.Tap(this.Option(OptionsMenu2.OptionButtons.AutoFire, instance._AutoFire.ToUpper(), UserGameSettings.autoFire, true), true))
 		{
 			this.PlaySound(this.buttonClick);
 			UserGameSettings.autoFire = !UserGameSettings.autoFire;
 		}
-		this.DrawVerticalLine(itemsDraw.yMin);
+		this.DrawVerticalLine(row.yMin);
 		// Clipping and the input clip go back to the full screen for the fixed header, frame lines
 		// and bottom buttons drawn after this.
 		UIManager.Instance().ClippingDisable();
@@ -576,71 +576,71 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	private void UpdateSlider()
 	{
 		this.scrollbar.scaleSlider(this.scrollArea.height / this.scrollItemsExtent.height);
-		Color32 color = UIColor.DarkGray;
-		Color32 color2 = UIColor.DarkGray;
-		color2.a = (byte)Math.Min((int)this.GuiColor.a, (int)color2.a / 2);
-		color.a = Math.Min(this.GuiColor.a, color.a);
+		Color32 backgroundColor = UIColor.DarkGray;
+		Color32 sliderColor = UIColor.DarkGray;
+		sliderColor.a = (byte)Math.Min((int)this.GuiColor.a, (int)sliderColor.a / 2);
+		backgroundColor.a = Math.Min(this.GuiColor.a, backgroundColor.a);
 		RectOffset rectOffset = new RectOffset();
 		rectOffset.top = (rectOffset.bottom = 0);
 		Rect position = rectOffset.Remove(this.scrollbar.sliderRect());
-		this.DrawTexture(this.scrollbar.m_background, position, color);
-		this.DrawTexture(this.scrollbar.m_slider, this.scrollbar.m_sliderBase, color2);
-		UnityEngine.Vector2 vector = GUINavigator.ToUIManagerPosition(Input.mousePosition);
+		this.DrawTexture(this.scrollbar.m_background, position, backgroundColor);
+		this.DrawTexture(this.scrollbar.m_slider, this.scrollbar.m_sliderBase, sliderColor);
+		UnityEngine.Vector2 mousePosition = GUINavigator.ToUIManagerPosition(Input.mousePosition);
 		// While the button is up, the previous position follows the cursor, so the first held
 		// frame has a zero delta and the list does not jump.
-		bool flag = !Input.GetMouseButton(0);
-		if (flag)
+		bool mouseUp = !Input.GetMouseButton(0);
+		if (mouseUp)
 		{
-			this.previousMousePosition = vector;
+			this.previousMousePosition = mousePosition;
 		}
-		UnityEngine.Vector2 vector2 = vector - this.previousMousePosition;
-		this.previousMousePosition = vector;
-		bool flag2 = this.scrollbar.m_sliderBase.Contains(vector);
-		if (flag2)
+		UnityEngine.Vector2 mouseDelta = mousePosition - this.previousMousePosition;
+		this.previousMousePosition = mousePosition;
+		bool scrolling = this.scrollbar.m_sliderBase.Contains(mousePosition);
+		if (scrolling)
 		{
-			this.scrollbar.changeValue(vector.y);
+			this.scrollbar.changeValue(mousePosition.y);
 		}
-		if (this.scrollArea.Contains(vector))
+		if (this.scrollArea.Contains(mousePosition))
 		{
-			flag2 = true;
+			scrolling = true;
 			int i = 0;
 			int count = this.scrollItems.Count;
 			while (i < count)
 			{
 				// The list is only dragged when the cursor is in the scroll area but over no
 				// option, so dragging on a row changes that row instead.
-				flag2 &= !this.scrollItems.Array[i].Contains(vector);
+				scrolling &= !this.scrollItems.Array[i].Contains(mousePosition);
 				i++;
 			}
-			if (flag2)
+			if (scrolling)
 			{
 				// The pixel delta is divided by the scroll range to turn it into a slider value
 				// change.
-				this.scrollbar.changeValueByDelta(vector2.y / (this.scrollItemsExtent.height - this.scrollArea.height));
+				this.scrollbar.changeValueByDelta(mouseDelta.y / (this.scrollItemsExtent.height - this.scrollArea.height));
 			}
 		}
-		if (flag2)
+		if (scrolling)
 		{
 			// Slider value 0..1 maps to a row offset of 0..range. Example: extent 600, visible
 			// 400, value 0.5 gives 100.
-			float num = this.scrollItemsExtent.height - this.scrollArea.height;
-			num *= this.scrollbar.getValue();
+			float offset = this.scrollItemsExtent.height - this.scrollArea.height;
+			offset *= this.scrollbar.getValue();
 			int j = 0;
-			int num2 = this.originalScrollItems.Length;
-			while (j < num2)
+			int itemCount = this.originalScrollItems.Length;
+			while (j < itemCount)
 			{
-				Rect rect = this.originalScrollItems[j];
-				rect.y += num;
-				this.scrollItems.Array[j + this.scrollItems.Offset] = rect;
+				Rect item = this.originalScrollItems[j];
+				item.y += offset;
+				this.scrollItems.Array[j + this.scrollItems.Offset] = item;
 				j++;
 			}
 			int k = 0;
-			int num3 = this.originalScrollItemsDraw.Length;
-			while (k < num3)
+			int drawCount = this.originalScrollItemsDraw.Length;
+			while (k < drawCount)
 			{
-				Rect rect2 = this.originalScrollItemsDraw[k];
-				rect2.y += num;
-				this.scrollItemsDraw.Array[k + this.scrollItems.Offset] = rect2;
+				Rect itemDraw = this.originalScrollItemsDraw[k];
+				itemDraw.y += offset;
+				this.scrollItemsDraw.Array[k + this.scrollItems.Offset] = itemDraw;
 				k++;
 			}
 		}
@@ -648,10 +648,10 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private void DrawTitle()
 	{
-		float num = 1.25f;
-		float num2 = (float)this.font.LineSpacing * num / 1.25f;
-		float num3 = (float)(UIManager.UnitSize * 5);
-		this.DrawText(new Vector3(this.backgroundArea.xMin + num3 * 2f, this.backgroundArea.yMax - (num2 + num3 + (float)(UIManager.UnitSize * 2))), MenuLocalized.Instance._Options.ToUpper(), this.CaptionColor, num);
+		float scale = 1.25f;
+		float height = (float)this.font.LineSpacing * scale / 1.25f;
+		float margin = (float)(UIManager.UnitSize * 5);
+		this.DrawText(new Vector3(this.backgroundArea.xMin + margin * 2f, this.backgroundArea.yMax - (height + margin + (float)(UIManager.UnitSize * 2))), MenuLocalized.Instance._Options.ToUpper(), this.CaptionColor, scale);
 	}
 
 	public void FocusOnButton(int index)
@@ -659,33 +659,33 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		if (this.isScrollable(index))
 		{
 			Rect r = this.items[index];
-			bool flag = r.yMax < this.scrollArea.yMax;
-			bool flag2 = r.yMin > this.scrollArea.yMin;
-			bool flag3 = flag && flag2;
-			if (!flag3)
+			bool topInside = r.yMax < this.scrollArea.yMax;
+			bool bottomInside = r.yMin > this.scrollArea.yMin;
+			bool fullyVisible = topInside && bottomInside;
+			if (!fullyVisible)
 			{
 				// Scrolls by the shortest distance that brings the row's edge to the matching edge
 				// of the scroll area. The slider is moved by the same amount in value units.
-				float num = (!flag2) ? (this.scrollArea.yMin - r.yMin) : (this.scrollArea.yMax - r.yMax);
+				float delta = (!bottomInside) ? (this.scrollArea.yMin - r.yMin) : (this.scrollArea.yMax - r.yMax);
 				int i = 0;
-				int num2 = this.originalScrollItems.Length;
-				while (i < num2)
+				int itemCount = this.originalScrollItems.Length;
+				while (i < itemCount)
 				{
-					Rect[] array = this.scrollItems.Array;
-					int num3 = i + this.scrollItems.Offset;
-					array[num3].y = array[num3].y + num;
+					Rect[] rows = this.scrollItems.Array;
+					int slot = i + this.scrollItems.Offset;
+					rows[slot].y = rows[slot].y + delta;
 					i++;
 				}
 				int j = 0;
-				int num4 = this.originalScrollItemsDraw.Length;
-				while (j < num4)
+				int drawCount = this.originalScrollItemsDraw.Length;
+				while (j < drawCount)
 				{
-					Rect[] array2 = this.scrollItemsDraw.Array;
-					int num5 = j + this.scrollItems.Offset;
-					array2[num5].y = array2[num5].y + num;
+					Rect[] drawRows = this.scrollItemsDraw.Array;
+					int drawSlot = j + this.scrollItems.Offset;
+					drawRows[drawSlot].y = drawRows[drawSlot].y + delta;
 					j++;
 				}
-				this.scrollbar.changeValueByDelta(num / (this.scrollItemsExtent.height - this.scrollArea.height));
+				this.scrollbar.changeValueByDelta(delta / (this.scrollItemsExtent.height - this.scrollArea.height));
 			}
 		}
 	}
@@ -735,8 +735,8 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	{
 		// Touch positions are in screen pixels and rects are in UI units, so the position is
 		// scaled by the ratio of the two widths.
-		float num = (float)UIManager.Width / (float)Screen.width;
-		position *= num;
+		float scalingFactor = (float)UIManager.Width / (float)Screen.width;
+		position *= scalingFactor;
 		int i = 0;
 		while (i < this.items.Length)
 		{
@@ -755,7 +755,7 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	private void UpdateTouch()
 	{
 		int i = 0;
-		while (i < 16)
+		while (i < (int)OptionButtons.Count)
 		{
 			// Flags set last frame are cleared only now, after Draw has read them, so a tap or
 			// swipe is reported for exactly one frame.
@@ -786,16 +786,16 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 			}
 			else if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
 			{
-				for (int k = 0; k < 16; k++)
+				for (int k = 0; k < (int)OptionButtons.Count; k++)
 				{
 					if (this.touches[k].touchId == touch.fingerId)
 					{
-						float num = this.touches[k].position.x - touch.position.x;
+						float delta = this.touches[k].position.x - touch.position.x;
 						// A horizontal move beyond DragDelta counts as a swipe. The start minus
 						// the current x is positive when moving left, which gives direction +1.
-						if (num > this.DragDelta || num < -this.DragDelta)
+						if (delta > this.DragDelta || delta < -this.DragDelta)
 						{
-							this.touches[k].direction = ((num >= 0f) ? 1 : -1);
+							this.touches[k].direction = ((delta >= 0f) ? 1 : -1);
 							this.touches[k].reset = true;
 						}
 					}
@@ -803,7 +803,7 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 			}
 			else
 			{
-				for (int l = 0; l < 16; l++)
+				for (int l = 0; l < (int)OptionButtons.Count; l++)
 				{
 					// A tap only registers when the finger ends on the row where it began, so
 					// sliding off a row cancels it.
@@ -875,9 +875,9 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	{
 		float xMin = this.items[index].xMin + this.TapMargin;
 		float yMin = this.items[index].yMin;
-		float num = xMin + (float)texture.Width;
-		float num2 = yMin + (float)texture.Height;
-		this.DrawTexture(texture, new Rect(0.5f * (xMin + num - (float)texture.Width * scale), 0.5f * (yMin + num2 - (float)texture.Height * scale), (float)texture.Width * scale, (float)texture.Height * scale), this.GuiColor);
+		float xMax = xMin + (float)texture.Width;
+		float yMax = yMin + (float)texture.Height;
+		this.DrawTexture(texture, new Rect(0.5f * (xMin + xMax - (float)texture.Width * scale), 0.5f * (yMin + yMax - (float)texture.Height * scale), (float)texture.Width * scale, (float)texture.Height * scale), this.GuiColor);
 		this.DrawTexture(new Vector3(xMin - (float)this.LeftArrow.Width, yMin + (float)((texture.Height - this.LeftArrow.Height) / 2)), this.LeftArrow);
 		this.DrawTexture(new Vector3(xMin + (float)texture.Width, yMin + (float)((texture.Height - this.RightArrow.Height) / 2)), this.RightArrow);
 		return index;
@@ -908,11 +908,11 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		}
 		else
 		{
-			UIFont.Character[] array = new UIFont.Character[name.Length];
-			int length = this.font.Encode(name, array);
-			Rect rect = this.font.Measure(array, length);
-			UnityEngine.Vector3 position2 = new UnityEngine.Vector3(this.items[index].xMin - rect.width - (float)UIManager.UnitSize, this.items[index].yMin + this.TextOffset);
-			this.DrawText(position2, name);
+			UIFont.Character[] chars = new UIFont.Character[name.Length];
+			int count = this.font.Encode(name, chars);
+			Rect bounds = this.font.Measure(chars, count);
+			UnityEngine.Vector3 position = new UnityEngine.Vector3(this.items[index].xMin - bounds.width - (float)UIManager.UnitSize, this.items[index].yMin + this.TextOffset);
+			this.DrawText(position, name);
 		}
 		this.DrawTexture(new UnityEngine.Vector3(this.itemsDraw[index].xMin, this.itemsDraw[index].yMin), this.Minus);
 		this.DrawTexture(new UnityEngine.Vector3(this.itemsDraw[index].xMax - (float)this.Plus.Width, this.itemsDraw[index].yMin), this.Plus);
@@ -929,11 +929,11 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		}
 		else
 		{
-			UIFont.Character[] array = new UIFont.Character[name.Length];
-			int length = this.font.Encode(name, array);
-			Rect rect = this.font.Measure(array, length);
-			UnityEngine.Vector3 position2 = new UnityEngine.Vector3(this.items[index].xMin - rect.width - (float)UIManager.UnitSize, this.items[index].yMin + this.TextOffset);
-			this.DrawText(position2, name);
+			UIFont.Character[] chars = new UIFont.Character[name.Length];
+			int count = this.font.Encode(name, chars);
+			Rect bounds = this.font.Measure(chars, count);
+			UnityEngine.Vector3 position = new UnityEngine.Vector3(this.items[index].xMin - bounds.width - (float)UIManager.UnitSize, this.items[index].yMin + this.TextOffset);
+			this.DrawText(position, name);
 		}
 		this.DrawTexture(new UnityEngine.Vector3(this.itemsDraw[index].xMin, this.itemsDraw[index].center.y - (float)(this.LeftArrow.Height / 2)), this.LeftArrow);
 		this.DrawTexture(new UnityEngine.Vector3(this.itemsDraw[index].xMax - (float)this.RightArrow.Width, this.itemsDraw[index].center.y - (float)(this.RightArrow.Height / 2)), this.RightArrow);
@@ -943,17 +943,17 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private bool Tap(int index, bool takesInput = true)
 	{
-		bool flag = this.canTakeInput;
-		flag &= takesInput;
-		flag &= this.inputClip.Contains(GUINavigator.ToUIManagerPosition(this.touches[index].position));
-		return (!flag) ? false : this.touches[index].tap;
+		bool canTap = this.canTakeInput;
+		canTap &= takesInput;
+		canTap &= this.inputClip.Contains(GUINavigator.ToUIManagerPosition(this.touches[index].position));
+		return (!canTap) ? false : this.touches[index].tap;
 	}
 
 	private bool Drag(int index, out int direction)
 	{
-		bool flag = this.canTakeInput;
-		flag &= this.inputClip.Contains(GUINavigator.ToUIManagerPosition(this.touches[index].position));
-		if (!flag)
+		bool canDrag = this.canTakeInput;
+		canDrag &= this.inputClip.Contains(GUINavigator.ToUIManagerPosition(this.touches[index].position));
+		if (!canDrag)
 		{
 			direction = 0;
 			return false;
@@ -967,17 +967,17 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		}
 		if (this.touches[index].tap)
 		{
-			float num = (float)UIManager.Width / (float)Screen.width;
+			float scalingFactor = (float)UIManager.Width / (float)Screen.width;
 			// A tap is split into thirds of the row: the left third gives -1, the right third +1,
 			// and the middle nothing.
-			float num2 = this.touches[index].position.x * num - this.items[index].xMin;
-			float num3 = this.items[index].width / 3f;
-			if (num2 >= 0f && num2 < num3)
+			float touchX = this.touches[index].position.x * scalingFactor - this.items[index].xMin;
+			float thirdWidth = this.items[index].width / 3f;
+			if (touchX >= 0f && touchX < thirdWidth)
 			{
 				direction = -1;
 				return true;
 			}
-			if (num2 >= num3 * 2f && num2 < this.items[index].width)
+			if (touchX >= thirdWidth * 2f && touchX < this.items[index].width)
 			{
 				direction = 1;
 				return true;
@@ -1000,19 +1000,19 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private Rect SwapRow(Rect current, OptionsMenu2.OptionButtons to)
 	{
-		Rect rect = this.itemsDraw[(int)to];
-		this.DrawVerticalLineBetween(current, rect, (float)UIManager.UnitSize);
-		return rect;
+		Rect next = this.itemsDraw[(int)to];
+		this.DrawVerticalLineBetween(current, next, (float)UIManager.UnitSize);
+		return next;
 	}
 
 	private Rect[] AlignBot(Rect[] theItems)
 	{
-		float num = (float)Mathf.Floor((float)(UIManager.Width / 2));
+		float centerX = Mathf.Floor((float)(UIManager.Width / 2));
 		float yMin = this.backgroundArea.yMin;
 		for (int i = 1; i < theItems.Length; i++)
 		{
-			theItems[i].xMin += num;
-			theItems[i].xMax += num;
+			theItems[i].xMin += centerX;
+			theItems[i].xMax += centerX;
 			theItems[i].yMin += yMin;
 			theItems[i].yMax += yMin;
 		}
@@ -1021,16 +1021,16 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private void DrawOuterVerticalLine(float yPos)
 	{
-		float num = Mathf.Floor(this.backgroundArea.width * 0.925f);
-		float num2 = Mathf.Floor(this.backgroundArea.xMin + (this.backgroundArea.width - num) / 2f);
-		this.DrawLine(new Vector3(num2, yPos - (float)(UIManager.UnitSize / 2)), num, (float)UIManager.UnitSize);
+		float width = Mathf.Floor(this.backgroundArea.width * 0.925f);
+		float left = Mathf.Floor(this.backgroundArea.xMin + (this.backgroundArea.width - width) / 2f);
+		this.DrawLine(new Vector3(left, yPos - (float)(UIManager.UnitSize / 2)), width, (float)UIManager.UnitSize);
 	}
 
 	private void DrawVerticalLine(float yPos)
 	{
-		float num = Mathf.Floor(this.backgroundArea.width * 0.925f);
-		float num2 = Mathf.Floor(this.backgroundArea.xMin + (this.backgroundArea.width - num) / 2f);
-		this.DrawLine(new Vector3(num2, yPos - (float)(UIManager.UnitSize / 2)), num - this.scrollbar.m_sliderBase.width, (float)UIManager.UnitSize);
+		float width = Mathf.Floor(this.backgroundArea.width * 0.925f);
+		float left = Mathf.Floor(this.backgroundArea.xMin + (this.backgroundArea.width - width) / 2f);
+		this.DrawLine(new Vector3(left, yPos - (float)(UIManager.UnitSize / 2)), width - this.scrollbar.m_sliderBase.width, (float)UIManager.UnitSize);
 	}
 
 	private void DrawVerticalLineBetween(Rect upper, Rect lower, float offset = 0f)
@@ -1055,24 +1055,24 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private void DrawScaledText(Vector3 pos, string name, float targetWidth, Color32 color, float scale = 1f)
 	{
-		UIFont.Character[] array = new UIFont.Character[name.Length];
-		int length = this.font.Encode(name, array);
-		this.DrawScaledText(pos, targetWidth, array, length, color, scale);
+		UIFont.Character[] chars = new UIFont.Character[name.Length];
+		int count = this.font.Encode(name, chars);
+		this.DrawScaledText(pos, targetWidth, chars, count, color, scale);
 	}
 
 	private void DrawScaledText(Vector3 position, float targetWidth, UIFont.Character[] buffer, int length, Color32 textColor, float scale)
 	{
-		Rect rect = this.font.Measure(buffer, length);
-		rect.position = position;
+		Rect bounds = this.font.Measure(buffer, length);
+		bounds.position = position;
 		// Text wider than the target is scaled down to fit, and shorter text is never scaled up.
 		// Example: a measured width of 200 with a target of 100 gives scale 0.5.
-		float num = (rect.width >= targetWidth) ? (targetWidth / rect.width) : 1f;
-		scale *= num;
-		float num2 = 1f - num;
-		int left = (int)((float)rect.width * num2 * 0.5f);
-		int top = (int)((float)rect.height * num2 * 0.5f);
+		float fitScale = (bounds.width >= targetWidth) ? (targetWidth / bounds.width) : 1f;
+		scale *= fitScale;
+		float shrink = 1f - fitScale;
+		int left = (int)(bounds.width * shrink * 0.5f);
+		int top = (int)(bounds.height * shrink * 0.5f);
 		RectOffset rectOffset = new RectOffset(left, left, top, top);
-		rect = rectOffset.Remove(rect);
+		bounds = rectOffset.Remove(bounds);
 		this.font.Draw(position, new Vector3(scale, 0f, 0f), new Vector3(0f, scale, 0f), buffer, length, textColor);
 	}
 
@@ -1088,9 +1088,9 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private void DrawText(Vector3 position, string name, Color32 color, float scale)
 	{
-		UIFont.Character[] array = new UIFont.Character[name.Length];
-		int length = this.font.Encode(name, array);
-		this.DrawText(position, array, length, color, scale);
+		UIFont.Character[] chars = new UIFont.Character[name.Length];
+		int count = this.font.Encode(name, chars);
+		this.DrawText(position, chars, count, color, scale);
 	}
 
 	private void DrawTextCentered(Vector3 position, string name, float width)
@@ -1100,14 +1100,14 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	private void DrawTextCentered(Vector3 position, string name, float width, Color32 textColor, float scale)
 	{
-		UIFont.Character[] array = new UIFont.Character[name.Length];
-		int length = this.font.Encode(name, array);
-		Rect rect = this.font.Measure(array, length);
-		float num = (width - (rect.xMax - rect.xMin)) / 2f;
+		UIFont.Character[] chars = new UIFont.Character[name.Length];
+		int count = this.font.Encode(name, chars);
+		Rect bounds = this.font.Measure(chars, count);
+		float halfSpare = (width - (bounds.xMax - bounds.xMin)) / 2f;
 		// Adds half the spare width so the text is centred. The result is floored to whole pixels
 		// to keep glyphs sharp.
-		position.x = Mathf.Floor(position.x + num / scale);
-		this.DrawText(position, array, length, textColor, scale);
+		position.x = Mathf.Floor(position.x + halfSpare / scale);
+		this.DrawText(position, chars, count, textColor, scale);
 	}
 
 	private void DrawTexture(Vector3 position, UITexture texture)
@@ -1125,27 +1125,27 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	private void DrawBackground()
 	{
 		int unitSize = UIManager.UnitSize;
-		float num = (float)(16 * unitSize);
-		float num2 = (float)(12 * unitSize);
-		float num3 = (float)unitSize;
-		float num4 = this.TextOptionWidth + num;
-		float num5 = -num4;
-		float num6 = this.itemsDraw[5].yMin - num2;
-		float num7 = this.itemsDraw[0].yMax + num2;
-		float num8 = num4 - num5;
-		float num9 = num7 - num6;
-		num5 += (float)(UIManager.Width / 2);
-		num4 += (float)(UIManager.Width / 2);
+		float margin = (float)(16 * unitSize);
+		float marginSmall = (float)(12 * unitSize);
+		float frame = (float)unitSize;
+		float xEnd = this.TextOptionWidth + margin;
+		float xStart = -xEnd;
+		float yStart = this.itemsDraw[5].yMin - marginSmall;
+		float yEnd = this.itemsDraw[0].yMax + marginSmall;
+		float width = xEnd - xStart;
+		float height = yEnd - yStart;
+		xStart += (float)(UIManager.Width / 2);
+		xEnd += (float)(UIManager.Width / 2);
 		Color32 color = UIColor.Black;
 		color.a = (byte)(this.GuiColor.a / 2);
 		UIManager instance = UIManager.Instance();
-		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(num5, num6), new Vector3(num8, 0f), new Vector3(0f, num9), this.WhiteTexture.Rectangle, color);
+		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(xStart, yStart), new Vector3(width, 0f), new Vector3(0f, height), this.WhiteTexture.Rectangle, color);
 		color = UIColor.Red;
 		color.a = this.GuiColor.a;
-		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(num5 + num3 / 2f, num6), new Vector3(num8, 0f), new Vector3(0f, num3), this.WhiteTexture.Rectangle, color);
-		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(num5 + num3 / 2f, num7), new Vector3(num8, 0f), new Vector3(0f, num3), this.WhiteTexture.Rectangle, color);
-		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(num5, num6 + num3 / 2f), new Vector3(num3, 0f), new Vector3(0f, num9), this.WhiteTexture.Rectangle, color);
-		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(num4, num6 + num3 / 2f), new Vector3(num3, 0f), new Vector3(0f, num9), this.WhiteTexture.Rectangle, color);
+		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(xStart + frame / 2f, yStart), new Vector3(width, 0f), new Vector3(0f, frame), this.WhiteTexture.Rectangle, color);
+		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(xStart + frame / 2f, yEnd), new Vector3(width, 0f), new Vector3(0f, frame), this.WhiteTexture.Rectangle, color);
+		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(xStart, yStart + frame / 2f), new Vector3(frame, 0f), new Vector3(0f, height), this.WhiteTexture.Rectangle, color);
+		instance.DrawQuad(this.WhiteTexture.Atlas, new Vector3(xEnd, yStart + frame / 2f), new Vector3(frame, 0f), new Vector3(0f, height), this.WhiteTexture.Rectangle, color);
 	}
 
 	private void DrawBackground2()
@@ -1163,76 +1163,76 @@ public class OptionsMenu2 : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 
 	public void DrawTexture(UITexture texture, Vector3 position, float width, float height, float rotation, Color32 color)
 	{
-		Vector3 vector = new Vector3(width / 2f, height / 2f);
+		Vector3 halfSize = new Vector3(width / 2f, height / 2f);
 		// The negated angle is used so the quad's axes match the rotation used by the text
 		// drawing. The half extents are applied along both axes to start from the corner.
-		Vector3 vector2 = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation));
-		Vector3 vector3 = new Vector3(-vector2.y, vector2.x);
-		vector2 *= vector.x;
-		vector3 *= vector.y;
-		position += -vector2 - vector3;
+		Vector3 right = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation));
+		Vector3 up = new Vector3(-right.y, right.x);
+		right *= halfSize.x;
+		up *= halfSize.y;
+		position += -right - up;
 		UIManager instance = UIManager.Instance();
-		instance.DrawQuad(texture.Atlas, position, vector2 * 2f, vector3 * 2f, texture.Rectangle, color);
+		instance.DrawQuad(texture.Atlas, position, right * 2f, up * 2f, texture.Rectangle, color);
 	}
 
 	public Rect GetRotatedBound(Vector3 position, float width, float height, float rotation)
 	{
-		Vector3 vector = new Vector3(width / 2f, height / 2f);
-		Vector3 vector2 = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation));
-		Vector3 vector3 = new Vector3(-vector2.y, vector2.x);
-		vector2 *= vector.x;
-		vector3 *= vector.y;
-		Vector3 vector4 = position;
+		Vector3 halfSize = new Vector3(width / 2f, height / 2f);
+		Vector3 right = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation));
+		Vector3 up = new Vector3(-right.y, right.x);
+		right *= halfSize.x;
+		up *= halfSize.y;
+		Vector3 center = position;
 		// Starts from a zero-size rect at the centre and grows it over all four corners, so the
 		// result is the axis-aligned bound of the rotated quad.
-		Rect result = new Rect(vector4.x, vector4.y, 0f, 0f);
-		position += -vector2 - vector3;
-		Vector3[] array = new Vector3[]
+		Rect result = new Rect(center.x, center.y, 0f, 0f);
+		position += -right - up;
+		Vector3[] corners = new Vector3[]
 		{
 			new Vector3(position.x, position.y),
-			new Vector3(position.x + vector2.x * 2f + vector3.x * 2f, position.y + vector2.y * 2f + vector3.y * 2f),
-			new Vector3(position.x + vector3.x * 2f, position.y + vector3.y * 2f),
-			new Vector3(position.x + vector2.x * 2f, position.y + vector2.y * 2f)
+			new Vector3(position.x + right.x * 2f + up.x * 2f, position.y + right.y * 2f + up.y * 2f),
+			new Vector3(position.x + up.x * 2f, position.y + up.y * 2f),
+			new Vector3(position.x + right.x * 2f, position.y + right.y * 2f)
 		};
 		for (int i = 0; i < 4; i++)
 		{
-			result.xMin = ((result.xMin >= array[i].x) ? array[i].x : result.xMin);
-			result.yMin = ((result.yMin >= array[i].y) ? array[i].y : result.yMin);
-			result.xMax = ((result.xMax <= array[i].x) ? array[i].x : result.xMax);
-			result.yMax = ((result.yMax <= array[i].y) ? array[i].y : result.yMax);
+			result.xMin = ((result.xMin >= corners[i].x) ? corners[i].x : result.xMin);
+			result.yMin = ((result.yMin >= corners[i].y) ? corners[i].y : result.yMin);
+			result.xMax = ((result.xMax <= corners[i].x) ? corners[i].x : result.xMax);
+			result.yMax = ((result.yMax <= corners[i].y) ? corners[i].y : result.yMax);
 		}
 		return result;
 	}
 
 	public void DrawRotatedText(Vector3 position, Vector3 offset, float rotation, float fontSize, string text, Color32 color)
 	{
-		string name = text.ToUpper();
-		UIFont.Character[] array = new UIFont.Character[name.Length];
-		int length = this.font.Encode(name, array);
-		Rect rect = this.font.Measure(array, length);
-		Vector3 vector = new Vector3(Mathf.Cos(rotation) * (rect.width / 2f) * (fontSize - offset.x) - Mathf.Sin(-rotation) * (rect.height / 2f) * (fontSize - offset.y), -Mathf.Sin(rotation) * (rect.width / 2f) * (fontSize - offset.x) + Mathf.Cos(-rotation) * (rect.height / 2f) * (fontSize - offset.y));
-		this.font.Draw(position - vector, new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize, new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize, array, length, color);
+		string capitalized = text.ToUpper();
+		UIFont.Character[] chars = new UIFont.Character[capitalized.Length];
+		int count = this.font.Encode(capitalized, chars);
+		Rect bounds = this.font.Measure(chars, count);
+		Vector3 centerOffset = new Vector3(Mathf.Cos(rotation) * (bounds.width / 2f) * (fontSize - offset.x) - Mathf.Sin(-rotation) * (bounds.height / 2f) * (fontSize - offset.y), -Mathf.Sin(rotation) * (bounds.width / 2f) * (fontSize - offset.x) + Mathf.Cos(-rotation) * (bounds.height / 2f) * (fontSize - offset.y));
+		this.font.Draw(position - centerOffset, new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize, new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize, chars, count, color);
 	}
 
 	public void DrawRotatedScaledText(Vector3 position, Vector3 offset, float rotation, float fontSize, string text, Color32 color, float areaWidth)
 	{
-		string name = text.ToUpper();
-		UIFont.Character[] array = new UIFont.Character[name.Length];
-		int length = this.font.Encode(name, array);
-		Rect rect = this.font.Measure(array, length);
+		string capitalized = text.ToUpper();
+		UIFont.Character[] chars = new UIFont.Character[capitalized.Length];
+		int count = this.font.Encode(capitalized, chars);
+		Rect bounds = this.font.Measure(chars, count);
 		// Like DrawScaledText: text wider than areaWidth shrinks to fit, and the centring offset
 		// is reduced by the same shrink.
-		float num = (rect.width * fontSize >= areaWidth) ? (areaWidth / (rect.width * fontSize)) : 1f;
-		float num2 = 1f - num;
-		int left = (int)((float)rect.width * num2 * 0.5f);
-		int top = (int)((float)rect.height * num2 * 0.5f);
+		float scale = (bounds.width * fontSize >= areaWidth) ? (areaWidth / (bounds.width * fontSize)) : 1f;
+		float shrink = 1f - scale;
+		int left = (int)(bounds.width * shrink * 0.5f);
+		int top = (int)(bounds.height * shrink * 0.5f);
 		RectOffset rectOffset = new RectOffset(left, left, top, top);
-		rect = rectOffset.Remove(rect);
-		Vector3 vector = new Vector3(Mathf.Cos(rotation) * (rect.width / 2f) * (fontSize - offset.x) - Mathf.Sin(-rotation) * (rect.height / 2f) * (fontSize - offset.y), -Mathf.Sin(rotation) * (rect.width / 2f) * (fontSize - offset.x) + Mathf.Cos(-rotation) * (rect.height / 2f) * (fontSize - offset.y));
-		vector.y -= num2 * vector.y;
-		Vector3 v = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize * num;
-		Vector3 v2 = new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize * num;
-		this.font.Draw(position - vector, v, v2, array, length, color);
+		bounds = rectOffset.Remove(bounds);
+		Vector3 centerOffset = new Vector3(Mathf.Cos(rotation) * (bounds.width / 2f) * (fontSize - offset.x) - Mathf.Sin(-rotation) * (bounds.height / 2f) * (fontSize - offset.y), -Mathf.Sin(rotation) * (bounds.width / 2f) * (fontSize - offset.x) + Mathf.Cos(-rotation) * (bounds.height / 2f) * (fontSize - offset.y));
+		centerOffset.y -= shrink * centerOffset.y;
+		Vector3 right = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize * scale;
+		Vector3 up = new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize * scale;
+		this.font.Draw(position - centerOffset, right, up, chars, count, color);
 	}
 
 	public bool LanguagesDiffer()
