@@ -449,10 +449,10 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	}
 
 	void DrawText(Vector3 position, string name, Color32 color, float scale) {
-		// Encode fills at most name.Length entries. num is the count actually drawn.
+		// Encode fills at most name.Length entries. count is the number actually drawn.
 		UIFont.Character[] chars = new UIFont.Character[name.Length];
-		int num = font.Encode(name, chars);
-		DrawText(position, chars, num, color, scale);
+		int count = font.Encode(name, chars);
+		DrawText(position, chars, count, color, scale);
 	}
 	
 	void DrawTextCentered(Vector3 position, string name, float width) {
@@ -461,11 +461,11 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 	
 	void DrawTextCentered(Vector3 position, string name, float width, Color32 textColor, float scale) {
 		UIFont.Character[] chars = new UIFont.Character[name.Length];
-		int num = font.Encode(name, chars);
-		Rect rect = font.Measure(chars, num);
+		int count = font.Encode(name, chars);
+		Rect rect = font.Measure(chars, count);
 		float shift = (width - (rect.xMax - rect.xMin)) / 2f;
 		position.x = Mathf.Floor(position.x + shift / scale);
-		DrawText(position, chars, num, textColor, scale);
+		DrawText(position, chars, count, textColor, scale);
 	}
 	
 	public void DrawTexture(UITexture texture, Rect bounds, Color32 color) {
@@ -542,8 +542,8 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		// Encode returns how many entries were used.
 		string safeText = text.ToUpper();
 		UIFont.Character[] name = new UIFont.Character[safeText.Length];
-		int num = font.Encode(safeText, name);
-		Rect frame = font.Measure(name, num);
+		int count = font.Encode(safeText, name);
+		Rect frame = font.Measure(name, count);
 		// reposition the text around its center
 		Vector3 overflow = new Vector3(
 			Mathf.Cos(rotation) * (frame.width / 2f) * (fontSize - offset.x) - Mathf.Sin(-rotation) * (frame.height / 2f) * (fontSize - offset.y),
@@ -552,14 +552,14 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		
 		position -= overflow;
 
-		font.Draw(position, new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize, new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize, name, num, color);
+		font.Draw(position, new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize, new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize, name, count, color);
 	}
 	
 	public void DrawRotatedScaledText(Vector3 position, Vector3 offset, float rotation, float fontSize, string text, Color32 color, float areaWidth) {
 		string safeText = text.ToUpper();
 		var name = new UIFont.Character[safeText.Length];
-		int num = font.Encode(safeText, name);
-		Rect frame = font.Measure(name, num);
+		int count = font.Encode(safeText, name);
+		Rect frame = font.Measure(name, count);
 		// Labels wider than areaWidth (65% of the button) shrink uniformly. Example: frame 200,
 		// area 130 gives scale 0.65, and 35 is trimmed from each side before centring.
 		float scale = frame.width * fontSize < areaWidth ? 1.0f : areaWidth / (frame.width * fontSize);
@@ -577,7 +577,7 @@ public class ControllerMenu : AudioBehaviour, Dead.IOptionsMenu, Dead.IDrawable
 		overflow.y -= unscaled * overflow.y;
 		Vector3 left = new Vector3(Mathf.Cos(-rotation), Mathf.Sin(-rotation)) * fontSize * scale;
 		Vector3 up = new Vector3(-Mathf.Sin(-rotation), Mathf.Cos(-rotation)) * fontSize * scale;
-		font.Draw(position - overflow, left, up, name, num, color);
+		font.Draw(position - overflow, left, up, name, count, color);
 	}
 
 	public delegate void Callback(OptionsMenuButton choice);
