@@ -51,24 +51,24 @@ public class NetworkBlobb
     /// </summary>
     protected int[] ReadArray(BinaryReader reader)
     {
-        int num = this.FromNetworkOrder(reader.ReadInt32());
-        if (num < 0)
+        int length = this.FromNetworkOrder(reader.ReadInt32());
+        if (length < 0)
         {
             throw new InvalidDataException("Negative array length.");
         }
         Stream stream = reader.BaseStream;
         // On seekable streams the declared count is checked against the bytes left before
         // allocating, so a huge count fails early instead of allocating.
-        if (stream.CanSeek && num > (stream.Length - stream.Position) / sizeof(int))
+        if (stream.CanSeek && length > (stream.Length - stream.Position) / sizeof(int))
         {
             throw new EndOfStreamException("Array length exceeds remaining data.");
         }
-        int[] numArray2 = new int[num];
-        for (int i = 0; i < numArray2.Length; i++)
+        int[] values = new int[length];
+        for (int i = 0; i < values.Length; i++)
         {
-            numArray2[i] = this.FromNetworkOrder(reader.ReadInt32());
+            values[i] = this.FromNetworkOrder(reader.ReadInt32());
         }
-        return numArray2;
+        return values;
     }
 
     /// <summary>
