@@ -333,42 +333,42 @@ public class RewardDialog : GuiScreen {
 
 	private void DrawItem()
 	{
-        float xMaxOffset;
-        Rect rect1 = new Rect();
-        rect1.xMin = TitleArea.xMin;
-        rect1.yMin = ButtonArea.yMax;
-        Rect rect2 = new Rect();
+        float scale;
+        Rect box = new Rect();
+        box.xMin = TitleArea.xMin;
+        box.yMin = ButtonArea.yMax;
+        Rect itemRect = new Rect();
         if (activePreview == string.Empty) {
-            rect1.xMax = UIManager.Width / 2;
-            rect1.yMax = TitleArea.yMin;
+            box.xMax = UIManager.Width / 2;
+            box.yMax = TitleArea.yMin;
             // Fits the picture into the left half keeping its aspect ratio: scales by height when
             // the picture is relatively taller than the box, otherwise by width.
-            if ( (float)Item.Width / Item.Height < rect1.width / rect1.height )
+            if ( (float)Item.Width / Item.Height < box.width / box.height )
             {
-                xMaxOffset = rect1.height / Item.Height;
+                scale = box.height / Item.Height;
             } 
             else 
             {
-                xMaxOffset = rect1.width / Item.Width;
+                scale = box.width / Item.Width;
             }
-            rect2.xMin = rect1.center.x - Item.Width / 2 * xMaxOffset;
-            rect2.yMin = rect1.center.y - Item.Height / 2 * xMaxOffset;
-            rect2.xMax = rect1.center.x + Item.Width / 2 * xMaxOffset;
-            rect2.yMax = rect1.center.y + Item.Height / 2 * xMaxOffset;
+            itemRect.xMin = box.center.x - Item.Width / 2 * scale;
+            itemRect.yMin = box.center.y - Item.Height / 2 * scale;
+            itemRect.xMax = box.center.x + Item.Width / 2 * scale;
+            itemRect.yMax = box.center.y + Item.Height / 2 * scale;
         } else {
-            rect1.xMax = TitleArea.xMax - (UIManager.UnitSize);
-            rect1.yMax = TitleArea.yMax;
-            rect2.xMin = rect1.xMin;
-            rect2.yMin = rect1.yMin;
-            rect2.xMax = rect1.xMax;
-            rect2.yMax = rect1.yMax;
+            box.xMax = TitleArea.xMax - (UIManager.UnitSize);
+            box.yMax = TitleArea.yMax;
+            itemRect.xMin = box.xMin;
+            itemRect.yMin = box.yMin;
+            itemRect.xMax = box.xMax;
+            itemRect.yMax = box.yMax;
         }
-        DrawTexture( Item, rect2 );
+        DrawTexture( Item, itemRect );
         if (activePreview != string.Empty) {
-            Rect rect3 = rect2;
-            // Shrinks rect3 to a one-unit strip along the bottom edge of the picture.
-            rect3.yMax -= rect3.height - UIManager.UnitSize;
-            DrawTexture( WhiteTexture, rect3, lineColor );
+            Rect line = itemRect;
+            // Shrinks line to a one-unit strip along the bottom edge of the picture.
+            line.yMax -= line.height - UIManager.UnitSize;
+            DrawTexture( WhiteTexture, line, lineColor );
         }
 	}
 
