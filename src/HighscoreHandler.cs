@@ -73,6 +73,8 @@ public class HighscoreHandler
         public string Wave;
         public string Score;
         public int ScoreVal;
+
+        public HighscoreRow Copy() { return (HighscoreRow)MemberwiseClone(); }
     }
 
     static Dictionary<int, HighscoreRow[]> levelTables = new Dictionary<int, HighscoreRow[]>();
@@ -242,7 +244,7 @@ public class HighscoreHandler
     /// <param name="playerIndex">index of player row or -1 if not in list</param>
     static HighscoreRow[] AddScore(HighscoreRow[] rows, HighscoreRow newScore, int playerIndex = -1)
     {
-        List<HighscoreRow> list = new List<HighscoreRow>(Array.ConvertAll<HighscoreRow, HighscoreRow>(rows, CopyRow));
+        List<HighscoreRow> list = new List<HighscoreRow>(Array.ConvertAll<HighscoreRow, HighscoreRow>(rows, row => row.Copy()));
         if (playerIndex != -1)
         {
             list[playerIndex].Level = newScore.Level;
@@ -273,21 +275,6 @@ public class HighscoreHandler
         rows = list.ToArray();
 
         return rows;
-    }
-
-    static HighscoreRow CopyRow(HighscoreRow row)
-    {
-        return new HighscoreRow()
-        {
-            isPlayer = row.isPlayer,
-            Rank = row.Rank,
-            Name = row.Name,
-            Revives = row.Revives,
-            Level = row.Level,
-            Wave = row.Wave,
-            Score = row.Score,
-            ScoreVal = row.ScoreVal
-        };
     }
 
     public static void LoadLocalHighscore()
