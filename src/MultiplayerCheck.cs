@@ -38,7 +38,7 @@ public class MultiplayerCheck : MonoBehaviour
         wf.AddField("version", BuildInfo.Version);
         wf.AddField("game_secret", "YOUR_GAME_SECRET");
 
-        string url = "http://the-dead-prod1.game-backend.example/gameapi/multiplayer/config";
+        string url = "https://the-dead-prod1.game-backend.example/gameapi/multiplayer/config";
         
         WWW w = new WWW(url, wf);
         

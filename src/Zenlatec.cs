@@ -394,7 +394,7 @@ public class Zenlatec : MonoBehaviour {
 
 	#region Make Calls
 	void RegisterUser(APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/user/register";
+		string callString = "https://api.game-server.example/gameapi/user/register";
 		WWWForm form = GetDefaultForm(false);
 		int randomCode = UnityEngine.Random.Range(0, 9999999);
 		localUsername = "Guest" + randomCode.ToString();
@@ -405,14 +405,14 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	void AuthenticateUser(APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/user/auth";
+		string callString = "https://api.game-server.example/gameapi/user/auth";
 		WWWForm form = GetDefaultForm(false);
 		form.AddField("user_guid", localUserGUID);
 		form.AddField("version", "2");
 		StartAssynchCall(callString, form, GotResponse, authenticateUserID, callback);
 	}
 	void AuthenticationPing(APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/user/ping";
+		string callString = "https://api.game-server.example/gameapi/user/ping";
 		WWWForm form = GetDefaultForm(false);
 		form.AddField("user_guid", localUserGUID);
 		form.AddField("version", "2");
@@ -420,7 +420,7 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	void FacebookChallenge(string facebookID, string accessToken, int score, int tableID, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/challenge/post";
+		string callString = "https://api.game-server.example/gameapi/challenge/post";
 		WWWForm form = GetDefaultForm();
 		form.AddField("user_fbid", facebookID);
 		form.AddField("facebook_token", accessToken);
@@ -430,14 +430,14 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	void RetrieveChallengeTable(string facebookID, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/challenge/get";
+		string callString = "https://api.game-server.example/gameapi/challenge/get";
 		WWWForm form = GetDefaultForm();
 		form.AddField("user_fbid", facebookID);
 		StartAssynchCall(callString, form, GotResponse, retrieveChallenges, callback);
 	}
 
 	void RemoveChallenge(string facebookID, string challengeID, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/challenge/complete";
+		string callString = "https://api.game-server.example/gameapi/challenge/complete";
 		WWWForm form = GetDefaultForm();
 		form.AddField("user_fbid", facebookID);
 		form.AddField("challenge_id", challengeID);
@@ -445,7 +445,7 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	void SubmitHighscoreValue(int score, int tableID, byte[] metaData, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/highscore/save";
+		string callString = "https://api.game-server.example/gameapi/highscore/save";
 		WWWForm form = GetDefaultForm();
 		string preHash = HIGHSCORE_SALT + LocalUserGUID + (score).ToString() + (tableID).ToString();
 		System.Security.Cryptography.SHA1 sha = System.Security.Cryptography.SHA1.Create();
@@ -463,13 +463,13 @@ public class Zenlatec : MonoBehaviour {
 		StartAssynchCall(callString, form, GotResponse, recordHighscore, callback);
 	}
 	void RetrieveHighscoreTable(int tableID, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/highscore/usertoplist";
+		string callString = "https://api.game-server.example/gameapi/highscore/usertoplist";
 		WWWForm form = GetDefaultForm();
 		form.AddField("table_id", tableID);
 		StartAssynchCall(callString, form, GotResponse, retrieveHighscoreTable, callback);
 	}
 	void SubmitUserData(string key, int fileVersion, int synchVersion, byte[] data, APICallback callback, bool overrideRemote = false){
-		string callString = "http://api.game-server.example/gameapi/userdata/" + key;
+		string callString = "https://api.game-server.example/gameapi/userdata/" + key;
 		
 		WWWForm form = GetDefaultForm();
 
@@ -485,7 +485,7 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	void RetrieveUserData(string key, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/userdata/" + key;
+		string callString = "https://api.game-server.example/gameapi/userdata/" + key;
 		WWWForm form = GetDefaultForm();
 		form.AddField("action", "get");
 		StartAssynchCall(callString, form, GotResponse, retrieveUserData, callback);
@@ -493,7 +493,7 @@ public class Zenlatec : MonoBehaviour {
 
 	public void SetUserName(string newName){
 		localUsername = newName;
-		string callString = "http://api.game-server.example/gameapi/user/setusername";
+		string callString = "https://api.game-server.example/gameapi/user/setusername";
 		WWWForm form = GetDefaultForm();
 		form.AddField("user_guid", localUserGUID);
 		form.AddField("access_token", ZenvoVan.Config.sessionToken);
@@ -503,7 +503,7 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	public void GetAdReward(APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/user/getadreward";
+		string callString = "https://api.game-server.example/gameapi/user/getadreward";
 		WWWForm form = GetDefaultForm(false);
 		form.AddField("user_guid", localUserGUID);
 		form.AddField("access_token", ZenvoVan.Config.sessionToken);
@@ -517,7 +517,7 @@ public class Zenlatec : MonoBehaviour {
 			return;
 		}
 
-		string callString = "http://api.game-server.example/flurry/";
+		string callString = "https://api.game-server.example/flurry/";
 		WWWForm form = new WWWForm();
 		
 		// Make up a Game Key value for this data
@@ -542,7 +542,7 @@ public class Zenlatec : MonoBehaviour {
 	}
 
 	void VerifyReceipt(string receipt, APICallback callback){
-		string callString = "http://api.game-server.example/gameapi/verifyreceipt/android";
+		string callString = "https://api.game-server.example/gameapi/verifyreceipt/android";
 		WWWForm form = GetDefaultForm();
 		form.AddField("receipt", receipt);
 		StartAssynchCall(callString, form, GotResponse, verifyReceipt, callback);
