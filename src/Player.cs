@@ -1018,6 +1018,8 @@ public class Player : MonoBehaviour
             return;
         }
 
+        currentState = CharacterState.HandlingDeath;
+
         if (CanRevive())
         {
             menu.PromptRevive();
@@ -1030,8 +1032,6 @@ public class Player : MonoBehaviour
         {
             DeterminEnding();
         }
-
-        currentState = CharacterState.HandlingDeath;
         return;
     }
 

@@ -1154,6 +1154,8 @@ namespace Dead
 			if (currentState >= CharacterState.HandlingDeath)
 				return;
 			
+			currentState = CharacterState.HandlingDeath;
+			
 			if (CanRevive())
 			{
 				menu.PromptRevive();
@@ -1166,8 +1168,6 @@ namespace Dead
 			{
 				DeterminEnding();
 			}
-			
-			currentState = CharacterState.HandlingDeath;
 		}
 		
 		public void Fall()

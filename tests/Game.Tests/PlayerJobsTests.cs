@@ -191,8 +191,9 @@ namespace Game.Tests
 			Assert.Equal(player.MaxHealth, player.CurHealth);
 		}
 
-		// At the end of a game (no revive on Hardcore) the summary credits the session's cash,
-		// adds the session to the statistics, saves, and keeps the score to submit (dirty: no server).
+		// At the end of a game (no revive on Hardcore) the player awaits death, and the summary credits
+		// the session's cash, adds the session to the statistics, saves, and keeps the score to submit
+		// (dirty: no server).
 		[Fact]
 		public void SummaryCreditsCashRecordsSavesAndKeepsTheScore()
 		{
@@ -205,6 +206,7 @@ namespace Game.Tests
 			int cash = GameStatistics.Session.Gold(), score = GameStatistics.Session.Score();
 			Hit(player, 1000);
 			Until(() => player.summaryScreen.CurrentGUIState == GUIState.Active);
+			Assert.Equal(CharacterState.AwaitingDeath, player.CharacterState);
 			Assert.Equal(cash, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));
 			Assert.Equal(1, GameStatistics.Total.Sum(GameStatistics.Property.Kill, GameStatistics.Who.Zombie, GameStatistics.With.Any));
 			List<HighscoreHandler.HighscoreLocalData> scores = new List<HighscoreHandler.HighscoreLocalData>();
