@@ -256,10 +256,12 @@ public class RewardDialog : GuiScreen {
 			Item.Width  = streamingTexture.Texture.width  * unitSize / 4;
 			Item.Height = streamingTexture.Texture.height * unitSize / 4;
 		} else if( pendingFileRequest ){
-			// An empty path falls back to the large image of activeInfo, which must then be set.
+			// An empty path falls back to the large image of activeInfo; without one, no picture
+			// loads.
 			if( activePreview == string.Empty ){
-				streamingTexture.Load( 
-					"LargeItemImages/" + activeInfo.Option.largeImage + ".png" );
+				if( activeInfo != null )
+					streamingTexture.Load( 
+						"LargeItemImages/" + activeInfo.Option.largeImage + ".png" );
 			} else {
 				// The saved LANGUAGE preference wins over the system language.
 				string lang = PlayerPrefsUtility.GetStringValue("LANGUAGE", Application.systemLanguage.ToString());
