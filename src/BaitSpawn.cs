@@ -59,7 +59,7 @@ public class BaitSpawn : ItemSpawn
         
         if (this.currentLifetime <= 0.0f)
         {
-            this.OnDestroy();
+            this.DestroyItem();
             return;
         }
 	}
@@ -100,7 +100,7 @@ public class BaitSpawn : ItemSpawn
 		}
 	}
 
-    public virtual void OnDestroy()
+    public virtual void DestroyItem()
     {
         if (ConnectionController.IsConnected)
         {

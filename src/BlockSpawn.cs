@@ -70,7 +70,7 @@ public class BlockSpawn : ItemSpawn
             {
                 // Server determines this, or we're in single player
                 // We destroy the block on the same machine
-                OnDestroy();
+                DestroyItem();
             }
         }
         // We are block that hurt but not die (yet)
@@ -130,10 +130,10 @@ public class BlockSpawn : ItemSpawn
     {
         // Only the owner acts, so a stray RPC does not make another copy send deactivate RPCs.
         if (this.networkView.isMine)
-            OnDestroy();
+            DestroyItem();
     }
 
-    public virtual void OnDestroy() {
+    public virtual void DestroyItem() {
         if (DestroySound != null) CAudioManager.PlayClip(DestroySound, transform.position);
         if (ConnectionController.IsConnected)
         {

@@ -259,10 +259,10 @@ public class TurretSpawn : ItemSpawn
 	void RPCDoDestroy()
 	{
 		if (((NetworkView)gameObject.GetComponent("NetworkView")).isMine)
-			OnDestroy();
+			DestroyItem();
 	}
 
-	public virtual void OnDestroy()
+	public virtual void DestroyItem()
 	{
 		if (ConnectionController.IsConnected)
 			((NetworkView)gameObject.GetComponent("NetworkView")).RPC("RPCDeactivateMyself", RPCMode.Others);
@@ -302,7 +302,7 @@ public class TurretSpawn : ItemSpawn
 			{
 				ooaTimer -= Time.deltaTime;
 				if (ooaTimer < 0)
-					OnDestroy();
+					DestroyItem();
 			}
 		}
 	}
@@ -397,12 +397,12 @@ public class TurretSpawn : ItemSpawn
 			currentHealth = 0;
 
 			// A server hitting a turret it does not own asks the owner to destroy it, so the
-			// owner's OnDestroy broadcasts the deactivation.
+			// owner's DestroyItem broadcasts the deactivation.
 			if (Network.isServer &&
 				!((NetworkView)gameObject.GetComponent("NetworkView")).isMine)
 				((NetworkView)gameObject.GetComponent("NetworkView")).RPC("RPCDoDestroy", gameObject.GetComponent<NetworkView>().owner);
 			else
-				OnDestroy();
+				DestroyItem();
 		}
 		else
 		{
