@@ -409,13 +409,13 @@ public class WaveManager : MonoBehaviour
 		return false;
 	}
 
-    public void ActivateThis(GameObject enemy)
+    public void ActivateThis(GameObject enemy, bool active = true)
     {
         for (var i = 0; i < enemyIdMapping.Length; i++)
         {
             if (enemyIdMapping[i].enemy == enemy)
             {
-                networkView.RPC("SetEnemyActive", RPCMode.Others, i, true);
+                networkView.RPC("SetEnemyActive", RPCMode.Others, i, active);
             }
         }
     }
@@ -456,6 +456,8 @@ public class WaveManager : MonoBehaviour
 				}
 				
 				UnityHelper.SetActive(enemy, false);
+				if(ConnectionController.IsConnected && Network.isServer)
+					ActivateThis(enemy, false);
 			}
 		}
 	}
