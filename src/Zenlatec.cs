@@ -74,6 +74,8 @@ public class Zenlatec : MonoBehaviour {
 
 	static User zenlatecUser;
 	public static User ZenlatecUser{get{return zenlatecUser;}}
+	// The login whose day's reward QueryInventory has handed out; a later resynch keeps the claim.
+	static User rewardedUser;
 
 	static UserChanged OnUserChangedEvent;
 	public static void AddUserChangedListener(UserChanged listener) { OnUserChangedEvent += listener; }
@@ -167,7 +169,8 @@ public class Zenlatec : MonoBehaviour {
 			RewardsHandling.Instance.GiveFirstDailyRewardIfShouldHave();
 		}
 		if(UniStore.s_instance != null)UniStore.s_instance.QueryInventory();
-		if(ZenlatecUser != null && ZenlatecUser.recurringReward != -1){
+		if(ZenlatecUser != null && ZenlatecUser.recurringReward != -1 && ZenlatecUser != rewardedUser){
+			rewardedUser = ZenlatecUser;
 			PlayerProgress.Equipment.unclaimedDailyReward = ((int)ZenlatecUser.recurringReward % 7);
 			PlayerProgress.SaveSettings(true, PlayerProgress.ProgressArea.Items);
 		}

@@ -200,7 +200,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1000, 900 }, Array.ConvertAll(rows, r => r.ScoreVal));
 		}
 
-		// The server's login streak sets the day that can be claimed; the screen's claim button grants it once.
+		// The server's login streak sets the day that can be claimed; the screen's claim button grants it
+		// once, also after the game comes back to the front.
 		[Fact]
 		public void DailyRewardOfServerDayIsClaimedOnce()
 		{
@@ -218,6 +219,13 @@ namespace Game.Tests
 			Tap(claim);
 			Tap(claim);
 			Assert.Equal(cash + 200, Cash);
+			// Back in the game after the resynch interval, the day's reward is not handed out again.
+			EngineLoop.Run(5 * 60 * 30 + 30);
+			int calls = server.Calls.Count;
+			EngineLoop.ApplicationFocus(true);
+			Until(() => server.Calls.Count >= calls + 3);
+			EngineLoop.Run(60);
+			Assert.Equal(-1, PlayerProgress.Equipment.unclaimedDailyReward);
 		}
 
 		// The program's start on a new day picks a mission that the hub's Missions slide shows; the
