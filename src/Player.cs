@@ -2296,7 +2296,7 @@ public class Player : MonoBehaviour
     internal void ProcessDamageInfo(DamageInfo damageInfo, bool wasCritical, bool wasHeadshot, int bonusScore,
                                 GameStatistics.With weaponType = GameStatistics.With.Any)
     {
-        if (myDamageInfo.Amount == 0)
+        if (damageInfo.Amount == 0)
         {
             return;
         }

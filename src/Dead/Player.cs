@@ -2457,7 +2457,7 @@ namespace Dead
 
 		internal void ProcessDamageInfo(DamageInfo damageInfo, bool wasCritical, bool wasHeadshot, int bonusScore, GameStatistics.With weaponType = GameStatistics.With.Any)
 		{
-			if (myDamageInfo.Amount == 0)
+			if (damageInfo.Amount == 0)
 				return;
 
 			if (weaponType == GameStatistics.With.Any)

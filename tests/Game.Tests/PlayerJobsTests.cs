@@ -80,7 +80,8 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerUpgrades.GetBoostedDamage(WeaponCategory.Pistol, 100));
 		}
 
-		// A thrown grenade goes off after its time and hurts the zombies within its radius only.
+		// A thrown grenade goes off after its time and hurts the zombies within its radius only; the
+		// damage is counted as the grenade's.
 		[Fact]
 		public void GrenadeHurtsZombiesInItsRadius()
 		{
@@ -95,6 +96,7 @@ namespace Game.Tests
 			EngineLoop.Run(6 * 30);
 			Assert.InRange(zombies[0].currentHealth, 1, health - 1);
 			Assert.Equal(health, zombies[1].currentHealth);
+			Assert.Equal(health - zombies[0].currentHealth, GameStatistics.Session.Sum(GameStatistics.Property.Damage, GameStatistics.Who.Zombie, GameStatistics.With.Grenade));
 		}
 
 		// The killing hit brings up the revive prompt; Yes uses the revival kit, the revive is
