@@ -290,6 +290,7 @@ public static class LevelScene
 		summary.genericButton = Scenery.Button();
 		summary.leaderboard = Scenery.Make("InGameLeaderboard", root, typeof(BackgroundArea), typeof(InGameLeaderboard)).GetComponent<InGameLeaderboard>();
 		summary.leaderboard.backgroundAreaController = summary.leaderboard.GetComponent<BackgroundArea>();
+		summary.leaderboard.summaryscreen = summary;
 		// The session's earnings are the coins (the licence named Cash), as the Store's Gold.
 		summary.Gold = Resources.Load("Currencies/Cash") as License;
 		player.summaryScreen = summary;
