@@ -767,6 +767,8 @@ public class InGameLeaderboard : GuiScreen{
 
     void Quit()
     {
+        GameTime.SetPaused(false, true);
+        MissionsContainer.AbortMission();
         Loader.LoadMainMenu();
     }
 

@@ -224,6 +224,22 @@ namespace Game.Tests
 			Assert.Equal(cash, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));
 		}
 
+		// The summary's leaderboard leaves the game as the summary's own Menu does, with the game's
+		// time running again.
+		[Fact]
+		public void SummaryLeaderboardMenuLeavesTheGameUnpaused()
+		{
+			Player player = Play(DifficultyValue.Hardcore, 0);
+			Hit(player, 1000);
+			Until(() => player.summaryScreen.CurrentGUIState == GUIState.Active);
+			StoreTests.Tap((Rect)typeof(SummaryScreen2).GetField("LeaderboardButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.summaryScreen));
+			EngineLoop.Run(60);
+			// An arrow key shows the screen's marker, then back is taken.
+			StoreTests.Press(KeyCode.RightArrow);
+			StoreTests.Press(KeyCode.Escape);
+			Assert.False(GameTime.IsPaused());
+		}
+
 		// A game left after a wave is continued from the menu's continue slide on its level and
 		// difficulty, at the next wave with the health and ammunition it had.
 		[Fact]
