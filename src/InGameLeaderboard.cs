@@ -754,6 +754,10 @@ public class InGameLeaderboard : GuiScreen{
 
     void Restart()
     {
+        // Never restart in case of internet mode, as on the summary
+        if (ConnectionController.IsConnected)
+            return;
+
         Player player = FindObjectOfType(typeof(Player)) as Player;
         if(player)
         {
