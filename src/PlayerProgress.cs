@@ -643,6 +643,11 @@ public abstract class PlayerProgress
 					TestSynchComplete();
 				}
 			}
+			else if ( remoteData == null )
+			{
+				SynchingUserItems = false;
+				TestSynchComplete();
+			}
 			else
 			{
 				using ( BinaryReader reader = new BinaryReader(new MemoryStream(remoteData)) )

@@ -166,9 +166,23 @@ namespace Game.Tests
 			StartGame(true);
 			Until(() => popup.IsShown());
 			Assert.Equal(500, Cash);
+			// Taken while the server cannot be reached, the local copy stays and the sync ends without
+			// an error; asked again later, the player takes it.
+			List<string> errors = new List<string>();
+			EngineLoop.Logged += (kind, text) => { if (kind == "Exception") errors.Add(text); };
+			Program.MapHosts(1);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.Return);
+			EngineLoop.Run(30);
+			Assert.Equal(500, Cash);
+			Program.MapHosts(server.Port);
+			EngineLoop.Run(5 * 60 * 30 + 30);
+			EngineLoop.ApplicationFocus(true);
+			Until(() => popup.IsShown());
 			Press(KeyCode.RightArrow);
 			Press(KeyCode.Return);
 			Until(() => Cash == 900);
+			Assert.Empty(errors);
 		}
 
 		// A score submitted offline stays dirty and goes up when the game is back; the table
