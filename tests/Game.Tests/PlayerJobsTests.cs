@@ -224,18 +224,24 @@ namespace Game.Tests
 			Assert.Equal(cash, PlayerProgress.GetAcquired(Store.Instance.Gold.Hash));
 		}
 
-		// The summary's leaderboard leaves the game as the summary's own Menu does, with the game's
-		// time running again.
+		// The summary's leaderboard leads back to the summary, or leaves the game as the summary's own
+		// Menu does, with the game's time running again.
 		[Fact]
-		public void SummaryLeaderboardMenuLeavesTheGameUnpaused()
+		public void SummaryLeaderboardLeadsBackOrLeavesTheGameUnpaused()
 		{
 			Player player = Play(DifficultyValue.Hardcore, 0);
 			Hit(player, 1000);
 			Until(() => player.summaryScreen.CurrentGUIState == GUIState.Active);
-			StoreTests.Tap((Rect)typeof(SummaryScreen2).GetField("LeaderboardButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.summaryScreen));
+			Rect leaderboard = (Rect)typeof(SummaryScreen2).GetField("LeaderboardButtonArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.summaryScreen);
+			StoreTests.Tap(leaderboard);
 			EngineLoop.Run(60);
-			// An arrow key shows the screen's marker, then back is taken.
+			// An arrow key shows the screen's marker (on Summary), then Confirm is taken.
 			StoreTests.Press(KeyCode.RightArrow);
+			StoreTests.Press(KeyCode.Return);
+			EngineLoop.Run(60);
+			Assert.Equal(GUIState.Active, player.summaryScreen.CurrentGUIState);
+			StoreTests.Tap(leaderboard);
+			EngineLoop.Run(60);
 			StoreTests.Press(KeyCode.Escape);
 			Assert.False(GameTime.IsPaused());
 		}

@@ -60,7 +60,7 @@ namespace Game.Tests
 
 		// Recording is not supported here: the setting starts off, the level's recorder starts
 		// nothing, the pause menu the lost focus opens refuses the record switch, and the summary
-		// lays out its buttons with no sharing button; its leaderboard leads back to it.
+		// lays out its buttons with no sharing button.
 		[Fact]
 		public void RecordingIsRefusedAndTheSummaryOffersNoSharing()
 		{
@@ -80,13 +80,6 @@ namespace Game.Tests
 			EngineLoop.Run(60);
 			Assert.Equal(default(Rect), Field<Rect>(player.summaryScreen, "EveryplayButtonArea"));
 			Assert.NotEqual(default(Rect), Field<Rect>(player.summaryScreen, "LeaderboardButtonArea"));
-			// Its leaderboard's Summary button leads back to it.
-			StoreTests.Tap(Field<Rect>(player.summaryScreen, "LeaderboardButtonArea"));
-			EngineLoop.Run(60);
-			StoreTests.Press(KeyCode.RightArrow);
-			StoreTests.Press(KeyCode.Return);
-			EngineLoop.Run(60);
-			Assert.Equal(GUIState.Active, player.summaryScreen.CurrentGUIState);
 		}
 
 		// Below quality 2 the level starts on the low preset and its quality controller hides the
